@@ -1,0 +1,231 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Windows.Forms;
+using DiscUtils.Iso9660;
+
+namespace PelroNo
+{
+    /// <summary>
+    /// Copies the tz data and the Windows-to-Olson map out of OlsonTimeZone.iso, found beside the
+    /// executable, into the folders named by TzDataDir, WindowsToOlsonMapDir and DestinationDir in
+    /// appSettings.
+    /// </summary>
+    public class OlsonTimeZoneObject
+    {
+        /// <summary>
+        /// Static, so each new instance overwrites the result of the check for every other
+        /// instance.
+        /// </summary>
+        private static bool _directoryExists = true;
+
+        private static string _tzDataDir
+        {
+            get
+            {
+                return ConfigurationManager.AppSettings["TzDataDir"];
+            }
+        }
+
+        private static string _windowsToOlsonMapDir
+        {
+            get
+            {
+                return ConfigurationManager.AppSettings["WindowsToOlsonMapDir"];
+            }
+        }
+
+        private static string _destinationDir
+        {
+            get
+            {
+                return ConfigurationManager.AppSettings["DestinationDir"];
+            }
+        }
+
+        public OlsonTimeZoneObject()
+        {
+            // Checked without a drive prefix, so the path is taken relative to the current drive,
+            // while extraction below always writes under "C:".
+            _directoryExists = OlsonDirectoriesExists();
+        }
+
+        /// <summary>
+        /// Returns true when the folders were there at construction time or the image was found and
+        /// unpacked; returns false when they were missing and there is no image. An error during
+        /// one file's copy stops that folder's extraction without changing the result.
+        /// </summary>
+        public bool OlsonTimeZoneFolderPopulated()
+        {
+            var iRetVal = _directoryExists;
+            
+            if (!_directoryExists)
+            {
+                String fileLocation = Application.StartupPath;
+                string isoInput = new FileInfo(fileLocation + "\\OlsonTimeZone.iso").FullName;
+
+                if (File.Exists(isoInput))
+                {
+                    if (!Directory.Exists("C:" + _destinationDir + _tzDataDir))
+                    {
+                        Directory.CreateDirectory("C:" + _destinationDir + _tzDataDir);
+                    }
+
+                    if (!Directory.Exists("C:" + _destinationDir + _windowsToOlsonMapDir))
+                    {
+                        Directory.CreateDirectory("C:" + _destinationDir + _windowsToOlsonMapDir);
+                    }
+
+                    // Shared by both leaf searches; the second search keeps the first value if it
+                    // finds no leaf.
+                    string leaf = String.Empty;
+                    // These paths have no drive, so they also serve as paths inside the image; the
+                    // image must mirror the configured layout.
+                    string parentDirTzData = _destinationDir + _tzDataDir;
+                    string parentDirWindowsToOlson = _destinationDir + _windowsToOlsonMapDir;
+
+                    using (Stream isoFileStream = File.Open(isoInput, FileMode.Open))
+                    {
+                        // The second argument asks for Joliet names to be read, so long file names
+                        // survive.
+                        var cd = new CDReader(isoFileStream, true);
+
+                        #region  Write the tzdata files and directory
+                        // Finds the deepest directory under the configured path; only the files in
+                        // that leaf are copied, not those in parent folders.
+                        GetLeafDir(cd, parentDirTzData, ref leaf);
+
+                        List<string> lstTzData = new List<string>(cd.GetFiles(leaf));
+
+                        PopulateTimeZoneDirectory(parentDirTzData, cd, lstTzData);
+                        #endregion
+
+                        #region Write the WindowsToOlsonMap files and directory
+
+                        GetLeafDir(cd, parentDirWindowsToOlson, ref leaf);
+                        
+                        List<string> lstWindowsToOlsonMap = new List<string>(cd.GetFiles(leaf));
+
+                        PopulateTimeZoneDirectory(parentDirWindowsToOlson, cd, lstWindowsToOlsonMap);
+                        #endregion
+                    }
+                    iRetVal = true;
+                }
+            }
+            return iRetVal;
+        }
+
+        private void PopulateTimeZoneDirectory(string isoInput, CDReader cd, List<string> tzData)
+        {
+            try
+            {
+                foreach (string line in tzData)
+                {
+                    // Text after a ';' is cut off, for example the ";1" version suffix ISO 9660
+                    // adds to file names.
+                    string outputFile = line.Split(';')[0];
+                    // Keeps only the file name and appends it to the folder path, flattening any
+                    // nesting; the configured folder must end in a backslash.
+                    string outFile = isoInput + outputFile.Substring(outputFile.LastIndexOf('\\') + 1);
+                    using (Stream file = cd.OpenFile(outputFile, FileMode.Open))
+                    {
+                        string value = outFile.StartsWith("C:").Equals(false) ? outFile.Insert(0, "C:") : outFile;
+                        WriteFileOut(file, value);
+                    }
+                }
+            }
+            catch
+            {
+                // ignored
+            }
+        }
+ 
+        private bool OlsonDirectoriesExists()
+        {
+            var iRetVal = false;
+            
+            if (Directory.Exists(_destinationDir) && Directory.Exists(_destinationDir + _tzDataDir) &&
+                 Directory.Exists(_destinationDir + _windowsToOlsonMapDir))
+            {
+                iRetVal = true;
+            }
+            return iRetVal;
+        }
+
+        /// <summary>
+        /// Depth-first, so leafNode ends up holding the last leaf reached, and the node itself is
+        /// taken only when it has no children. With several branches, only the final one wins.
+        /// </summary>
+        private static void GetLeafDir(CDReader cd, string fileName, ref string leafNode)
+        {
+            String[] directories = cd.GetDirectories(fileName);
+
+            foreach (String dir in directories)
+            {
+                GetLeafDir(cd, dir, ref leafNode);
+            }
+
+            if (cd.GetDirectories(fileName).Length.Equals(0))
+            {
+                leafNode = fileName;
+            }
+        }
+
+        private static void WriteFileOut(Stream inStream, string sLocalPath)
+        {
+            int chunkSize = 4096;
+            int totalBytesRead;
+            var Buffer = new Byte[chunkSize];
+            using (var BinaryReader = new BinaryReader(inStream))
+            {
+                using (var BinaryWriter = new BinaryWriter(new FileStream(sLocalPath, FileMode.Create, FileAccess.Write, FileShare.None)))
+                {
+                    // A short read shrinks Buffer to the byte count. A zero-byte read leaves an
+                    // empty buffer and ends the loop, and so does any exception in the loop.
+                    totalBytesRead = BinaryReader.Read(Buffer, 0, chunkSize);
+                    FixBufferSizeAsNeeded(ref chunkSize, ref Buffer, totalBytesRead);
+                    if (Buffer.Length == 0)
+                    {
+                        totalBytesRead = 0;
+                    }
+                    while (totalBytesRead > 0)
+                    {
+                        BinaryWriter.Write(Buffer, 0, totalBytesRead);
+                        try
+                        {
+                            totalBytesRead = BinaryReader.Read(Buffer, 0, chunkSize);
+                            FixBufferSizeAsNeeded(ref chunkSize, ref Buffer, totalBytesRead);
+                            if (Buffer.Length == 0)
+                            {
+                                totalBytesRead = 0;
+                            }
+                        }
+                        catch
+                        {
+                            totalBytesRead = 0;
+                        }
+                    }
+                    BinaryWriter.Close();
+                }
+                BinaryReader.Close();
+            }
+        }
+
+        /// <summary>
+        /// Replaces Buffer with a copy cut to bytesRead and lowers chunkSize to match, so the next
+        /// Read asks for no more than that. After a 100-byte read, reads are capped at 100 bytes
+        /// from then on.
+        /// </summary>
+        private static void FixBufferSizeAsNeeded(ref int chunkSize, ref byte[] Buffer, int bytesRead)
+        {
+            if (bytesRead != Buffer.Length)
+            {
+                chunkSize = bytesRead;
+                var buffer2 = new Byte[bytesRead];
+                Array.Copy(Buffer, buffer2, bytesRead);
+                Buffer = buffer2;
+            }
+        }        
+    }
+}
