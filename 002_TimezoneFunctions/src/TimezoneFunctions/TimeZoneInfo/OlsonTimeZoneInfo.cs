@@ -346,9 +346,9 @@ namespace TimezoneFunctions.TimeZoneInfo
             tmpZone._index = x;
             tmpZone._displayName = windows;
 
-            // The dictionary is static and shared. Reading the map file a second time adds the
-            // same keys again, and Dictionary.Add throws ArgumentException.
-            friendlyNamesDictionary.Add(x, tmpZone);
+            // The dictionary is static and shared. Reading the map file a second time replaces the
+            // entries under the same keys.
+            friendlyNamesDictionary[x] = tmpZone;
 
             x++;
 
@@ -404,10 +404,9 @@ namespace TimezoneFunctions.TimeZoneInfo
             //
             List<OlsonTimeZoneRules> newRule = rules.FindAll(rule => rule.RuleName.Equals(fixedZones[0].RuleName));
 
-            // The DST test runs on the local time shifted by the standard offset, not on the raw
-            // local time. The rule start and end dates are therefore compared against that shifted
-            // value.
-            saveRuleDstOffsetInSeconds = GetOffsetForTimeZoneToUtc(saveUtcDateTime, newRule);
+            // The DST test runs on the local time itself: the rule start and end dates are local
+            // wall-clock times.
+            saveRuleDstOffsetInSeconds = GetOffsetForTimeZoneToUtc(localDateTime, newRule);
 
             // Subtracting both the standard offset and the DST save turns local time into UTC. For
             // example, with a standard offset of -18000 s and a save of 3600 s, 10:00 local gives
@@ -674,7 +673,8 @@ namespace TimezoneFunctions.TimeZoneInfo
                                                             ref DateTime endDST_Date,
                                                             List<OlsonTimeZoneRules> rules3)
         {
-            if (saveUtcDateTime.Ticks >= startDST_Date.Ticks && saveUtcDateTime.Ticks <= endDST_Date.Ticks)
+            // Local standard time is compared with wall-clock dates: DST ends at the end date less its save.
+            if (saveUtcDateTime.Ticks >= startDST_Date.Ticks && saveUtcDateTime.Ticks < endDST_Date.AddSeconds(-rules3.Max(rule => rule.SaveTimeInSeconds)).Ticks)
             {
                 foreach (OlsonTimeZoneRules rule in rules3)
                 {
@@ -714,7 +714,7 @@ namespace TimezoneFunctions.TimeZoneInfo
                                                             ref DateTime endDST_Date,
                                                             List<OlsonTimeZoneRules> rules3)
         {
-            if (saveUtcDateTime.Ticks >= startDST_Date.Ticks && saveUtcDateTime.Ticks <= endDST_Date.Ticks)
+            if (saveUtcDateTime.Ticks >= startDST_Date.Ticks && saveUtcDateTime.Ticks < endDST_Date.Ticks)
             {
                 foreach (OlsonTimeZoneRules rule in rules3)
                 {
