@@ -32,10 +32,9 @@ namespace ScreenRecordingExporter
                     int i = 4;
                     while(i < args.Length)
                     {
-                        // Audio arguments come in triples: path, start, length. If the remaining
-                        // count is not a multiple of three, no triples are read at all, because
-                        // the check fails from the start.
-                        if((args.Length - i) % 3 != 0)
+                        // Audio arguments come in triples: path, start, length. Arguments left over
+                        // after the last whole triple are not read.
+                        if(args.Length - i < 3)
                         {
                             break;
                         }
