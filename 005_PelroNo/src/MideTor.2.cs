@@ -12,7 +12,7 @@ using PelroNo.ArchiveWebRefClassic;
 
 namespace PelroNo
 {
-    public partial class MideTor : Form
+    public partial class SRIPArchiveClientForm : Form
     {
         private void BgWorkerSqlDataWebServiceRunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
@@ -56,7 +56,7 @@ namespace PelroNo
                 //Check if download times out
                 if (ArcStateItems._arcDownLoadTimeOutError)
                 {
-                    PopulateStatusTextBox(String.Format(Properties.Resources.MideTor_BgWorkerWebServiceRunWorkerCompleted_File_download_timed_out_, ArcStateItems._bgWorkerErrorMsgs), true);
+                    PopulateStatusTextBox(String.Format(Properties.Resources.SRIPArchiveClientForm_BgWorkerWebServiceRunWorkerCompleted_File_download_timed_out_, ArcStateItems._bgWorkerErrorMsgs), true);
                     RestoreUI();
                     return;
                 }
@@ -146,7 +146,7 @@ namespace PelroNo
                     // This exception is not caught here, so it reaches the catch in the completed
                     // handler, which only logs it; the status box and event viewer are written
                     // first so the user still sees the failure.
-                    throw new MideTorException(Properties.Resources.RES_AttemptingToCreateAnISOAfterTheCallToTheWebServiceFailed);
+                    throw new SRIPArchiveClientFormException(Properties.Resources.RES_AttemptingToCreateAnISOAfterTheCallToTheWebServiceFailed);
                 }
 
                 if (ObjFileImageInfo.PathsAndFileNames.Count > 0)
@@ -178,25 +178,25 @@ namespace PelroNo
 
                         if (callsFoundWithoutMatchingAudio > 0)
                         {
-                            ArcStateItems._msgs = string.Format(Properties.Resources.MideTor_InitCreateISOImage_Video_Files_Did_Not_Have_Matching_Audio, callsFoundWithoutMatchingAudio, videoFilesWithoutMatchingAudio);
+                            ArcStateItems._msgs = string.Format(Properties.Resources.SRIPArchiveClientForm_InitCreateISOImage_Video_Files_Did_Not_Have_Matching_Audio, callsFoundWithoutMatchingAudio, videoFilesWithoutMatchingAudio);
                             PopulateStatusTextBox(ArcStateItems._msgs, true);
                         }
 
                         if (outOfSyncDownloadCounter > 0)
                         {
-                            ArcStateItems._msgs = string.Format(Properties.Resources.MideTor_InitCreateISOImage_Files_Did_Not_Generate_Download_Complete_Message, outOfSyncDownloadCounter, numFilesNotDownloaded);
+                            ArcStateItems._msgs = string.Format(Properties.Resources.SRIPArchiveClientForm_InitCreateISOImage_Files_Did_Not_Generate_Download_Complete_Message, outOfSyncDownloadCounter, numFilesNotDownloaded);
                             PopulateStatusTextBox(ArcStateItems._msgs, true);
                         }
 
                         if (recordingFilesNotDownloaded > 0)
                         {
-                            ArcStateItems._msgs = string.Format(Properties.Resources.MideTor_InitCreateISOImage__Files_Did_Not_Download, recordingFilesNotDownloaded, numFilesNotDownloaded);
+                            ArcStateItems._msgs = string.Format(Properties.Resources.SRIPArchiveClientForm_InitCreateISOImage__Files_Did_Not_Download, recordingFilesNotDownloaded, numFilesNotDownloaded);
                             PopulateStatusTextBox(ArcStateItems._msgs, true);
                         }
 
                         if (filesInUseByAnotherProcess > 0)
                         {
-                            ArcStateItems._msgs = string.Format(Properties.Resources.MideTor_InitCreateISOImage_Files_In_Use_By_Another_Process, filesInUseByAnotherProcess, numFilesNotDownloaded, ArcStateItems._isoDirectoryLayout);
+                            ArcStateItems._msgs = string.Format(Properties.Resources.SRIPArchiveClientForm_InitCreateISOImage_Files_In_Use_By_Another_Process, filesInUseByAnotherProcess, numFilesNotDownloaded, ArcStateItems._isoDirectoryLayout);
                             ArcStateItems._filesInUseByAnotherProcessMsg = ArcStateItems._msgs; //reuse this string
                             PopulateStatusTextBox(ArcStateItems._msgs, true);
                         }
@@ -205,7 +205,7 @@ namespace PelroNo
                         // status lines are written.
                         foreach (var transErr in ArcStateItems._transportErrors.Where(s => (!String.IsNullOrEmpty(s))))
                         {
-                            ArcStateItems._msgs = string.Format(Properties.Resources.MideTor_InitCreateISOImage_File_encountered_error_during_download, transErr);
+                            ArcStateItems._msgs = string.Format(Properties.Resources.SRIPArchiveClientForm_InitCreateISOImage_File_encountered_error_during_download, transErr);
                             PopulateStatusTextBox(ArcStateItems._msgs, true);
                         }
                     }
@@ -256,7 +256,7 @@ namespace PelroNo
 
                 if (oversizedFileList.Count > 0)
                 {
-                    string message = string.Format(Properties.Resources.MideTor_RemoveAllFilesThatExceedTheSizeOfTheLargestOutputMedia_Found_files_that_are_larger_than_removing_them_from_the_list, oversizedFileList.Count(), 9126805504.ToString("#,#"));
+                    string message = string.Format(Properties.Resources.SRIPArchiveClientForm_RemoveAllFilesThatExceedTheSizeOfTheLargestOutputMedia_Found_files_that_are_larger_than_removing_them_from_the_list, oversizedFileList.Count(), 9126805504.ToString("#,#"));
 
                     PopulateStatusTextBox(message, true);
 
@@ -266,7 +266,7 @@ namespace PelroNo
 
                     foreach (string badFile in oversizedFileList)
                     {
-                        message = string.Format(Properties.Resources.MideTor_RemoveAllFilesThatExceedTheSizeOfTheLargestOutputMedia_Removing_File_size_Max_size, badFile, new FileInfo(badFile).Length.ToString("#,#"), 9126805504.ToString("#,#"));
+                        message = string.Format(Properties.Resources.SRIPArchiveClientForm_RemoveAllFilesThatExceedTheSizeOfTheLargestOutputMedia_Removing_File_size_Max_size, badFile, new FileInfo(badFile).Length.ToString("#,#"), 9126805504.ToString("#,#"));
 
                         PopulateStatusTextBox(message, true);
 
@@ -424,7 +424,7 @@ namespace PelroNo
 
                         Log.LogWrite(message);
 
-                        throw new MideTorException(message);
+                        throw new SRIPArchiveClientFormException(message);
                     }
 
                     //NOTE:  ISO = 2 GB MAX; UDF = truly enormous; even when not configured

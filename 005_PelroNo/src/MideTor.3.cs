@@ -4,53 +4,21 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml.Serialization;
-using Archive.AudioHelper;
-using Archive.Utility.ServicesApiJsonDataView;
-using ClientCode;
-using ClientCode.Common;
-using DiscUtils;
-using DiscUtils.Iso9660;
-using Ionic.Zip;
 using PelroNo.ArchiveWebRefClassic;
-using PelroNo.Properties;
-using TimezoneFunctions;
-using Archive.Common;
-using CurrentJsonDto = PelroNo.ArchiveWebRefClassic;
-using JsonDto = Archive.Utility.ServicesApiJsonDataView.JsonDto;
-using WcfDto = PelroNo.ArchiveWebRef;
-using WsDto = Archive.Common.WsDto;
-using ServiceEndpoint = System.ServiceModel.Description.ServiceEndpoint;
 
 namespace PelroNo
 {
-    public partial class MideTor : Form
+    public partial class SRIPArchiveClientForm : Form
     {
         #region Fields
 
-        // xml file names
-        private const string _messagesXmlFileName = "Messages.xml";
-        private const string _relatedMessagesXmlFileName = "RelatedMessages";
-        private const string _messageAttachmentsXmlFileName = "MessageAttachments";
-        private const string _messageContentSupXmlFileName = "MessageContentSup";
-        private const string _messageCategoriesLinkXmlFileName = "MessageCategoriesLink";
         #endregion
 
         #region Properties
-        public FileImageInfo ObjFileImageInfo { get; set; }
-
         public ArchiveWebRefClassic.Message[] WsSqlMessages { get; set; }
 
-        public ArchiveWebRefClassic.Message[] WsSqlRelatedMessages { get; set; }
-
-        public MessageAttachment[] WsSqlMessageAttachments { get; set; }
-
-        public MessageContentSupWS[] WsSqlMessageContentSup { get; set; }
-
-        public MessageCategoriesLink[] WsSqlMessageCategoriesLinks { get; set; }
         #endregion
 
         #region Methods
@@ -130,7 +98,7 @@ namespace PelroNo
                 if (ArcStateItems._totalNumberOfAudioFilesToDownload <= ArcStateItems._maxNumberOfFilesToDownloadConcurrently)
                 {
                     waitTime.Restart();
-                    localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.MideTor_DownLoadRecordedMediaProcessor_Waiting_for_notification_that_all_audio_files_have_been_downloaded_before_proceeding_we_will_wait_for_a_max_of_2_minutes);
+                    localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Waiting_for_notification_that_all_audio_files_have_been_downloaded_before_proceeding_we_will_wait_for_a_max_of_2_minutes);
                 }
 
                 // DM014 - AutoEventAllAudioFilesDownloaded hold for max of 2 minutes, if we have at least one audio file to download.
@@ -165,7 +133,7 @@ namespace PelroNo
                     }
                 }
 
-                localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.MideTor_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_audio_files_have_been_downloaded);
+                localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_audio_files_have_been_downloaded);
                 DisplayWaitForDownloadElapsedTime(waitTime, localBackgroundWorker);
 
                 // Screen recording video download processing
@@ -210,7 +178,7 @@ namespace PelroNo
                 if (ArcStateItems._totalNumberOfScreenRecordingVideoFilesToDownload <= ArcStateItems._maxNumberOfFilesToDownloadConcurrently)
                 {
                     waitTime.Restart();
-                    localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.MideTor_DownLoadRecordedMediaProcessor_Waiting_for_notification_that_all_screen_recording_files_have_been_downloaded_before_proceeding_we_will_wait_for_a_max_of_2_minutes);
+                    localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Waiting_for_notification_that_all_screen_recording_files_have_been_downloaded_before_proceeding_we_will_wait_for_a_max_of_2_minutes);
                 }
 
                 // Unlike the audio wait, a timeout here is only logged. Processing continues to
@@ -219,7 +187,7 @@ namespace PelroNo
                 Log.LogWrite(
                     $"7. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllScreenRecordingFilesDownloaded.WaitOne - release {(wtScreenRecordingVideo ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
 
-                localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.MideTor_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_screen_recording_files_have_been_downloaded);
+                localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_screen_recording_files_have_been_downloaded);
                 DisplayWaitForDownloadElapsedTime(waitTime, localBackgroundWorker);
 
                 // DM045 - Make sure we don't wait for download to complete for video call zip files not request for download.
@@ -269,7 +237,7 @@ namespace PelroNo
                 if (ArcStateItems._totalNumberOfVideoCallZipFilesToDownload <= ArcStateItems._maxNumberOfFilesToDownloadConcurrently)
                 {
                     waitTime.Restart();
-                    localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.MideTor_DownLoadRecordedMediaProcessor_Waiting_for_notification_that_all_video_call_zip_files_have_been_downloaded_before_proceeding_we_will_wait_for_a_max_of_2_minutes);
+                    localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Waiting_for_notification_that_all_video_call_zip_files_have_been_downloaded_before_proceeding_we_will_wait_for_a_max_of_2_minutes);
                 }
 
                 // A timeout here is also only logged. The message stage runs whether or not the
@@ -278,7 +246,7 @@ namespace PelroNo
                 Log.LogWrite(
                     $"7. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllVideoCallZipFilesDownloaded.WaitOne - release {(wtVideoCallZipFile ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
 
-                localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.MideTor_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_video_call_zip_files_have_been_downloaded);
+                localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_video_call_zip_files_have_been_downloaded);
                 DisplayWaitForDownloadElapsedTime(waitTime, localBackgroundWorker);
 
                 // MessageXML files (messages, related messages, message attachments, message content sup, message categories) processing
@@ -441,7 +409,7 @@ namespace PelroNo
                 if (ArcStateItems._countMessagesExpectedToDownLoad <= ArcStateItems._maxNumberOfFilesToDownloadConcurrently)
                 {
                     waitTime.Restart();
-                    localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.MideTor_DownLoadRecordedMediaProcessor_Waiting_for_notification_that_all_message_attachment_files_have_been_downloaded_before_proceeding_we_will_wait_for_a_max_of_2_minutes);
+                    localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Waiting_for_notification_that_all_message_attachment_files_have_been_downloaded_before_proceeding_we_will_wait_for_a_max_of_2_minutes);
                 }
 
                 // The attachment wait runs on every path. A timeout is only logged before the
@@ -450,7 +418,7 @@ namespace PelroNo
                 Log.LogWrite(
                     $"11. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllMessageAttachmentFilesDownloaded.WaitOne - release {(wtMessageAttachment ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
 
-                localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.MideTor_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_message_attachment_files_have_been_downloaded);
+                localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_message_attachment_files_have_been_downloaded);
                 DisplayWaitForDownloadElapsedTime(waitTime, localBackgroundWorker);
             }
             catch (ArcDownloadTimeoutException)

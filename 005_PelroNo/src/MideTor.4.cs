@@ -6,26 +6,16 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
-using DiscUtils.Udf;
 using PelroNo.Properties;
-using PelroNo;
-using PelroNo.ArchiveWebRefClassic;
-using System.Reflection;
-using Capture;
-using ISOFileImage;
-using ScreenRecordingExporter;
-using DiscUtils.Iso9660;
-using Ionic.Zip;
 using Message = PelroNo.ArchiveWebRefClassic.Message;
 
 namespace PelroNo
 {
-    public partial class MideTor : Form
+    public partial class SRIPArchiveClientForm : Form
     {
         private static VideoCallZipFile GetVideoCallZipFileByCallId(List<VideoCallZipFile> listVCZF, long callID)
         {
@@ -436,7 +426,7 @@ namespace PelroNo
 
             try
             {
-                ArcStateItems._msgs = Resources.MideTor_RunFilesToImageRepositoryProcessor_PHASE_2_of_5_Run_Files_Through_Image_Processor;
+                ArcStateItems._msgs = Resources.SRIPArchiveClientForm_RunFilesToImageRepositoryProcessor_PHASE_2_of_5_Run_Files_Through_Image_Processor;
                 PopulateStatusTextBox(ArcStateItems._msgs, true);
 
                 // The start button is re-enabled before the worker launches, so it becomes

@@ -1,28 +1,17 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Configuration.Install;
-using System.Data.OleDb;
-using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.ServiceModel;
 using System.Threading;
-using System.Web.Services;
 using System.Windows.Forms;
-using Microsoft.Win32;
-using System.IO.Compression;
-using System.Management;
-using Ionic.Zip;
-using FileImageInfo;
+using static PelroNo.FileImageInfo;
 
 namespace PelroNo
 {
-    public partial class MideTor : Form
+    public partial class SRIPArchiveClientForm : Form
     {
         #region CreateLocalISOIndexFileDetailsListAudioList(...)
         /// <summary>

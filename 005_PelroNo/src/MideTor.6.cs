@@ -1,39 +1,22 @@
 #region
 
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Configuration.Install;
 using System.Data;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Management;
 using System.Reflection;
-using System.Security;
-using System.Security.Permissions;
-using System.ServiceModel;
-using System.Text;
 using System.Threading;
-using System.Web.Services;
 using System.Windows.Forms;
-using DiscUtils.Iso9660;
-using ISOFileImage;
-using PelroNo.ZALRAREXArchiveServices;
-using ZALRAREXScreenRecordingExporter;
-using Action = System.Action;
-using Encoding = System.Text.Encoding;
 using File = System.IO.File;
-using FileAttributes = System.IO.FileAttributes;
-using FileMode = System.IO.FileMode;
 
 #endregion
 
 namespace PelroNo
 {
-    public partial class MideTor : Form
+    public partial class SRIPArchiveClientForm : Form
     {
         /// <summary>
         /// Checks which of one record's downloaded files exist, counts each found file into

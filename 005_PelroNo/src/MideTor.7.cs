@@ -1,55 +1,20 @@
 #region NameSpaces
 
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.ComponentModel;
-using System.Configuration;
-using System.Configuration.Install;
-using System.Data.SqlClient;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
 using System.Linq;
-using System.Management;
 using System.Reflection;
-using System.Runtime.InteropServices;
-using System.ServiceModel;
-using System.ServiceModel.Channels;
 using System.Threading;
-using System.Web.Services.Description;
-using System.Windows.Forms;
-using System.Xml.Serialization;
 using ISOFileImage;
-using PelroNo;
-using TimezoneFunctions;
-using Application = System.Windows.Forms.Application;
-using Configuration = System.Configuration.Configuration;
-using Control = System.Windows.Forms.Control;
-using DataGrid = System.Windows.Forms.DataGrid;
-using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
-using Timer = System.Threading.Timer;
-using ISOCreationType = PelroNo.ArchiveWebRefClassic.ISOCreationType;
-using RecordedCallsFilterRule = PelroNo.ArchiveWebRefClassic.RecordedCallsFilterRule;
-using ArcFilterSearchCriteriaToServer =
-    PelroNo.ArchiveWebRefClassic.ArcFilterSearchCriteriaToServer;
-using ArcSqlArchiveSearch = PelroNo.ArchiveWebRefClassic.ArcSqlArchiveSearch;
 
 #endregion
 
 namespace PelroNo
 {
-    public partial class MideTor : System.Windows.Forms.Form
+    public partial class SRIPArchiveClientForm : System.Windows.Forms.Form
     {
-        // Custom XML message filename.
-        private const string _messagesXmlFileName = "Messages.xml";
-        private ImageRepository _imageRepository;
-        private List<ImageRepository> _imageRepositoryList;
-
-        public FileImageInfo ObjFileImageInfo { get; set; }
-
-        public ArchiveWebRefClassic.RecordedCalls[] WsSqlRecordedCalls { get; set; }
-
         /// <summary>
         /// Starts a new image when the running download total is over the image capacity. The files
         /// named in fileDictionary and the Messages.xml entry are carried over into the lists for

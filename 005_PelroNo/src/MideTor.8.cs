@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
-using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 
 using System.Reflection;
-using System.Runtime;
 using System.Text;
 
 using System.Text.RegularExpressions;
@@ -17,8 +15,7 @@ using System.Text.RegularExpressions;
 using System.Threading;
 
 using System.Windows.Forms;
-using ClientCDDVDUtilities;
-using FileImageInfo;
+using static PelroNo.FileImageInfo;
 
 
 namespace PelroNo
@@ -26,7 +23,7 @@ namespace PelroNo
 	/// <summary>
 	/// Search the archive for recorded calls with specific properties, such as telephone numbers or calling parties
 	/// </summary>
-	public partial class MideTor : Form
+	public partial class SRIPArchiveClientForm : Form
 	{
         /// <summary>
         /// Writes one CSV index line per recording next to the ISO directory layout file. A null or
@@ -273,8 +270,8 @@ namespace PelroNo
                         Log.LogWrite("WriteFileOut(StreamWriter) Error: " + ex.Message);
 
                         // The inner exception is not kept; only its message goes into the
-                        // MideTorException, after it has been logged.
-                        throw new MideTorException(ex.Message);
+                        // SRIPArchiveClientFormException, after it has been logged.
+                        throw new SRIPArchiveClientFormException(ex.Message);
                     }
                 }
             }

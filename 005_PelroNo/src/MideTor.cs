@@ -1,28 +1,12 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Data;
-using System.Net;
-using System.Timers;
 using System.Windows.Forms;
-using ExportToScreenRecordingFile;
-using PelroNo.ArchiveWebRefClassic;
 using ISOFileImage;
-using System.ServiceModel;
-using System.Threading;
-using System.Security;
-using ScreenRecordingFileProcessor;
-using FileImageInfo;
-using CSCommonFunc;
-using CommonFunctions;
-using TimezoneFunctions.Business_Objects;
-using System.IO.Compression;
-using List_Extensions;
 
-using ArchiveWebRef = PelroNo.ArchiveWebRefClassic;
 
 namespace PelroNo
 {
-    public partial class MideTor : Form
+    public partial class SRIPArchiveClientForm : Form
     {
         #region Private Declarations
 
@@ -52,8 +36,6 @@ namespace PelroNo
         private BackgroundWorker _bgWorkerPopulatesMessageViewerTab;
 
         ImageRepository _imageRepository;
-
-        private ArcStateItems _arcStateItems;
   
         /// <summary>
         /// Kept as long because free space and drive size in bytes go past int's limit at about 2

@@ -1,21 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Data;
 using System.Diagnostics;
 using System.Globalization;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Security;
-using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using PelroNo.ArchiveWebRefClassic;
-using Path = System.IO.Path;
 
 namespace PelroNo
 {

@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Data.OleDb;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
@@ -10,8 +8,6 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml.Serialization;
-using Ionic.Zip;
 using PelroNo.ArchiveWebRefClassic;
 using Message = PelroNo.ArchiveWebRefClassic.Message;
 

@@ -1,23 +1,14 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration.Install;
 using System.IO;
 using System.Linq;
-using System.Management;
 using System.Reflection;
 using System.Threading;
-using PelroNo.ArchiveWebRefClassic;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.Security.Cryptography;
 using System.Windows.Forms;
-using TimezoneFunctions;
-using System.Data;
-using System.ServiceModel;
-using System.ServiceModel.Description;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using DiscUtils.Iso9660;
 
 namespace PelroNo
 {

@@ -13,9 +13,7 @@ using DiscUtils.Iso9660;
 
 using IMAPI2.Interop;
 
-using ISOFileImage;
 
-using PelroNo.ArchiveWebRefClassic;
 using PelroNo.Properties;
 
 namespace PelroNo

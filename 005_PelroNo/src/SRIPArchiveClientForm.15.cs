@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Linq.Expressions;
-using System.Xml.Serialization;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;

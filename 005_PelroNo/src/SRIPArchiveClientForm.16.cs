@@ -6,9 +6,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using ISOFileImage;
-using TimezoneFunctions;
 using System.Globalization;
-using SRIPArchiveClientForm;
 
 namespace PelroNo
 {

@@ -1,7 +1,4 @@
 using System;
-using System.Windows;
-using System.Collections.Generic;
-using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -10,21 +7,9 @@ using System.Configuration;
 using System.Threading;
 using System.Diagnostics;
 using System.Globalization;
-using System.Security.Principal;
 
-using Ionic.Zip;
-using DiscUtils.Udf;
-using System.ServiceModel;
-using System.ServiceModel.Channels;
 using System.Reflection;
-using System.Security.Cryptography.X509Certificates;
 using FileImage;
-using FileImage.ArchiveDataTable;
-using ISOFileImage;
-using ScreenRecordingExporter;
-using System.Management;
-using System.Collections.Concurrent;
-using System.Media;
 using PelroNo.Properties;
 
 namespace PelroNo

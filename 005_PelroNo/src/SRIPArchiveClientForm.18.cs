@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
@@ -9,10 +8,8 @@ using System.Management;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using ISOFileImage;
 using PelroNo.ArchiveWebRefClassic;
 using PelroNo.Properties;
-using Timer = System.Windows.Forms.Timer;
 
 namespace PelroNo
 {

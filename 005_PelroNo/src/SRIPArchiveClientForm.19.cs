@@ -3,22 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Management;
 using System.Reflection;
-using System.Security.Principal;
 using System.Threading;
-using System.Web.Services.Protocols;
 using System.Windows.Forms;
 using PelroNo.Properties;
-using Cti.SR.Archive.Common;
-using Cti.SR.Archive.SearchService;
-using Cti.SR.Archive.Utilities;
 using DiscUtils.Iso9660;
 using DiscUtils.Udf;
-using ISOFileReaderWrapper;
-using ScreenRecordingExporter.Helper;
-using Log = Cti.SR.Archive.Utilities.Log;
 
 namespace PelroNo
 {

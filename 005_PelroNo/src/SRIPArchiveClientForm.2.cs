@@ -3,23 +3,13 @@ namespace PelroNo
    using System;
    using System.Collections.Generic;
    using System.ComponentModel;
-   using System.Data.SqlClient;
    using System.Diagnostics;
-   using System.Drawing;
    using System.Globalization;
    using System.IO;
-   using System.Linq;
    using System.Management;
-   using System.Net.NetworkInformation;
    using System.Reflection;
-   using System.Text;
    using System.Threading;
    using System.Windows.Forms;
-   using ISOFileImage;
-   using ScreenRecordingExporter;
-   using SRIPArchiveClientTools;
-   using TimeZoneEntity;
-   using TimezoneFunctions;
    using Microsoft.Win32;
 
    /// <summary>

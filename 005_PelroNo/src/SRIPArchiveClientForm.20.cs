@@ -1,30 +1,17 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Configuration;
 using System.Data;
-using System.Data.OleDb;
 using System.Diagnostics;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Management;
 using System.Net;
-using System.Net.NetworkInformation;
 using System.Reflection;
-using System.Runtime.InteropServices;
-using System.Security.Cryptography;
 using System.ServiceModel;
-using System.Threading;
 using System.Windows.Forms;
 
-using DiscUtils;
-using DiscUtils.Iso9660;
-using DiscUtils.Udf;
  
-using Ionic.Zip;
-using PelroNo.ArchiveWebRefClassic;
 
 namespace PelroNo
 {

@@ -1,29 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Configuration.Install;
-using System.Data.SqlTypes;
 using System.Diagnostics;
-using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
-using System.Security.AccessControl;
-using System.ServiceModel;
 using System.Text;
 using System.Threading;
-using System.Web.Services.Protocols;
 using System.Windows.Forms;
 using CTI.emPulse.Business;
-using CTI.Util;
-using DiscUtils;
-using DiscUtils.Iso9660;
-using ISOFileImage;
 using PelroNo.ArchiveWebRefClassic;
 using PelroNo.Properties;
-using Ionic.Zip;
 
 namespace PelroNo
 {

@@ -1,9 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using System.Management;
-using System.Reflection;
 using PelroNo.ArchiveWebRefClassic;
 using System.ComponentModel;
 using System.Threading;

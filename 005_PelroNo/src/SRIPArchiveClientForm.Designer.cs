@@ -1,4 +1,3 @@
-using System.Security.Permissions;
 using System.Windows.Forms;
 
 namespace PelroNo

@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using ISOFileImage;
 using PelroNo.ArchiveWebRefClassic;
 using PelroNo.Properties;
 using Message = PelroNo.ArchiveWebRefClassic.Message;

@@ -1,7 +1,6 @@
 #define SHOWPROGRESSCHANGE
 
 using System;
-using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -9,25 +8,13 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Management;
 using System.Reflection;
-using System.Runtime.InteropServices;
-using System.ServiceModel;
-using System.ServiceModel.Description;
 using System.Threading;
-using System.Web;
-using System.Web.Services.Protocols;
 using System.Windows.Forms;
-using DiscUtils.Udf;
-using Ionic.Zip;
 using ISOFileImage;
-using ScreenRecordingExporter;
 using PelroNo.ArchiveWebRefClassic;
 using PelroNo.Properties;
-using TimezoneFunctions;
-using File = System.IO.File;
 // ReSharper disable UnusedMember.Global
 // ReSharper disable BitwiseOperatorOnEnumWithoutFlags
 
@@ -49,11 +36,6 @@ namespace PelroNo
 
         public List<SearchField> MediaViewerSearchFieldData { get; set; }
 
-        public Message[] WsSqlMessages { get; set; }
-        public Message[] WsSqlRelatedMessages { get; set; }
-        public MessageAttachment[] WsSqlMessageAttachments { get; set; }
-        public MessageContentSupWS[] WsSqlMessageContentSup { get; set; }
-        public MessageCategoriesLink[] WsSqlMessageCategoriesLinks { get; set; }
         public VideoCallZipFile[] WsSqlVideoCallZipFiles { get; set; }
         public static int RequestedConnectionLimit { get; set; }
         
@@ -81,8 +63,6 @@ namespace PelroNo
             get { return _arcStateItems ?? (_arcStateItems = new ArcStateItems()); }
         }
 
-        private static string _appVersionNumber;
-        
         private static string AppVersionNumber
         {
             get { return _appVersionNumber ?? (_appVersionNumber = GetProductVersion()); }
@@ -131,14 +111,6 @@ namespace PelroNo
         
         private readonly List<string> _timeZoneDirectoryExclusionList = new List<string>();
 
-        private static DownloadProgressChangedEventHandler _downloadProgressChangedHandler;
-        private static AsyncCompletedEventHandler _downloadFileCompletedHandler;
-        private static ComponentResourceManager _arcInternalResourceManager;
-        private static readonly string AudioExtensionConfigItem;
-        private static readonly string ValidFileExtensionsConfigItem;
-
-        private static List<string> _audioExtensionList;
-        private static List<string> _validFileExtensionsList;
 
         /// <summary>
         /// Signals toolform startup.
@@ -443,11 +415,6 @@ namespace PelroNo
             }
         }
 
-        private BackgroundWorker _bgWorkerSqlDataWebService;
-        private BackgroundWorker _bgWorkerAddFilesToImageRepository;
-        private BackgroundWorker _bgWorkerISOWriter;
-        private BackgroundWorker _bgWorkerClearTempFolderContent;
-        private BackgroundWorker _bgWorkerPopulatesMessageViewerTab;
 
         /// <summary>
         /// Every worker reports progress. Each pairs DoWork with RunWorkerCompleted, and the

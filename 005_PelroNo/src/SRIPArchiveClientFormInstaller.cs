@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.Collections;
 using System.ComponentModel;
 using System.Configuration.Install;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 using System.Xml;
 
 namespace PelroNo

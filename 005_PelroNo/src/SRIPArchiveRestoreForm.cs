@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
-using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Threading;
 using System.Windows.Forms;
 using CTI.emPulse.Business;
 using DiscUtils.Iso9660;
 using DiscUtils.Udf;
-using Ionic.Zip;
 using PelroNo.ArchiveWebRefClassic;
 
 namespace PelroNo

@@ -4,22 +4,11 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Reflection;
 using System.IO;
-using System.Collections.Generic;
-using System.Security.Cryptography;
 using System.Threading;
-using ScreenRecordingExporter;
-using System.Xml.Serialization;
-using System.Linq;
 using System.Diagnostics;
-using BelviRa.Helpers;
-using DiscUtils;
-using DiscUtils.Iso9660;
-using ISOFileImage;
-using Timer = System.Windows.Forms.Timer;
 
 namespace PelroNo
 {
-    using StateItemDescriptions = SRIPArchiveClientForm;
     public partial class SRIPArchiveClientForm : Form
     {
         /// <summary>
