@@ -58,6 +58,10 @@ namespace PelroNo
                 ArcStateItems._contentsForVolumeName = Convert.ToString(row["VolumeName"]);
             }
             _recordedCallsBindingSource.DataSource = rows;
+            // Bound again, the grid reads its columns from the table (Mono keeps the designer's
+            // item type otherwise and shows empty cells).
+            _dgISOContentView.DataSource = null;
+            _dgISOContentView.DataSource = _recordedCallsBindingSource;
         }
 
         /// <summary>
