@@ -26,7 +26,8 @@ using System.Security;
 using System.Xml.Serialization;
 
 using Itenso.TimePeriod;
-using TimezoneFunctions;
+using PelroNo;
+using ArchiveWebRefClassic = PelroNo.ArchiveWebRefClassic;
 
 
 #endregion
@@ -316,7 +317,7 @@ namespace GarmeTor
                 {
                     // Per-message file names are built from userMessages, and null entries are
                     // dropped. The nulls cover messages for which no per-message file was written.
-                    var messageFilePaths = GetSupportingMessagingXmlFile(userMessages, _relatedMessagesXmlFileName).Where(i => i != null);
+                    var messageFilePaths = GetMessageUriArray(userMessages, _relatedMessagesXmlFileName).Where(i => i != null);
                     foreach (var messageFilePath in messageFilePaths)
                     {
                         Console.WriteLine($"Related XML: {messageFilePath}");
@@ -328,7 +329,7 @@ namespace GarmeTor
 
                 if (hasMessageAttachments)
                 {
-                    var messageFilePaths = GetSupportingMessagingXmlFile(userMessages, _messageAttachmentsXmlFileName).Where(i => i != null);
+                    var messageFilePaths = GetMessageUriArray(userMessages, _messageAttachmentsXmlFileName).Where(i => i != null);
                     foreach (var messageFilePath in messageFilePaths)
                     {
                         Console.WriteLine($"Message Attachments XML: {messageFilePath}");
@@ -340,7 +341,7 @@ namespace GarmeTor
 
                 if (hasMessageContentSup)
                 {
-                    var messageFilePaths = GetSupportingMessagingXmlFile(userMessages, _messageContentSupXmlFileName).Where(i => i != null);
+                    var messageFilePaths = GetMessageUriArray(userMessages, _messageContentSupXmlFileName).Where(i => i != null);
                     foreach (var messageFilePath in messageFilePaths)
                     {
                         Console.WriteLine($"Message Content Sup XML: {messageFilePath}");
@@ -352,7 +353,7 @@ namespace GarmeTor
 
                 if (hasMessageCategoriesLinks)
                 {
-                    var messageFilePaths = GetSupportingMessagingXmlFile(userMessages, _messageCategoriesLinkXmlFileName).Where(i => i != null);
+                    var messageFilePaths = GetMessageUriArray(userMessages, _messageCategoriesLinkXmlFileName).Where(i => i != null);
                     foreach (var messageFilePath in messageFilePaths)
                     {
                         Console.WriteLine($"Message Category Link XML: {messageFilePath}");

@@ -9,8 +9,8 @@ using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Description;
 using System.Xml.Linq;
-using GarmeTor.ArchiveWebRefClassic;
-using GarmeTor.Properties;
+using PelroNo.ArchiveWebRefClassic;
+using PelroNo;
 
 namespace GarmeTor
 {
@@ -47,7 +47,7 @@ namespace GarmeTor
                     ,
                     ArchiveFileName = dObj._objFII.ArchiveFileName
                     ,
-                    SRFDownLoadPathAndFileName = videoDownloadPathAndName
+                    ScreenRecordingDownLoadPathAndFileName = videoDownloadPathAndName
                     ,
                     ScrRecordingID = (null != dObj._srfa) ? (long?)dObj._srfa.RecordingId : null
                     ,

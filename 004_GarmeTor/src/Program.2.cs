@@ -18,8 +18,9 @@ using System.Globalization;
 using System.Windows.Forms;
 using System.Net.Sockets;
 using System.Threading;
-using RENBETIX.Components;
-using RENBETIX.emPulse.Business;
+using PelroNo;
+using ArchiveWebRefClassic = PelroNo.ArchiveWebRefClassic;
+using CTI.emPulse.Business;
 
 #endregion
 

@@ -8,11 +8,10 @@ using System.Threading;
 using System.Data;
 using System.IO;
 using System.Web;
-using ISOFileImage;
-using ArchiveViewerInterfaceClassic;
+using PelroNo;
+using ArchiveWebRefClassic = PelroNo.ArchiveWebRefClassic;
 using System.Web.Services.Protocols;
 using System.Security.Cryptography;
-using TimezoneFunctions;
 using Itenso.TimePeriod;
 
 namespace GarmeTor

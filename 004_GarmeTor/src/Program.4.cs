@@ -4,15 +4,13 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.ServiceModel;
-using GarmeTor.Properties;
-using ISOFileImage;
 using System.Net.Cache;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Web;
 using System.Diagnostics;
 using Microsoft.Win32;
-using GarmeTor.ArchiveWebRefClassic;
+using PelroNo.ArchiveWebRefClassic;
 
 namespace GarmeTor
 {

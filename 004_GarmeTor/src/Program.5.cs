@@ -6,8 +6,8 @@ using System.Globalization;
 using System.Linq;
 using System.ServiceModel;
 using System.Threading;
-using GarmeTor.ArchiveWebRefClassic;
-using GarmeTor.Properties;
+using PelroNo.ArchiveWebRefClassic;
+using PelroNo;
 #endregion
 
 namespace GarmeTor

@@ -7,11 +7,11 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.ServiceModel;
 
-using GarmeTor.ArchiveWebRefClassic;
+using PelroNo.ArchiveWebRefClassic;
 
 using Itenso.TimePeriod;
 
-using AudioArchive;
+using PelroNo;
 
 
 

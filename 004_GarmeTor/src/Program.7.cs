@@ -6,7 +6,8 @@ using System.Linq;
 using System.ServiceModel;
 using System.Threading;
 using Itenso.TimePeriod;
-using GarmeTor.ArchiveWebRefClassic;
+using PelroNo;
+using PelroNo.ArchiveWebRefClassic;
 
 namespace GarmeTor
 {

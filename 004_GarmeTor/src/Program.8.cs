@@ -12,8 +12,8 @@ using System.ServiceModel;
 using System.Threading;
 using System.Xml.Serialization;
 using Itenso.TimePeriod;
-using GarmeTor.ArchiveWebRefClassic;
-using TimezoneFunctions;
+using PelroNo.ArchiveWebRefClassic;
+using PelroNo;
 #endregion
 
 namespace GarmeTor

@@ -4,8 +4,10 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Itenso.TimePeriod;
-using GarmeTor.ArchiveWebRefClassic;
-using MessageAttachment = GarmeTor.ArchiveWebRefClassic.MessageAttachment;
+using PelroNo;
+using PelroNo.ArchiveWebRefClassic;
+using ArchiveWebRefClassic = PelroNo.ArchiveWebRefClassic;
+using MessageAttachment = PelroNo.ArchiveWebRefClassic.MessageAttachment;
 
 namespace GarmeTor
 {

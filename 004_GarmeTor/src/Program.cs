@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Threading;
-using GarmeTor.ArchiveWebRefClassic;
+using PelroNo.ArchiveWebRefClassic;
 using System.Configuration;
 using System.Linq;
 
