@@ -10,6 +10,7 @@ using System.Threading;
 using CTI.emPulse.Business;
 using Microsoft.Win32;
 using PelroNo;
+using TimezoneFunctions.TimeZoneInfo;
 
 namespace GarmeTor
 {
@@ -258,9 +259,26 @@ Options (true or false):
             }
         }
 
+        /// <summary>
+        /// Lists the zones of the Windows-to-Olson map, the names /timezone accepts.
+        /// </summary>
         private static void ShowTimeZoneList()
         {
-            // TODO when 002 lands
+            var mapDir = ConfigurationManager.AppSettings["DestinationDir"] + ConfigurationManager.AppSettings["WindowsToOlsonMapDir"];
+            Dictionary<int, OlsonTimeZoneInfo> friendlyNames = null;
+            try
+            {
+                var names = OlsonTimeZoneInfo.GetWindowsToOlsonNameMap(mapDir, ref friendlyNames);
+                Console.WriteLine("\nTime zones for /timezone:");
+                foreach (var name in names)
+                {
+                    Console.WriteLine("  {0,-32} {1}", name.OlsonName, name.WindowsName);
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("\nUnable to read the time zone list in {0}: {1}", mapDir, ex.Message);
+            }
         }
 
         /// <summary>
