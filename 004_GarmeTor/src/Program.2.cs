@@ -186,7 +186,7 @@ namespace GarmeTor
                 }
                 
                 List<VideoCallZipFile> videoCallZipFilesList = videoCallZipFilesCollection != null ? new List<VideoCallZipFile>(videoCallZipFilesCollection) : new List<VideoCallZipFile>();
-                if (videoCallZipFilesCollection != null)
+                if (videoCallZipFilesCollection != null && !_doNotDownloadVideoCallZipFiles)
                 {
                     _totalNumberOfVideoCallZipFilesToDownload = videoCallZipFilesCollection.Length;
                     _countVideoCallZipFilesExpectedToDownLoad = _totalNumberOfVideoCallZipFilesToDownload;

@@ -168,13 +168,13 @@ namespace GarmeTor
             // Host and path text is rewritten without regard to case, so "UserPortal" and
             // "USERPORTAL" both become "callrecorder".
             path = Regex.Replace(path, "userportal", "callrecorder", RegexOptions.IgnoreCase);
-            path = Regex.Replace(path, @"\&srf\=", @"\&scr\=", RegexOptions.IgnoreCase);
+            path = Regex.Replace(path, @"\&srf\=", "&scr=", RegexOptions.IgnoreCase);
             if (_screenRecordingDownloadZip)
             {
                 // When screen recordings are downloaded as zips, "?sid=" becomes "?sidz=" and the
                 // user name is appended. Because "&u=" is added unconditionally, calling this
                 // twice on the same path appends it twice.
-                path = Regex.Replace(path, @"\?sid=", @"\?sidz=", RegexOptions.IgnoreCase) + "&u=" + _username;
+                path = Regex.Replace(path, @"\?sid=", "?sidz=", RegexOptions.IgnoreCase) + "&u=" + _username;
             }
 
 

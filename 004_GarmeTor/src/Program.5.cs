@@ -324,7 +324,7 @@ namespace GarmeTor
                             done = true;
                         }
                     }
-                    catch (FaultException fex)
+                    catch (System.Web.Services.Protocols.SoapException fex)
                     {
                         var msg = string.
                             Format(

@@ -167,7 +167,7 @@ namespace GarmeTor
                             minScreenRecordingId, maxScreenRecordingId, totalCountOfVideoRecordsThatMatchCriteria, ref videos);
                         done = true;
                     }
-                    catch (FaultException fex)
+                    catch (System.Web.Services.Protocols.SoapException fex)
                     {
                         var msg = string.Format("Invalid credentials provided, login attempt failed. Msg: {0} Exception: {1} StackTrace: {2}...", fex.Message, fex.InnerException, fex.StackTrace);
                         UpdateEventViewer(msg, EventLogEntryType.Error);

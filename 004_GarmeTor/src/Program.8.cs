@@ -197,7 +197,7 @@ namespace GarmeTor
                     PopulateSmsMessageArrayObjectIn2KChunks(ref objFileImageInfo, objArchiveWebService, minSmsMessageId, maxSmsMessageId, totalCountOfSmsMessagesThatMatchCriteria, ref userMessages);
                     done = true;
                 }
-                catch (FaultException exceptionDBError)
+                catch (System.Web.Services.Protocols.SoapException exceptionDBError)
                 {
                     var msg = string.Format("Invalid credentials provided, login attempt failed. Msg: {0} Exception: {1} StackTrace: {2}...", exceptionDBError.Message, exceptionDBError.InnerException, exceptionDBError.StackTrace);
                     UpdateEventViewer(msg, EventLogEntryType.Error);

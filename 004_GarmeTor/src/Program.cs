@@ -127,15 +127,15 @@ namespace GarmeTor
                                 Console.WriteLine("Downloaded path and filename: {0}", completedPath);
                                 
                                 // Kinds are told apart by a substring test anywhere in the
-                                // upper-cased path, not only the extension, so one path can
-                                // decrement more than one counter.
+                                // upper-cased path, not only the extension; a zipped screen
+                                // recording (.SRF.ZIP) counts as a screen recording only.
                                 if (completedPath.Contains(".MP3") || completedPath.Contains(".MP4")) // limitation: MP3 to only be recorded audio files
                                     Console.WriteLine("$$$$$$$$$ Remaining audio files to download: " + Interlocked.Decrement(ref _totalNumberOfAudioFilesToDownload));
 
                                 if (completedPath.Contains(".SRF")) // SRF's to only be screen recordings
                                     Console.WriteLine("$$$$$$$$$ Remaining video files to download: " + Interlocked.Decrement(ref _totalNumberOfScreenRecordingFilesToDownload));
 
-                                if (completedPath.Contains(".ZIP"))
+                                if (completedPath.Contains(".ZIP") && !completedPath.Contains(".SRF"))
                                     Console.WriteLine("$$$$$$$$$ Remaining zip files to download: " + Interlocked.Decrement(ref _totalNumberOfVideoCallZipFilesToDownload));
 
                                 // Any path that is none of the four kinds, including the fixed
