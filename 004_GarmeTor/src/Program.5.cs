@@ -16,7 +16,7 @@ namespace GarmeTor
     {
         /// <summary>
         /// Drops screen recordings whose call ID has no audio record in callsArray. It replaces the
-        /// caller's array through the ref parameter, and only when at least one recording is kept.
+        /// caller's array through the ref parameter, also when no recording is kept.
         /// </summary>
         private static void RemoveAllScreenRecordingsWithNoMatchingAudio(
             ref ScreenRecordingForArchival[] screenRecordingVideoArray, RecordedCalls[] callsArray)
@@ -132,7 +132,7 @@ namespace GarmeTor
 
                     // The kept recordings are copied field by field into new objects, and null
                     // entries are discarded.
-                    if (screenRecordingVideosWithoutAudioSRFAObjectsClone.Any())
+                    if (screenRecordingVideosWithoutAudioSRFAObjectsClone.Any() || screenRecordingVideosWithoutAudioSRFAObjects.Any())
                         screenRecordingVideoArray =
                             (screenRecordingVideosWithoutAudioSRFAObjectsClone.FindAll(i => i != null)).ConvertAll(
                                 i => new ScreenRecordingForArchival
