@@ -18,8 +18,9 @@ using System.Globalization;
 using System.Windows.Forms;
 using System.Net.Sockets;
 using System.Threading;
-using RENBETIX.Components;
-using RENBETIX.emPulse.Business;
+using PelroNo;
+using ArchiveWebRefClassic = PelroNo.ArchiveWebRefClassic;
+using CTI.emPulse.Business;
 
 #endregion
 
@@ -185,7 +186,7 @@ namespace GarmeTor
                 }
                 
                 List<VideoCallZipFile> videoCallZipFilesList = videoCallZipFilesCollection != null ? new List<VideoCallZipFile>(videoCallZipFilesCollection) : new List<VideoCallZipFile>();
-                if (videoCallZipFilesCollection != null)
+                if (videoCallZipFilesCollection != null && !_doNotDownloadVideoCallZipFiles)
                 {
                     _totalNumberOfVideoCallZipFilesToDownload = videoCallZipFilesCollection.Length;
                     _countVideoCallZipFilesExpectedToDownLoad = _totalNumberOfVideoCallZipFilesToDownload;
