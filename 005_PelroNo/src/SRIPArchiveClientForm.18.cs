@@ -454,6 +454,16 @@ namespace PelroNo
             }
         }
 
+        /// <summary>
+        /// The type of a bound column's values: its ValueType, else (Mono leaves ValueType null on the
+        /// columns bound here) the type of the property it is bound to, string when there is none.
+        /// </summary>
+        private static Type BoundValueType(DataGridViewColumn column)
+        {
+            return column.ValueType ?? ListBindingHelper.GetListItemProperties(column.DataGridView.DataSource)
+                .Find(column.DataPropertyName, true)?.PropertyType ?? typeof(string);
+        }
+
         private void AddMediaViewerGridFilterSupport()
         {
             if (MediaViewerSearchFieldData == null) { MediaViewerSearchFieldData = new List<SearchField>(); }
@@ -463,7 +473,7 @@ namespace PelroNo
             for (var x = 0; x < _dgISOContentView.Columns.Count; x++)
             {
                 var dataPropertyName = _dgISOContentView.Columns[x].DataPropertyName;
-                var dataType = _dgvMessages.Columns[x].ValueType.ToString();
+                var dataType = BoundValueType(_dgvMessages.Columns[x]).ToString();
                 var friendlyName = _dgISOContentView.Columns[x].HeaderText;
 
                 if ( // remove specific col as search filters from viewer
@@ -505,7 +515,7 @@ namespace PelroNo
             for (var x = 0; x < _dgvMessages.Columns.Count; x++)
             {
                 var dataPropertyName = _dgvMessages.Columns[x].DataPropertyName;
-                var dataType = _dgvMessages.Columns[x].ValueType.ToString();
+                var dataType = BoundValueType(_dgvMessages.Columns[x]).ToString();
                 var friendlyName = _dgvMessages.Columns[x].HeaderText;
 
                 if (// remove specific col as search filters from viewer

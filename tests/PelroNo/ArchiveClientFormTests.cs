@@ -110,6 +110,10 @@ namespace Tests.PelroNo
                         var zones = (ComboBox)control("comboBoxTimeZoneList");
                         result = string.Join("|", zones.Items.Cast<object>()) + "#" + zones.SelectedIndex;
                         break;
+                    case "MessageSearchTypes":
+                        result = string.Join("|", ((System.Collections.IEnumerable)form.GetType().GetProperty("MessageViewerSearchFieldData").GetValue(form))
+                            .Cast<object>().Select(f => f.GetType().GetProperty("DataPropertyName").GetValue(f) + "=" + f.GetType().GetProperty("DataTypeName").GetValue(f)));
+                        break;
                     case "WebServiceURL":
                         result = control("txtWebServiceURL").Text;
                         break;
@@ -140,6 +144,10 @@ namespace Tests.PelroNo
                 Assert.StartsWith("Archive Client (v", Read(domain, "Text"));
                 Assert.Equal("Parameters|Config|Media Viewer|Message Viewer|Documentation", Read(domain, "Tabs"));
                 Assert.Equal("(UTC) Coordinated Universal Time|(UTC+01:00) Amsterdam, Berlin#0", Read(domain, "TimeZones"));
+                // The last start-up steps: the message viewer's search fields, typed as the columns' bound properties.
+                var searchTypes = Read(domain, "MessageSearchTypes").Split('|');
+                Assert.Contains("MessageTime=System.DateTime", searchTypes);
+                Assert.Contains("MessageID=System.Int64", searchTypes);
             }
             finally
             {
