@@ -7,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using CTI.emPulse.Business;
+using TimezoneFunctions.TimeZoneInfo;
 
 namespace PelroNo
 {
@@ -15,20 +16,17 @@ namespace PelroNo
         /// <summary>
         /// The Windows time zone names of the map file under DestinationDir + WindowsToOlsonMapDir,
         /// in the file's order (TZIndex is a position in this list). Each name is noted in
-        /// TzDictionary with its Olson zone, the name TimeZoneData converts with. The map is read
-        /// here, not through OlsonTimeZoneInfo, whose name list can be filled once per process and
-        /// is filled by TimeZoneData.
+        /// TzDictionary with its Olson zone, the name TimeZoneData converts with.
         /// </summary>
         private static List<string> PopulateTzList(ComponentResourceManager resourceManager)
         {
-            var mapFile = Path.Combine(ConfigurationManager.AppSettings["DestinationDir"] + ConfigurationManager.AppSettings["WindowsToOlsonMapDir"], "mapfile");
+            Dictionary<int, OlsonTimeZoneInfo> friendlyNames = null;
             var names = new List<string>();
-            // One "<Windows name> TAB <Olson zone>" a line; a line holding '#' is a comment.
-            foreach (var fields in File.ReadAllLines(mapFile).Where(l => l.Length > 0 && !l.Contains("#")).Select(l => l.Replace("\"", string.Empty).Split('\t')))
+            foreach (var map in OlsonTimeZoneInfo.GetWindowsToOlsonNameMap(ConfigurationManager.AppSettings["DestinationDir"] + ConfigurationManager.AppSettings["WindowsToOlsonMapDir"], ref friendlyNames))
             {
-                if (ArcStateItems.TzDictionary.TryAdd(fields[0], fields[1]))
+                if (ArcStateItems.TzDictionary.TryAdd(map.WindowsName, map.OlsonName))
                 {
-                    names.Add(fields[0]);
+                    names.Add(map.WindowsName);
                 }
             }
             return names;
