@@ -735,7 +735,7 @@ namespace PelroNo
             if (e.KeyValue.Equals(13) && btnISOFileLoad.Enabled)
             {
                 //Trigger the same event handler as clicking the Search button
-                BtnISOFileLoadClick(this, null);
+                BtnISOFileLoadClick(this, e);
             }
         }
 
@@ -937,7 +937,7 @@ namespace PelroNo
                 if (btnISOFileLoad.Enabled)
                 {
                     //Trigger the same event handler as clicking the Search button
-                    BtnISOFileLoadClick(this, null);
+                    BtnISOFileLoadClick(this, e);
                 }
             }
         }

@@ -181,7 +181,7 @@ namespace PelroNo
                 {
                     try
                     {
-                        object val = dgv[e.ColumnIndex + 1, e.RowIndex].FormattedValue;
+                        object val = dgv[GetColumnIndex(dgv, "MessageID"), e.RowIndex].FormattedValue;
 
                         if (val != null)
                         {
@@ -614,7 +614,7 @@ namespace PelroNo
 
                                     var success = true;
 
-                                    var video = loadedFileName.ToUpper().Replace(".SRF", ".MOV");
+                                    var video = Path.ChangeExtension(loadedFileName, ".MOV");
                                     Log.LogWrite("Prepare to process or reuse this video file: " + video);
 
                                     if (!File.Exists(video))

@@ -223,7 +223,6 @@ namespace PelroNo
                         {
                             WriteFileOut(inStream, sLocalPath);
                             loadThis = sLocalPath;
-                            inStream.Flush();
                         }
                     }
                     finally
