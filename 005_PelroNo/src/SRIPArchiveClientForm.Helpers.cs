@@ -55,10 +55,11 @@ namespace PelroNo
                 callRow["CallDateTime"] = TimeZoneData.ConvertUtcToTimeZone(utc, ArcStateItems.TzDictionary[comboBoxTimeZoneList.SelectedItem.ToString()]) ?? utc;
                 ArcStateItems._contentsForVolumeName = Convert.ToString(row["VolumeName"]);
             }
-            _recordedCallsBindingSource.DataSource = rows;
             // Bound again, the grid reads its columns from the table (Mono keeps the designer's
-            // item type otherwise and shows empty cells).
+            // item type otherwise and shows empty cells). Unbound while the table is set, the grid
+            // starts no empty new row in it.
             _dgISOContentView.DataSource = null;
+            _recordedCallsBindingSource.DataSource = rows;
             _dgISOContentView.DataSource = _recordedCallsBindingSource;
         }
 

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.ServiceModel;
+using System.Web.Services.Protocols;
 using System.Threading;
 using System.Windows.Forms;
 using CTI.emPulse.Business;
@@ -321,7 +323,7 @@ namespace PelroNo
             {
                 _arcURLDomainName = _arcURLDomainName.LastIndexOf('/').Equals(_arcURLDomainName.Length - 1) ? _arcURLDomainName : _arcURLDomainName + '/';
 
-                _arcURLServiceName = _arcURLDomainName + _serviceFolderAndName;
+                _arcURLServiceName = _arcURLDomainName + _serviceFolderAndName.TrimStart('/');
                 Log.LogWrite("URL: " + _arcURLServiceName);
 
                 var objArchiveWs = new ArchiveWS { Url = _arcURLServiceName };
@@ -355,13 +357,14 @@ namespace PelroNo
                         var success = false;
                         var nrOfFilesToUpload = _listIndexContents.Count;
                         var nrOfFilesUploaded = 0;
+                        var nrOfRowsDone = 0;
 
-                        // Each attempt walks the whole list again from the first row. A
-                        // FaultException on one file is handled per file and the loop goes on. Any
-                        // other exception abandons the pass and starts a new one; this includes a
-                        // missing local copy in RestoreCallRecording. After
+                        // Each attempt goes on from the row the last one stopped at. A service
+                        // fault (SoapException) on one file is handled per file and the loop goes
+                        // on. Any other exception abandons the pass and starts a new one; this
+                        // includes a missing local copy in RestoreCallRecording. After
                         // _maxAttemptsToContactServer failed passes, the last failure is rethrown
-                        // as SRIPArchiveRestoreException. The counters carry over between passes.
+                        // as SRIPArchiveRestoreException.
                         while (!success && contactAttempts < _maxAttemptsToContactServer)
                         {
                             try
@@ -369,7 +372,8 @@ namespace PelroNo
                                 // Counted at the start of a pass, so messages report attempts 1 up
                                 // to the maximum.
                                 Interlocked.Increment(ref contactAttempts);
-                                foreach (var row in _listIndexContents)
+                                nrOfFilesUploaded = nrOfRowsDone;
+                                foreach (var row in _listIndexContents.Skip(nrOfRowsDone))
                                 {
                                     if (_backGroundWorkerArchiveRestore.CancellationPending)
                                     {
@@ -405,9 +409,8 @@ namespace PelroNo
 
                                     try
                                     {
-                                        // -1 is passed into RestoreCallRecord and comes back
-                                        // unchanged when the service call throws, so no audio is
-                                        // sent for that row.
+                                        // When the service call throws, no audio is sent for
+                                        // that row.
                                         long restoredCallID = -1;
                                         restoredCallID = RestoreCallRecord(objArchiveWs, row, restoredCallID);
                                         if (restoredCallID > -1)
@@ -448,7 +451,7 @@ namespace PelroNo
 
                                         #endregion
                                     }
-                                    catch (FaultException exception)
+                                    catch (SoapException exception)
                                     {
                                         _msgs = string.Format(Properties.Resources.RES_RestoreFailedFaultException, exception.Message, exception.InnerException, contactAttempts);
                                         UpdateEventViewer(_msgs, EventLogEntryType.Error);
@@ -461,7 +464,7 @@ namespace PelroNo
                                                 objWSI);
                                         }
                                     }
-                                
+                                    Interlocked.Increment(ref nrOfRowsDone);
                                 }
                         
                                 lock (_statusBoxPadLock)
@@ -530,8 +533,8 @@ namespace PelroNo
             {
                 Log.LogWrite($"Record - CallID: {ilc.CallID}, ExtnNumber: {ilc.ExtnNumber}, CallDateTime: {ilc.CallDateTime.ToString("O")}, RecordedFileName: {ilc.RecordedFileName}");
 
-                // Any exception here, a service fault included, is logged and swallowed. The
-                // caller only sees the returned ID.
+                // Any exception here, a service fault included, is logged and passed on to the
+                // caller.
                 restoredCallID = w.RestoreRecordedCall(_userName, _password, true, ilc.CallID, ilc.ExtnNumber,
                     ilc.ExtensionId, ilc.CallDateTime, ilc.FromNumber,
                     ilc.ToNumber, ilc.FromCallerID, ilc.ToCallerID,
@@ -545,6 +548,7 @@ namespace PelroNo
             catch (Exception exception)
             {
                 Log.LogWrite("Error during restore: " + exception.Message);
+                throw;
             }
             finally
             {
@@ -643,12 +647,12 @@ namespace PelroNo
                             UploadCall = true,
                             CallDateTime = (DateTime) TimeZoneData.ConvertTimeZoneToUtc(
                             Convert.ToDateTime(_dataGridContents.Rows[i].Cells["callDateTimeDataGridViewTextBoxColumn"].Value), _timeZoneApplied),
-                            CallID = Convert.ToInt32(_dataGridContents.Rows[i].Cells["callIDDataGridViewTextBoxColumn"].Value),
+                            CallID = Convert.ToInt64(_dataGridContents.Rows[i].Cells["callIDDataGridViewTextBoxColumn"].Value),
                             Comments = (string) _dataGridContents.Rows[i].Cells["commentsDataGridViewTextBoxColumn"].FormattedValue,
                             DirectionFlag = (string) _dataGridContents.Rows[i].Cells["DirectionFlag"].FormattedValue,
                             DiskSize =
                                 Convert.ToDecimal(
-                                    _dataGridContents.Rows[i].Cells["diskSizeDataGridViewTextBoxColumn"].Value),
+                                    _dataGridContents.Rows[i].Cells["StorageSize"].Value),
                             Duration =
                                 Convert.ToInt32(_dataGridContents.Rows[i].Cells["durationDataGridViewTextBoxColumn"].Value),
                             ExtensionId = new Guid(_dataGridContents.Rows[i].Cells["ExtensionId"].Value.ToString()),
@@ -821,7 +825,7 @@ namespace PelroNo
                 {
                     Log.LogWrite("Error: " + exception.Message);
                     PopulateStatusTextBox(msg: exception.Message, append: true);
-                    UpdateEventViewer(_msgs, EventLogEntryType.Error);
+                    UpdateEventViewer(exception.Message, EventLogEntryType.Error);
                     
                 }
             }
@@ -872,7 +876,7 @@ namespace PelroNo
                 {
                     Log.LogWrite("Error: " + exception.Message);
                     PopulateStatusTextBox(msg: exception.Message, append: true);
-                    UpdateEventViewer(_msgs, EventLogEntryType.Error);
+                    UpdateEventViewer(exception.Message, EventLogEntryType.Error);
                 }
             }
             finally
