@@ -1,0 +1,316 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using DiscUtils.Iso9660;
+using Tests.Support;
+using Xunit;
+using W = Tests.PelroNo.ArchiveClientWindow;
+
+namespace Tests.PelroNo
+{
+    // The archive client's viewers and restore, run in its window (ArchiveClientWindow) on archives made here
+    // the way an archive run leaves them: the recordings, Messages.xml with its per-message files and the
+    // index (Index.csv) in a folder, and an ISO image of that folder. The window shows Berlin time.
+    public class ArchiveClientViewTests : IDisposable
+    {
+        private const string CallIndexHeader = "UserName,ExtnNumber,CallID,CallDateTime,FromNumber,ToNumber,Duration,StorageSize,Location,Comments,ExtensionId,Md5Hash,RecordedFileName,FromCallerID,ToCallerID,DirectionFlag,LocLookupDisplay,UploadCall,VolumeName,RecordingId,RecordingGuid,ScreenRecordingFileName,AudioPosition,StartPos,EndPos,Version,MessagesXmlFileName,MessageAttachmentFileName,RecordedCallEntry,VideoCallZipFileName";
+
+        // Two calls, one in summer time, one with an id above 2^31.
+        private static readonly (long Id, DateTime Utc)[] Calls = { (1001, new DateTime(2026, 3, 2, 9, 15, 0)), (3000000001, new DateTime(2026, 7, 1, 12, 0, 0)) };
+
+        private readonly ArchiveServiceHost service = new ArchiveServiceHost();
+        private readonly ArchiveClientWindow window;
+        private readonly string folder, cache;
+
+        public ArchiveClientViewTests()
+        {
+            window = new ArchiveClientWindow("TZIndex", "1", "OutputLocation", "{Work}/out/Archive.iso", "ARCURL", service.BaseUrl);
+            folder = Path.Combine(window.Work, "archive");
+            // The viewer's cache sits beside the configured ISO file.
+            cache = Path.Combine(window.Work, "out", "Cache") + "/";
+        }
+
+        public void Dispose()
+        {
+            window.Dispose();
+            service.Dispose();
+        }
+
+        private static byte[] Recording(long id) => Encoding.ASCII.GetBytes("ID3 recording of call " + id);
+
+        private static string Line(IEnumerable<string> fields) => string.Concat(fields.Select(f => "\"" + f + "\","));
+
+        // The archive folder: its calls' recordings, `messages` messages (3001 first, with an attachment and a
+        // related message; every thirteenth is about an invoice) and the index of them; returns Index.csv.
+        private string MakeArchive(int messages)
+        {
+            Directory.CreateDirectory(folder);
+            var header = CallIndexHeader.Split(',');
+            var lines = new List<string> { Line(header) };
+            foreach (var (id, utc) in Calls)
+            {
+                File.WriteAllBytes(Path.Combine(folder, id + ".mp3"), Recording(id));
+                var values = new Dictionary<string, string>
+                {
+                    ["UserName"] = "admin", ["ExtnNumber"] = "201", ["CallID"] = id.ToString(), ["CallDateTime"] = utc.Ticks.ToString(),
+                    ["FromNumber"] = "201", ["ToNumber"] = "5550101", ["Duration"] = "1", ["StorageSize"] = Recording(id).Length.ToString(),
+                    ["ExtensionId"] = Guid.Empty.ToString(), ["RecordedFileName"] = id + ".mp3", ["DirectionFlag"] = "O",
+                    ["UploadCall"] = "False", ["VolumeName"] = "VOL1", ["RecordedCallEntry"] = "True"
+                };
+                lines.Add(Line(header.Select(h => values.TryGetValue(h, out var v) ? v : "")));
+            }
+            // The message files are listed in the index too, and are no calls.
+            lines.Add(Line(header.Select(h => h == "MessagesXmlFileName" ? "Messages.xml" : h == "RecordedCallEntry" ? "False" : h == "ExtensionId" ? Guid.Empty.ToString() : "")));
+            File.WriteAllLines(Path.Combine(folder, "Index.csv"), lines);
+
+            WriteXml("Messages", Enumerable.Range(0, messages).Select(i => new object[]
+                { i == 0 ? 3001L : 3100L + i, new DateTime(2026, 3, 3, 8, 0, 0).AddMinutes(i), i % 13 == 7 ? "Invoice " + i : "Note " + i, "O" }),
+                ("MessageID", typeof(long)), ("MessageTime", typeof(DateTime)), ("MessageContent", typeof(string)), ("DirectionFlag", typeof(string)));
+            WriteXml("RelatedMessages3001", new[] { new object[] { 3003L, new DateTime(2026, 3, 1, 18, 0, 0), "Where are you?", "O" } },
+                ("MessageID", typeof(long)), ("MessageTime", typeof(DateTime)), ("MessageContent", typeof(string)), ("DirectionFlag", typeof(string)));
+            WriteXml("MessageAttachments3001", new[] { new object[] { 3001L, "4001.png", "map.png" } },
+                ("MessageId", typeof(long)), ("MessageAttachmentFileLocation", typeof(string)), ("OriginalFilename", typeof(string)));
+            return Path.Combine(folder, "Index.csv");
+        }
+
+        // A message file as the archive run writes one: a table of that name with its schema.
+        private void WriteXml(string name, IEnumerable<object[]> rows, params (string Name, Type Type)[] columns)
+        {
+            var table = new DataTable(name);
+            foreach (var (column, type) in columns)
+            {
+                table.Columns.Add(column, type).DateTimeMode = type == typeof(DateTime) ? DataSetDateTime.Unspecified : DataSetDateTime.UnspecifiedLocal;
+            }
+            foreach (var row in rows)
+            {
+                table.Rows.Add(row);
+            }
+            table.WriteXml(Path.Combine(folder, name + ".xml"), XmlWriteMode.WriteSchema);
+        }
+
+        // An ISO image (ISO 9660 with Joliet) of the archive folder.
+        private string MakeIso()
+        {
+            var builder = new CDBuilder { UseJoliet = true, VolumeIdentifier = "VOL1" };
+            foreach (var file in Directory.GetFiles(folder))
+            {
+                builder.AddFile(Path.GetFileName(file), file);
+            }
+            var iso = Path.Combine(window.Work, "archive.iso");
+            builder.Build(iso);
+            return iso;
+        }
+
+        // Steps on the window's thread.
+        private static string LoadByEnter(Form form, string path)
+        {
+            var box = W.Find(form, "txtISOFile");
+            box.Text = path;
+            W.Call(box, "OnKeyUp", new KeyEventArgs(Keys.Enter));
+            return null;
+        }
+
+        // On the page a step's controls are on (a button hidden with its page does not click).
+        private static void Show(Form form, int page) => ((TabControl)W.Find(form, "tabControlISOWriter")).SelectedIndex = page;
+
+        private static string LoadByButton(Form form, string path)
+        {
+            Show(form, 2);
+            W.Find(form, "txtISOFile").Text = path;
+            ((Button)W.Find(form, "btnISOFileLoad")).PerformClick();
+            return null;
+        }
+
+        private static string CallRows(Form form, string value) =>
+            string.Join("|", ((DataGridView)W.Find(form, "_dgISOContentView")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
+                .Select(r => r.Cells["callIDDataGridViewTextBoxColumn"].Value + "=" + Convert.ToDateTime(r.Cells["callDateTimeDataGridViewTextBoxColumn"].Value).ToString("s")));
+
+        private static string Play(Form form, string row)
+        {
+            W.Call(W.Find(form, "_dgISOContentView"), "OnCellContentDoubleClick", new DataGridViewCellEventArgs(1, int.Parse(row)));
+            return null;
+        }
+
+        [Fact]
+        public void IsoAndFolderArchivesListTheirCallsInTheChosenZoneAndPlayCopiesTheFileIntoTheCache()
+        {
+            var index = MakeArchive(1);
+            var iso = MakeIso();
+            window.Start();
+            const string berlin = "1001=2026-03-02T10:15:00|3000000001=2026-07-01T14:00:00";
+
+            window.Run(LoadByEnter, iso);
+            Assert.Equal(berlin, window.Run(CallRows));
+            // Playing a file copies it out of the image into the cache (opening it fails under Mono).
+            window.Run(Play, "0");
+            Assert.Equal(Recording(1001), File.ReadAllBytes(cache + "1001.mp3"));
+
+            window.Run(LoadByButton, index);
+            Assert.Equal(berlin, window.Run(CallRows));
+            Assert.False(File.Exists(cache + "1001.mp3"));
+            window.Run(Play, "1");
+            Assert.Equal(Recording(3000000001), File.ReadAllBytes(cache + "3000000001.mp3"));
+        }
+
+        private static DataGridView Messages(Form form) => (DataGridView)W.Find(form, "_dgvMessages");
+
+        // The page label, then each row's id and shown time.
+        private static string MessagePage(Form form, string value) =>
+            ((ToolStripLabel)W.Get(form, "_messagesTsPagesLabel")).Text + ":" + string.Join("|", Messages(form).Rows.Cast<DataGridViewRow>()
+                .Select(r => r.Cells["messageIDDataGridViewTextBoxColumn"].Value + "@" + Convert.ToDateTime(r.Cells["messageTimeDataGridViewTextBoxColumn"].Value).ToString("HH:mm")));
+
+        private static string Page(Form form, string button)
+        {
+            Show(form, 3);
+            ((ToolStripButton)W.Get(form, button)).PerformClick();
+            return MessagePage(form, null);
+        }
+
+        private static string GoToPage(Form form, string page)
+        {
+            var box = (ToolStripTextBox)W.Get(form, "_messagesTsGoToPageTextBox");
+            box.Text = page;
+            W.Call(box, "OnKeyUp", new KeyEventArgs(Keys.Enter));
+            return MessagePage(form, null);
+        }
+
+        private static string Search(Form form, string text)
+        {
+            var fields = ((System.Collections.IEnumerable)form.GetType().GetProperty("MessageViewerSearchFieldData").GetValue(form)).Cast<object>()
+                .Select(f => (string)f.GetType().GetProperty("DataPropertyName").GetValue(f)).ToList();
+            ((ToolStripComboBox)W.Get(form, "_tsbSearchDDL")).SelectedIndex = fields.IndexOf("MessageContent");
+            var box = (ToolStripTextBox)W.Get(form, "_messagesTsSearchForTextBox");
+            box.Text = text;
+            W.Call(box, "OnKeyUp", new KeyEventArgs(Keys.Enter));
+            return MessagePage(form, null);
+        }
+
+        // Selects the row of a message by a cell of its text, and tells the attachments then shown.
+        private static string Attachments(Form form, string row)
+        {
+            var grid = Messages(form);
+            grid.CurrentCell = grid.Rows[int.Parse(row)].Cells["messageContentDataGridViewTextBoxColumn"];
+            return string.Join("|", ((DataGridView)W.Find(form, "_dgvMessageAttachments")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
+                .Select(r => r.Cells["messageAttachmentFileLocationDataGridViewTextBoxColumn"].Value));
+        }
+
+        [Fact]
+        public void MessageViewerPagesSearchesAndShowsTheSelectedMessagesAttachments()
+        {
+            window.Start();
+            window.Run(LoadByButton, MakeArchive(1));
+            // Another archive in its place, loaded by Enter: its messages, not those cached from the first.
+            window.Run(LoadByEnter, MakeArchive(45));
+
+            var first = window.Run(MessagePage);
+            Assert.StartsWith("Page 1 of 3:3001@09:00|3101@09:01|", first);
+            Assert.Equal(20, first.Split('|').Length);
+            Assert.StartsWith("Page 2 of 3:3120@09:20|", window.Run(Page, "_messagesTsNextBtn"));
+            Assert.Equal("Page 3 of 3:3140@09:40|3141@09:41|3142@09:42|3143@09:43|3144@09:44", window.Run(Page, "_messagesTsLastBtn"));
+            Assert.StartsWith("Page 1 of 3:3001@", window.Run(Page, "_messagesTsFirstBtn"));
+            Assert.StartsWith("Page 2 of 3:3120@", window.Run(GoToPage, "2"));
+            Assert.StartsWith("Page 1 of 3:3001@", window.Run(Page, "_messagesTsPreviousBtn"));
+
+            Assert.Equal("", window.Run(Attachments, "1"));
+            Assert.Equal("4001.png", window.Run(Attachments, "0"));
+
+            var found = window.Run(Search, "invoice").Split(new[] { ':' }, 2);
+            Assert.Equal("Page 1 of 1", found[0]);
+            Assert.Equal(new[] { "3107@09:07", "3120@09:20", "3133@09:33" }, found[1].Split('|').OrderBy(m => m));
+        }
+
+        private static string SelectAll(Form form, string value)
+        {
+            W.Call(W.Find(form, "_dgISOContentView"), "OnColumnHeaderMouseClick",
+                new DataGridViewCellMouseEventArgs(0, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+            return null;
+        }
+
+        private static string OpenRestore(Form form, string value)
+        {
+            form.BeginInvoke((MethodInvoker)(() => W.Call(form, "RestoreSelectedCalls")));
+            return null;
+        }
+
+        private static Form RestoreForm() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "SRIPArchiveRestoreForm");
+
+        // Logs in ("user password") and starts the restore; null while the restore window is not shown.
+        private static string Restore(Form form, string login)
+        {
+            var restore = RestoreForm();
+            if (restore == null)
+            {
+                return null;
+            }
+            ((TextBox)W.Get(restore, "txtBoxUserName")).Text = login.Split(' ')[0];
+            ((TextBox)W.Get(restore, "txtBoxPassword")).Text = login.Split(' ')[1];
+            ((Button)W.Get(restore, "btnArchiveRestore")).PerformClick();
+            return "started";
+        }
+
+        private static string RestoreStatus(Form form, string value) => ((TextBox)W.Get(RestoreForm(), "txtBoxStatus")).Text;
+
+        private static string CloseRestore(Form form, string value)
+        {
+            ((Button)W.Get(RestoreForm(), "btnArchiveClose")).PerformClick();
+            return null;
+        }
+
+        private string Restore(string login)
+        {
+            window.Wait(Restore, started => started != null, login);
+            return window.Wait(RestoreStatus, status => status.Contains("Total elapsed time"));
+        }
+
+        private XElement[] RestoredCalls() => XDocument.Load(Path.Combine(service.DataFolder, "RecordedCalls.xml")).Root.Elements()
+            .Where(c => long.Parse(c.Elements().Single(e => e.Name.LocalName == "CallID").Value) > 1005).ToArray();
+
+        private static string Value(XElement call, string name) => call.Elements().Single(e => e.Name.LocalName == name).Value;
+
+        [Fact]
+        public void RestoreOfTheSelectedCallsSendsTheirRecordsAndRecordingsToTheServer()
+        {
+            var index = MakeArchive(1);
+            window.Start();
+            window.Run(LoadByButton, index);
+            window.Run(SelectAll);
+            window.Run(OpenRestore);
+
+            Assert.Contains("Files restored: 0", Restore("admin wrong"));
+            Assert.Empty(RestoredCalls());
+
+            var status = Restore(ArchiveServiceHost.AdminUser + " " + ArchiveServiceHost.AdminPassword);
+            Assert.Contains("Files restored: 2", status);
+            var restored = RestoredCalls();
+            Assert.Equal(new[] { "2026-03-02T09:15:00Z", "2026-07-01T12:00:00Z" }, restored.Select(c => Value(c, "CallTime")));
+            for (var i = 0; i < 2; i++)
+            {
+                Assert.Equal(Recording(Calls[i].Id), File.ReadAllBytes(Path.Combine(service.DataFolder, "Media", Value(restored[i], "RecordingFileLocation"))));
+            }
+            // The copies made for the restore are removed from the cache.
+            Assert.False(File.Exists(cache + "1001.mp3"));
+
+            // A call the server fails to restore is reported and not counted.
+            File.WriteAllText(Path.Combine(service.DataFolder, "RecordedCalls.xml"), "not xml");
+            status = Restore(ArchiveServiceHost.AdminUser + " " + ArchiveServiceHost.AdminPassword);
+            window.Run(CloseRestore);
+            Assert.Contains("Restore of 1001.mp3 failed", status);
+            Assert.Contains("Files restored: 0", status);
+        }
+
+        [Fact]
+        public void IndexReadingKeepsTheRowsBeforeALineWithAnotherNumberOfFields()
+        {
+            var csv = Path.Combine(window.Work, "Index.csv");
+            File.WriteAllLines(csv, new[] { "\"A\",\"B\",", "\"1\",\"x, \"\"y\"\"\",", "\"2\",", "\"3\",\"z\"," });
+            var table = global::PelroNo.SRIPArchiveClientForm.ParseCSVComplex(csv);
+            Assert.Equal(new[] { "A", "B" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(new object[] { "1", "x, \"y\"" }, Assert.Single(table.Rows.Cast<DataRow>()).ItemArray);
+        }
+    }
+}
