@@ -243,8 +243,9 @@ namespace PelroNo
                     // Keeps the text that starts two characters after the first ':', which skips
                     // the colon and the character after it. For example, "Layout: Disc\\Files"
                     // gives "Disc\\Files". If there is no ':', IndexOf returns -1 and the whole
-                    // string from index 1 is kept.
-                    var remainder = ArcStateItems._isoDirectoryLayout.Substring(ArcStateItems._isoDirectoryLayout.IndexOf(':') + 2);
+                    // string from index 1 is kept ("/tmp/Files/" gives "tmp\\Files\\": the image
+                    // builder separates folders with backslashes only).
+                    var remainder = ArcStateItems._isoDirectoryLayout.Substring(ArcStateItems._isoDirectoryLayout.IndexOf(':') + 2).Replace('/', '\\');
                     var count = imageRepositoryList.Count;
                     var progress = 0;
                     foreach (var file in imageRepositoryList)

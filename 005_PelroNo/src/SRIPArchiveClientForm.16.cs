@@ -211,7 +211,7 @@ namespace PelroNo
                     var wsSqlScreenRecordingVideo = WsSqlScreenRecordingVideo == null ? (new List<ArchiveWebRefClassic.ScreenRecordingForArchival>()).ToArray() : WsSqlScreenRecordingVideo.ToArray();
                     foreach (var item in wsSqlScreenRecordingVideo.ToList())
                     {
-                        var url = myDirectory + "\\" + GetRecordingFileName(item.RecordingFileLocation);
+                        var url = Path.Combine(myDirectory, GetRecordingFileName(item.RecordingFileLocation));
                         var isRepoContains = successfullDownloadsCallList.Contains(url);
                         if (isRepoContains.Equals(false)) successfullDownloadsCallList.Add(url);
                         var contains = successfullDownloadsVideoCallIdsList.Contains(item.CallId);
@@ -238,7 +238,7 @@ namespace PelroNo
                             // ReSharper disable once MergeConditionalExpression
                             item = findMatchingCallId != null ? findMatchingCallId.DownloadFileName : item;
                         }
-                        var url = myDirectory + "\\" + GetRecordingFileName(item);
+                        var url = Path.Combine(myDirectory, GetRecordingFileName(item));
                         var isRepoContains = successfullDownloadsCallList.Contains(url);
                         if (isRepoContains.Equals(false)) successfullDownloadsCallList.Add(url);
                         var contains = successfullDownloadsAudioCallIdsList.Contains(recordedCall.CallID);

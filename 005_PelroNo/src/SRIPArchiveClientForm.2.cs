@@ -442,6 +442,10 @@ namespace PelroNo
 
             _dropOuts = new List<string>();
 
+            // check existence of temp iso dir...
+            if (!Directory.Exists(ArcStateItems._isoDirectoryLayout))
+               Directory.CreateDirectory(ArcStateItems._isoDirectoryLayout);
+
             // Get SQL data 
             GetSQLData(backgroundWorker);
             // Each catch below records its own error flag and result text in ArcStateItems for the

@@ -187,7 +187,7 @@ namespace PelroNo
                         // The screen recording is placed in the same folder as the main download.
                         // For example, a download path of "C:\arc\123.mp3" gives "C:\arc\" plus
                         // the name returned by GetRecordingFileName.
-                        videoRecordingDownLoadPathAndName = storageLocationInfo.DirectoryName + "\\" + GetRecordingFileName(dObj._srfa.RecordingFileLocation);
+                        videoRecordingDownLoadPathAndName = Path.Combine(storageLocationInfo.DirectoryName, GetRecordingFileName(dObj._srfa.RecordingFileLocation));
 
                         //add this file, don't worry that we haven't actually downloaded (we have, on a separate background thread)
                         dObj._objFileImageInfo.PathsAndFileNames.Add(videoRecordingDownLoadPathAndName);
@@ -220,7 +220,7 @@ namespace PelroNo
                         var storageLocationInfo = new FileInfo(dObj._downLoadPath);
                         // The video-call package is likewise placed beside the main download,
                         // using the server-supplied DownloadFileName.
-                        videoCallZipFileDownLoadPathAndName = storageLocationInfo.DirectoryName + "\\" + dObj._vczf.DownloadFileName;
+                        videoCallZipFileDownLoadPathAndName = Path.Combine(storageLocationInfo.DirectoryName, dObj._vczf.DownloadFileName);
 
                         //add this file, don't worry that we haven't actually downloaded (we have, on a separate background thread)
                         dObj._objFileImageInfo.PathsAndFileNames.Add(videoCallZipFileDownLoadPathAndName);
@@ -475,18 +475,18 @@ namespace PelroNo
                         RecordedFileName = dObj._downLoadPath,
                         UserName = dObj._objFileImageInfo.UserName,
                         CallDateTime = DateTime.Now,
-                        ExtnNumber = "dObj._rc.ExtnNumber",
-                        FromNumber = "dObj._rc.FromNumber",
-                        ToNumber = "dObj._rc.ToNumber",
-                        Comments = "dObj._rc.Comments",
+                        ExtnNumber = String.Empty,
+                        FromNumber = String.Empty,
+                        ToNumber = String.Empty,
+                        Comments = String.Empty,
                         ExtensionId = Guid.Empty,
-                        Location = "dObj._rc.Location",
+                        Location = String.Empty,
                         Md5Hash = dObj._ma.MD5Hash,
                         Duration = 0,
                         StorageSize = dObj._ma.StorageSize,
-                        DirectionFlag = "dObj._rc.DirectionFlag",
-                        FromCallerID = "dObj._rc.FromCallerID",
-                        ToCallerID = "dObj._rc.ToCallerID",
+                        DirectionFlag = String.Empty,
+                        FromCallerID = String.Empty,
+                        ToCallerID = String.Empty,
                         LocLookupDisplay = String.Empty,
                         Selected = false, //initial values..will get populated elsewhere:  PopulateToolStripRecordedFilesWorker_DoWork()
                         ScreenRecordingFileName = videoDownloadPathAndName,

@@ -510,10 +510,10 @@ namespace PelroNo
             {
                 // Set a sub-cache directory located at the same place as the "Files" output directory only named "Cache".
                 var outputDir = new DirectoryInfo(ArcStateItems._outputLocation);
-                // Everything up to and including the last backslash is kept. For example,
+                // Everything up to and including the last separator is kept. For example,
                 // "C:\Arc\Files" becomes "C:\Arc\" and then "C:\Arc\Cache". A path without a
-                // backslash yields just "Cache".
-                var parentDir = outputDir.ToString().Substring(0, outputDir.ToString().LastIndexOf(@"\", StringComparison.Ordinal) + 1);
+                // separator yields just "Cache".
+                var parentDir = outputDir.ToString().Substring(0, outputDir.ToString().LastIndexOf(Path.DirectorySeparatorChar) + 1);
                 txtISOFileReaderOutputDir.Text = parentDir + @"Cache";
             }
             finally

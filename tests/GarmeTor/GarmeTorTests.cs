@@ -89,15 +89,16 @@ namespace Tests.GarmeTor
                     "/startDate:2026-03-02", "/endDate:2026-03-03", "/isAdmin:true", "/downloadMessageFiles:true", "/updateArchiveDbTables:true"));
 
                 var files = IsoFiles(Path.Combine(work, "out"));
-                Assert.Equal(new[] { "1001.mp3", "1004.mp3", "1005.mp3", "2001.srf.zip", "4001.png", "Index.csv", "Messages.xml" },
+                Assert.Equal(new[] { "1001.mp3", "1004.mp3", "1005.mp3", "2001.srf.zip", "Index.csv", "Messages.xml", "msg-3001-4001.png" },
                     files.Keys.Where(k => !k.EndsWith("3001.xml")).OrderBy(k => k, StringComparer.Ordinal));
                 Assert.Equal(Sample("1001.mp3"), files["1001.mp3"]);
-                Assert.Equal(Sample("4001.png"), files["4001.png"]);
+                Assert.Equal(Sample("msg-3001-4001.png"), files["msg-3001-4001.png"]);
                 var index = System.Text.Encoding.UTF8.GetString(files["Index.csv"]);
                 Assert.Contains("\"1005\"", index);
                 Assert.Contains("\"1005.mp3\"", index);
                 Assert.Contains("\"2001.srf.zip\"", index);
-                Assert.Contains("\"4001.png\"", index);
+                Assert.Contains("\"msg-3001-4001.png\"", index);
+                Assert.DoesNotContain("dObj._rc", index);
                 Assert.DoesNotContain("1003.mp3", index);
 
                 var isoName = Path.GetFileName(Directory.GetFiles(Path.Combine(work, "out"), "*.iso").Single());

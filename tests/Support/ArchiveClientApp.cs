@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+
+namespace Tests.Support
+{
+    /// <summary>
+    /// Runs SRIPArchiveClientForm.exe's own Main in an AppDomain of its own, which reads its settings from a
+    /// copy of the exe's config in a work folder (Set changes a value in it); Run hands a step to the program's
+    /// domain, where OnWindow runs it on the window's thread. Under the test runner the program's per-run log
+    /// goes beside the runner (Application.ExecutablePath) and its window settings under XDG_DATA_HOME: both
+    /// are set aside, and Dispose removes them with the work folder.
+    /// </summary>
+    public sealed class ArchiveClientApp : IDisposable
+    {
+        public static readonly string Exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SRIPArchiveClientForm.exe");
+        private readonly DateTime started = DateTime.Now.AddSeconds(-1);
+        private readonly string dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        private AppDomain domain;
+
+        public ArchiveClientApp()
+        {
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Work);
+            Directory.CreateDirectory(Work);
+            XDocument.Load(Exe + ".config").Save(Config);
+        }
+
+        public string Work { get; } = Path.Combine(Path.GetTempPath(), "pelrono_" + Path.GetRandomFileName());
+
+        public string Config => Path.Combine(Work, "SRIPArchiveClientForm.exe.config");
+
+        /// <summary>The appSettings value of key in the config copy.</summary>
+        public string this[string key]
+        {
+            get => Setting(XDocument.Load(Config), key).Attribute("value").Value;
+            set
+            {
+                var document = XDocument.Load(Config);
+                Setting(document, key).SetAttributeValue("value", value);
+                document.Save(Config);
+            }
+        }
+
+        private static XElement Setting(XDocument document, string key) =>
+            document.Root.Element("appSettings").Elements("add").Single(e => (string)e.Attribute("key") == key);
+
+        public void Dispose()
+        {
+            if (domain != null)
+            {
+                Stop();
+            }
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", dataHome);
+            Directory.Delete(Work, true);
+            foreach (var log in Logs())
+            {
+                File.Delete(log);
+            }
+        }
+
+        public string[] Logs()
+        {
+            var runner = Path.GetFullPath(Environment.GetCommandLineArgs()[0]);
+            return Directory.GetFiles(Path.GetDirectoryName(runner), Path.GetFileName(runner) + "_*.log")
+                .Where(f => File.GetLastWriteTime(f) >= started).ToArray();
+        }
+
+        /// <summary>Starts the program and waits until its window is shown.</summary>
+        public void Start()
+        {
+            domain = AppDomain.CreateDomain("SRIPArchiveClientForm", null,
+                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = Config });
+            var main = new Thread(() => domain.ExecuteAssembly(Exe)) { IsBackground = true };
+            main.SetApartmentState(ApartmentState.STA);
+            main.Start();
+            for (var i = 0; i < 300 && Run(() => OnWindow(form => form.Text)) == null; i++)
+            {
+                Thread.Sleep(100);
+            }
+        }
+
+        public void Stop()
+        {
+            Run(() => OnWindow(form => { form.Close(); return null; }));
+            AppDomain.Unload(domain);
+            domain = null;
+        }
+
+        /// <summary>Runs step in the program's domain, with Value set to value, and returns what it reports.</summary>
+        public string Run(CrossAppDomainDelegate step, string value = null)
+        {
+            domain.SetData("value", value);
+            domain.SetData("result", null);
+            domain.DoCallBack(step);
+            return (string)domain.GetData("result");
+        }
+
+        // In the program's domain: the value handed to Run, and the step run on the window's thread.
+        public static string Value => (string)AppDomain.CurrentDomain.GetData("value");
+
+        public static void OnWindow(Func<Form, string> step)
+        {
+            var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+            if (form != null)
+            {
+                AppDomain.CurrentDomain.SetData("result", (string)form.Invoke(step, form));
+            }
+        }
+
+        public static T Find<T>(Form form, string name) where T : Control => (T)form.Controls.Find(name, true).Single();
+    }
+}
