@@ -468,8 +468,11 @@ namespace PelroNo
 
                                 lock (ArcStateItems._trackDownloadFileSizeAccumLock)
                                 {
-                                    Interlocked.Add(ref ArcStateItems._downloadFileSizeRunningTotal,
-                                        objPI.FileSize);
+                                    // Each record of a message looks up the same files; one
+                                    // already on this image is counted once.
+                                    if (!_imageRepository.Items.Any(i => i.FullName.Equals(item.Key)))
+                                        Interlocked.Add(ref ArcStateItems._downloadFileSizeRunningTotal,
+                                            objPI.FileSize);
                                 }
 
                                 localBackgroundWorker.ReportProgress(recFound, new ObjProgressInfo
@@ -504,8 +507,11 @@ namespace PelroNo
 
                                 lock (ArcStateItems._trackDownloadFileSizeAccumLock)
                                 {
-                                    Interlocked.Add(ref ArcStateItems._downloadFileSizeRunningTotal,
-                                        objPI.FileSize);
+                                    // Each record of a message looks up the same files; one
+                                    // already on this image is counted once.
+                                    if (!_imageRepository.Items.Any(i => i.FullName.Equals(item.Key)))
+                                        Interlocked.Add(ref ArcStateItems._downloadFileSizeRunningTotal,
+                                            objPI.FileSize);
                                 }
 
                                 localBackgroundWorker.ReportProgress(recFound, new ObjProgressInfo

@@ -285,9 +285,8 @@ namespace PelroNo
 
                                 lock (ArcStateItems._trackDownloadFileSizeAccumLock)
                                 {
-                                    // Reset to zero; the sizes of the carried-over files are not
-                                    // added back here.
-                                    ArcStateItems._downloadFileSizeRunningTotal = 0;
+                                    // The new image starts with the carried-over files.
+                                    ArcStateItems._downloadFileSizeRunningTotal = fileDictionary.Keys.Sum(f => new FileInfo(f).Length);
 
                                     Log.LogWrite(String.Format("New _downloadFileSizeRunningTotal: {0}",
                                         ArcStateItems._downloadFileSizeRunningTotal.ToString("#,#")));
@@ -314,6 +313,8 @@ namespace PelroNo
                                         if (File.Exists(messagesFile))
                                         {
                                             AddFileToImageRepository(messagesFile);
+                                            if (!fileDictionary.Keys.Any(k => GetRecordingFileName(k).Equals(_messagesXmlFileName)))
+                                                ArcStateItems._downloadFileSizeRunningTotal += new FileInfo(messagesFile).Length;
                                             Log.LogWrite(String.Format("Added '{0}', to ImageRepository",
                                                 messagesFile));
                                         }

@@ -136,6 +136,7 @@ namespace PelroNo
 			    // MESSAGES
 			    Log.LogWrite("========================================================================================");
 			    int indexCounter = 0;
+			    var handledMessageIds = new HashSet<long>();
 			    for (int i = 0; i < messagesRecordCount; ++i)
 			    {
 			        bool messageContentMD5ValidationSuccess = false;
@@ -206,6 +207,13 @@ namespace PelroNo
 			                messageId = !string.IsNullOrEmpty(match.Value) ? long.Parse(match.Value) : 0;
 			            }
 			            Log.LogWrite("messageId: " + messageId);
+			            // A message's files are all taken with its first record; its other records
+			            // would put them on a later image a second time.
+			            if (messageId > 0 && !handledMessageIds.Add(messageId))
+			            {
+			                Interlocked.Increment(ref indexCounter);
+			                continue;
+			            }
 			            if (messageId > 0)
 			            {
 			                // These lookups feed the shared worker collections, so they run under

@@ -475,6 +475,7 @@ namespace PelroNo
                 ARCStateItems.TimeRemainingEstimates.Stop();
                 if (e.Cancelled || ArcStateItems._cancellationISOWriter)
                 {
+                    WrapUpCancelledEvent();
                     return;
                 }
                 WrapUpCompletedEvent(e);

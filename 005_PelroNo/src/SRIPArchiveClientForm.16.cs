@@ -136,7 +136,7 @@ namespace PelroNo
                             toolStripStatusLabel.Text = ArcStateItems._msgs;
                             ArcStateItems._cancellationISOWriter = true;
                             _bgWorkerISOWriter.CancelAsync();
-                            az.Invoke();
+                            Stop?.Invoke();
                             btnBeginAllArcProcesses.Enabled = false;
                         }
                         if (_bgWorkerAddFilesToImageRepository.IsBusy)

@@ -11,6 +11,7 @@ using System.Globalization;
 using System.Reflection;
 using FileImage;
 using PelroNo.Properties;
+using CTI.emPulse.Business;
 
 namespace PelroNo
 {
@@ -703,8 +704,10 @@ namespace PelroNo
                 }
 
                 // The pickers are first reset from ObjFileImageInfo, so the stored dates follow
-                // that object and not any unsaved picker edit.
-                dtpStartDate.Value = ObjFileImageInfo.StartDateRange;
+                // that object and not any unsaved picker edit; its range is in UTC, so it is
+                // turned back into the chosen time zone first.
+                var timeZone = ArcStateItems.TzDictionary[comboBoxTimeZoneList.SelectedItem.ToString()];
+                dtpStartDate.Value = TimeZoneData.ConvertUtcToTimeZone(ObjFileImageInfo.StartDateRange, timeZone) ?? ObjFileImageInfo.StartDateRange;
                 // The "u" format gives, for example, "2020-03-01 14:05:00Z". The time is not
                 // converted to UTC; only the Z suffix is added.
                 if (!dtpStartDate.Value.ToString("u").Equals(currentTxtDateStartValue))
@@ -715,7 +718,7 @@ namespace PelroNo
                     Log.LogWrite(string.Format("StartDate: {0}", dtpStartDate.Value.ToString("u")));
                 }
 
-                dtpEndDate.Value = ObjFileImageInfo.EndDateRange;
+                dtpEndDate.Value = TimeZoneData.ConvertUtcToTimeZone(ObjFileImageInfo.EndDateRange, timeZone) ?? ObjFileImageInfo.EndDateRange;
                 if (!dtpEndDate.Value.ToString("u").Equals(currentTxtDateEndValue))
                 {
                     config.AppSettings.Settings.Remove(dateEnd);
