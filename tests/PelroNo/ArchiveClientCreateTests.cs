@@ -153,15 +153,16 @@ namespace Tests.PelroNo
         [Fact]
         public void DownloadOnlyKeepsTheDownloadedFilesAndWritesNoImage()
         {
-            // Download only keeps the files and leaves the archive tables alone.
-            var status = Create("txtUserName=admin;txtPassword=admin-pass;chkBoxDoNotCreateISOImage=true");
+            // Download only keeps the files and leaves the archive tables alone; 1003, in archive 1, is
+            // included on request.
+            var status = Create("txtUserName=admin;txtPassword=admin-pass;chkBoxDoNotCreateISOImage=true;chkBoxIncludeArchivedCalls=true");
 
-            Assert.Equal(new[] { "1004.mp3", "1004.zip", "Messages.xml" },
+            Assert.Equal(new[] { "1003.mp3", "1004.mp3", "1004.zip", "Messages.xml" },
                 Directory.GetFiles(Path.Combine(app.Work, "Files")).Select(Path.GetFileName).OrderBy(f => f, StringComparer.Ordinal));
             Assert.Equal(Sample("1004.zip"), File.ReadAllBytes(Path.Combine(app.Work, "Files", "1004.zip")));
             Assert.Empty(Directory.GetFiles(app.Work, "*.iso"));
             Assert.DoesNotContain("2,", File.ReadAllText(Path.Combine(svc.DataFolder, "Archives.csv")));
-            Assert.Contains("Downloaded 3 file(s) for download only", status);
+            Assert.Contains("Downloaded 4 file(s) for download only", status);
         }
 
         [Fact]
