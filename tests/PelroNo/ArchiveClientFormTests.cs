@@ -1,76 +1,118 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
-using System.Xml.Linq;
+using Tests.Support;
 using Xunit;
 
 namespace Tests.PelroNo
 {
-    // The window started by its own Main (ArchiveClientWindow): its texts, time zones and log, and its settings.
+    // The program runs as ArchiveClientApp starts it, with a time-zone folder the test makes.
     public class ArchiveClientFormTests : IDisposable
     {
-        private readonly ArchiveClientWindow window = new ArchiveClientWindow();
+        private readonly ArchiveClientApp app = new ArchiveClientApp();
 
-        public void Dispose() => window.Dispose();
-
-        private static string Text(Form form, string value) => form.Text;
-
-        private static string Tabs(Form form, string value) =>
-            string.Join("|", ((TabControl)ArchiveClientWindow.Find(form, "tabControlISOWriter")).TabPages.Cast<TabPage>().Select(p => p.Text));
-
-        private static string TimeZones(Form form, string value)
+        public ArchiveClientFormTests()
         {
-            var zones = (ComboBox)ArchiveClientWindow.Find(form, "comboBoxTimeZoneList");
-            return string.Join("|", zones.Items.Cast<object>()) + "#" + zones.SelectedIndex;
+            Directory.CreateDirectory(Path.Combine(app.Work, "tzdata"));
+            Directory.CreateDirectory(Path.Combine(app.Work, "WindowsToOlsonMap"));
+            File.WriteAllText(Path.Combine(app.Work, "WindowsToOlsonMap", "mapfile"),
+                "# Windows name\tOlson zone\n(UTC) Coordinated Universal Time\tEtc/UTC\n(UTC+01:00) Amsterdam, Berlin\tEurope/Berlin\n");
+            app["DestinationDir"] = app.Work + "/";
         }
 
-        private static string MessageSearchTypes(Form form, string value) =>
-            string.Join("|", ((System.Collections.IEnumerable)form.GetType().GetProperty("MessageViewerSearchFieldData").GetValue(form))
-                .Cast<object>().Select(f => f.GetType().GetProperty("DataPropertyName").GetValue(f) + "=" + f.GetType().GetProperty("DataTypeName").GetValue(f)));
+        public void Dispose() => app.Dispose();
 
-        private static string WebServiceURL(Form form, string value) => ArchiveClientWindow.Find(form, "txtWebServiceURL").Text;
+        // Runs one step (a name below) on the window's thread in the program's domain and returns what it reports.
+        private string Run(string step, string value = null) => app.Run(Step, step + "|" + value);
 
-        // What a run does at its end: the Config tab's values go to the exe's config.
-        private static string SaveConfig(Form form, string value)
+        private string Read(string step) => Run(step);
+
+        private static void Step() => ArchiveClientApp.OnWindow(form =>
         {
-            ArchiveClientWindow.Find(form, "txtWebServiceURL").Text = value;
-            ((ComboBox)ArchiveClientWindow.Find(form, "comboBoxTimeZoneList")).SelectedIndex = 1;
-            var range = Activator.CreateInstance(form.GetType().Assembly.GetType("PelroNo.FileImageInfo"));
-            range.GetType().GetProperty("StartDateRange").SetValue(range, DateTime.Today);
-            range.GetType().GetProperty("EndDateRange").SetValue(range, DateTime.Today);
-            form.GetType().GetProperty("ObjFileImageInfo").SetValue(form, range);
-            ArchiveClientWindow.Call(form, "UpdateConfigSettings");
-            return null;
-        }
+            var step = ArchiveClientApp.Value.Split(new[] { '|' }, 2)[0];
+            var value = ArchiveClientApp.Value.Split(new[] { '|' }, 2)[1];
+            Func<string, Control> control = name => ArchiveClientApp.Find<Control>(form, name);
+            string result = null;
+            switch (step)
+            {
+                case "Text":
+                    result = form.Text;
+                    break;
+                case "Tabs":
+                    result = string.Join("|", ((TabControl)control("tabControlISOWriter")).TabPages.Cast<TabPage>().Select(p => p.Text));
+                    break;
+                case "TimeZones":
+                    var zones = (ComboBox)control("comboBoxTimeZoneList");
+                    result = string.Join("|", zones.Items.Cast<object>()) + "#" + zones.SelectedIndex;
+                    break;
+                case "MessageSearchTypes":
+                    result = string.Join("|", ((System.Collections.IEnumerable)form.GetType().GetProperty("MessageViewerSearchFieldData").GetValue(form))
+                        .Cast<object>().Select(f => f.GetType().GetProperty("DataPropertyName").GetValue(f) + "=" + f.GetType().GetProperty("DataTypeName").GetValue(f)));
+                    break;
+                case "WebServiceURL":
+                    result = control("txtWebServiceURL").Text;
+                    break;
+                case "SaveConfig":
+                    // What a run does at its end: the Config tab's values go to the exe's config.
+                    control("txtWebServiceURL").Text = value;
+                    ((ComboBox)control("comboBoxTimeZoneList")).SelectedIndex = 1;
+                    var range = Activator.CreateInstance(form.GetType().Assembly.GetType("PelroNo.FileImageInfo"));
+                    range.GetType().GetProperty("StartDateRange").SetValue(range, DateTime.Today);
+                    range.GetType().GetProperty("EndDateRange").SetValue(range, DateTime.Today);
+                    form.GetType().GetProperty("ObjFileImageInfo").SetValue(form, range);
+                    form.GetType().GetMethod("UpdateConfigSettings", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, null);
+                    break;
+            }
+            return result;
+        });
 
         [Fact]
         public void WindowOpensWithItsTextsAndTheTimeZonesAndWritesItsLog()
         {
-            window.Start();
-            Assert.StartsWith("Archive Client (v", window.Run(Text));
-            Assert.Equal("Parameters|Config|Media Viewer|Message Viewer|Documentation", window.Run(Tabs));
-            Assert.Equal("(UTC) Coordinated Universal Time|(UTC+01:00) Amsterdam, Berlin#0", window.Run(TimeZones));
-            // The last start-up steps: the message viewer's search fields, typed as the columns' bound properties.
-            var searchTypes = window.Run(MessageSearchTypes).Split('|');
-            Assert.Contains("MessageTime=System.DateTime", searchTypes);
-            Assert.Contains("MessageID=System.Int64", searchTypes);
-            window.Stop();
-            Assert.Contains(window.Logs(), f => File.ReadAllText(f).Contains("Found the time zone library: Yes"));
+            app.Start();
+            try
+            {
+                Assert.StartsWith("Archive Client (v", Read("Text"));
+                Assert.Equal("Parameters|Config|Media Viewer|Message Viewer|Documentation", Read("Tabs"));
+                Assert.Equal("(UTC) Coordinated Universal Time|(UTC+01:00) Amsterdam, Berlin#0", Read("TimeZones"));
+                // The last start-up steps: the message viewer's search fields, typed as the columns' bound properties.
+                var searchTypes = Read("MessageSearchTypes").Split('|');
+                Assert.Contains("MessageTime=System.DateTime", searchTypes);
+                Assert.Contains("MessageID=System.Int64", searchTypes);
+            }
+            finally
+            {
+                app.Stop();
+            }
+            Assert.Contains(app.Logs(), f => File.ReadAllText(f).Contains("Found the time zone library: Yes"));
         }
 
         [Fact]
         public void ConfigValuesSavedAtTheEndOfARunAreReadOnTheNextStart()
         {
-            window.Start();
-            window.Run(SaveConfig, "http://127.0.0.1:9");
-            window.Stop();
-            Assert.Equal("http://127.0.0.1:9", XDocument.Load(window.Config).Root.Element("appSettings").Elements("add")
-                .Single(e => (string)e.Attribute("key") == "ARCURL").Attribute("value").Value);
+            app.Start();
+            try
+            {
+                Run("SaveConfig", "http://127.0.0.1:9");
+            }
+            finally
+            {
+                app.Stop();
+            }
+            Assert.Equal("http://127.0.0.1:9", app["ARCURL"]);
 
-            window.Start();
-            Assert.Equal("http://127.0.0.1:9", window.Run(WebServiceURL));
-            Assert.EndsWith("#1", window.Run(TimeZones));
+            app.Start();
+            try
+            {
+                Assert.Equal("http://127.0.0.1:9", Read("WebServiceURL"));
+                Assert.EndsWith("#1", Read("TimeZones"));
+            }
+            finally
+            {
+                app.Stop();
+            }
         }
     }
 }

@@ -3,18 +3,19 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using DiscUtils.Iso9660;
 using Tests.Support;
 using Xunit;
-using W = Tests.PelroNo.ArchiveClientWindow;
 
 namespace Tests.PelroNo
 {
-    // The archive client's viewers and restore, run in its window (ArchiveClientWindow) on archives made here
-    // the way an archive run leaves them: the recordings, Messages.xml with its per-message files and the
+    // The archive client's viewers and restore, run in its window (started by ArchiveClientApp) on archives made
+    // here the way an archive run leaves them: the recordings, Messages.xml with its per-message files and the
     // index (Index.csv) in a folder, and an ISO image of that folder. The window shows Berlin time.
     public class ArchiveClientViewTests : IDisposable
     {
@@ -24,20 +25,25 @@ namespace Tests.PelroNo
         private static readonly (long Id, DateTime Utc)[] Calls = { (1001, new DateTime(2026, 3, 2, 9, 15, 0)), (3000000001, new DateTime(2026, 7, 1, 12, 0, 0)) };
 
         private readonly ArchiveServiceHost service = new ArchiveServiceHost();
-        private readonly ArchiveClientWindow window;
+        private readonly ArchiveClientApp app = new ArchiveClientApp();
         private readonly string folder, cache;
 
         public ArchiveClientViewTests()
         {
-            window = new ArchiveClientWindow("TZIndex", "1", "OutputLocation", "{Work}/out/Archive.iso", "ARCURL", service.BaseUrl);
-            folder = Path.Combine(window.Work, "archive");
+            app["DestinationDir"] = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
+                "..", "..", "..", "002_TimezoneFunctions", "OlsonTimeZone")) + "/";
+            // (UTC+01:00) Amsterdam, Berlin... in the shipped map.
+            app["TZIndex"] = "6";
+            app["ARCURL"] = service.BaseUrl;
             // The viewer's cache sits beside the configured ISO file.
-            cache = Path.Combine(window.Work, "out", "Cache") + "/";
+            app["OutputLocation"] = Path.Combine(app.Work, "out", "Archive.iso");
+            cache = Path.Combine(app.Work, "out", "Cache") + "/";
+            folder = Path.Combine(app.Work, "archive");
         }
 
         public void Dispose()
         {
-            window.Dispose();
+            app.Dispose();
             service.Dispose();
         }
 
@@ -101,174 +107,189 @@ namespace Tests.PelroNo
             {
                 builder.AddFile(Path.GetFileName(file), file);
             }
-            var iso = Path.Combine(window.Work, "archive.iso");
+            var iso = Path.Combine(app.Work, "archive.iso");
             builder.Build(iso);
             return iso;
         }
 
-        // Steps on the window's thread.
-        private static string LoadByEnter(Form form, string path)
-        {
-            var box = W.Find(form, "txtISOFile");
-            box.Text = path;
-            W.Call(box, "OnKeyUp", new KeyEventArgs(Keys.Enter));
-            return null;
-        }
+        // Steps, run on the window's thread (ArchiveClientApp.Value is the value handed to Run).
+        private static Control Find(Form form, string name) => ArchiveClientApp.Find<Control>(form, name);
+
+        private static object Get(object o, string field) =>
+            o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+
+        private static void Call(object o, string method, params object[] args) =>
+            o.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, args);
 
         // On the page a step's controls are on (a button hidden with its page does not click).
-        private static void Show(Form form, int page) => ((TabControl)W.Find(form, "tabControlISOWriter")).SelectedIndex = page;
+        private static void Show(Form form, int page) => ((TabControl)Find(form, "tabControlISOWriter")).SelectedIndex = page;
 
-        private static string LoadByButton(Form form, string path)
+        private static void LoadByEnter() => ArchiveClientApp.OnWindow(form =>
+        {
+            var box = Find(form, "txtISOFile");
+            box.Text = ArchiveClientApp.Value;
+            Call(box, "OnKeyUp", new KeyEventArgs(Keys.Enter));
+            return null;
+        });
+
+        private static void LoadByButton() => ArchiveClientApp.OnWindow(form =>
         {
             Show(form, 2);
-            W.Find(form, "txtISOFile").Text = path;
-            ((Button)W.Find(form, "btnISOFileLoad")).PerformClick();
+            Find(form, "txtISOFile").Text = ArchiveClientApp.Value;
+            ((Button)Find(form, "btnISOFileLoad")).PerformClick();
             return null;
-        }
+        });
 
-        private static string CallRows(Form form, string value) =>
-            string.Join("|", ((DataGridView)W.Find(form, "_dgISOContentView")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
-                .Select(r => r.Cells["callIDDataGridViewTextBoxColumn"].Value + "=" + Convert.ToDateTime(r.Cells["callDateTimeDataGridViewTextBoxColumn"].Value).ToString("s")));
+        // Each call row's id and shown time.
+        private static void CallRows() => ArchiveClientApp.OnWindow(form =>
+            string.Join("|", ((DataGridView)Find(form, "_dgISOContentView")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
+                .Select(r => r.Cells["callIDDataGridViewTextBoxColumn"].Value + "=" + Convert.ToDateTime(r.Cells["callDateTimeDataGridViewTextBoxColumn"].Value).ToString("s"))));
 
-        private static string Play(Form form, string row)
+        private static void Play() => ArchiveClientApp.OnWindow(form =>
         {
-            W.Call(W.Find(form, "_dgISOContentView"), "OnCellContentDoubleClick", new DataGridViewCellEventArgs(1, int.Parse(row)));
+            Call(Find(form, "_dgISOContentView"), "OnCellContentDoubleClick", new DataGridViewCellEventArgs(1, int.Parse(ArchiveClientApp.Value)));
             return null;
-        }
+        });
 
         [Fact]
         public void IsoAndFolderArchivesListTheirCallsInTheChosenZoneAndPlayCopiesTheFileIntoTheCache()
         {
             var index = MakeArchive(1);
             var iso = MakeIso();
-            window.Start();
+            app.Start();
             const string berlin = "1001=2026-03-02T10:15:00|3000000001=2026-07-01T14:00:00";
 
-            window.Run(LoadByEnter, iso);
-            Assert.Equal(berlin, window.Run(CallRows));
+            app.Run(LoadByEnter, iso);
+            Assert.Equal(berlin, app.Run(CallRows));
             // Playing a file copies it out of the image into the cache (opening it fails under Mono).
-            window.Run(Play, "0");
+            app.Run(Play, "0");
             Assert.Equal(Recording(1001), File.ReadAllBytes(cache + "1001.mp3"));
 
-            window.Run(LoadByButton, index);
-            Assert.Equal(berlin, window.Run(CallRows));
+            app.Run(LoadByButton, index);
+            Assert.Equal(berlin, app.Run(CallRows));
             Assert.False(File.Exists(cache + "1001.mp3"));
-            window.Run(Play, "1");
+            app.Run(Play, "1");
             Assert.Equal(Recording(3000000001), File.ReadAllBytes(cache + "3000000001.mp3"));
         }
 
-        private static DataGridView Messages(Form form) => (DataGridView)W.Find(form, "_dgvMessages");
-
         // The page label, then each row's id and shown time.
-        private static string MessagePage(Form form, string value) =>
-            ((ToolStripLabel)W.Get(form, "_messagesTsPagesLabel")).Text + ":" + string.Join("|", Messages(form).Rows.Cast<DataGridViewRow>()
+        private static string MessagePage(Form form) =>
+            ((ToolStripLabel)Get(form, "_messagesTsPagesLabel")).Text + ":" + string.Join("|", ((DataGridView)Find(form, "_dgvMessages")).Rows.Cast<DataGridViewRow>()
                 .Select(r => r.Cells["messageIDDataGridViewTextBoxColumn"].Value + "@" + Convert.ToDateTime(r.Cells["messageTimeDataGridViewTextBoxColumn"].Value).ToString("HH:mm")));
 
-        private static string Page(Form form, string button)
+        private static void Page() => ArchiveClientApp.OnWindow(form =>
         {
             Show(form, 3);
-            ((ToolStripButton)W.Get(form, button)).PerformClick();
-            return MessagePage(form, null);
-        }
+            ((ToolStripButton)Get(form, ArchiveClientApp.Value)).PerformClick();
+            return MessagePage(form);
+        });
 
-        private static string GoToPage(Form form, string page)
+        // Types into a tool strip box of the message page (Search for, Go to page) and presses Enter.
+        private static void Enter() => ArchiveClientApp.OnWindow(form =>
         {
-            var box = (ToolStripTextBox)W.Get(form, "_messagesTsGoToPageTextBox");
-            box.Text = page;
-            W.Call(box, "OnKeyUp", new KeyEventArgs(Keys.Enter));
-            return MessagePage(form, null);
-        }
+            var box = (ToolStripTextBox)Get(form, ArchiveClientApp.Value.Split('=')[0]);
+            box.Text = ArchiveClientApp.Value.Split('=')[1];
+            Call(box, "OnKeyUp", new KeyEventArgs(Keys.Enter));
+            return MessagePage(form);
+        });
 
-        private static string Search(Form form, string text)
+        private static void SearchMessageText() => ArchiveClientApp.OnWindow(form =>
         {
             var fields = ((System.Collections.IEnumerable)form.GetType().GetProperty("MessageViewerSearchFieldData").GetValue(form)).Cast<object>()
                 .Select(f => (string)f.GetType().GetProperty("DataPropertyName").GetValue(f)).ToList();
-            ((ToolStripComboBox)W.Get(form, "_tsbSearchDDL")).SelectedIndex = fields.IndexOf("MessageContent");
-            var box = (ToolStripTextBox)W.Get(form, "_messagesTsSearchForTextBox");
-            box.Text = text;
-            W.Call(box, "OnKeyUp", new KeyEventArgs(Keys.Enter));
-            return MessagePage(form, null);
-        }
+            ((ToolStripComboBox)Get(form, "_tsbSearchDDL")).SelectedIndex = fields.IndexOf("MessageContent");
+            return null;
+        });
 
         // Selects the row of a message by a cell of its text, and tells the attachments then shown.
-        private static string Attachments(Form form, string row)
+        private static void Attachments() => ArchiveClientApp.OnWindow(form =>
         {
-            var grid = Messages(form);
-            grid.CurrentCell = grid.Rows[int.Parse(row)].Cells["messageContentDataGridViewTextBoxColumn"];
-            return string.Join("|", ((DataGridView)W.Find(form, "_dgvMessageAttachments")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
+            var grid = (DataGridView)Find(form, "_dgvMessages");
+            grid.CurrentCell = grid.Rows[int.Parse(ArchiveClientApp.Value)].Cells["messageContentDataGridViewTextBoxColumn"];
+            return string.Join("|", ((DataGridView)Find(form, "_dgvMessageAttachments")).Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow)
                 .Select(r => r.Cells["messageAttachmentFileLocationDataGridViewTextBoxColumn"].Value));
-        }
+        });
 
         [Fact]
         public void MessageViewerPagesSearchesAndShowsTheSelectedMessagesAttachments()
         {
-            window.Start();
-            window.Run(LoadByButton, MakeArchive(1));
+            app.Start();
+            app.Run(LoadByButton, MakeArchive(1));
             // Another archive in its place, loaded by Enter: its messages, not those cached from the first.
-            window.Run(LoadByEnter, MakeArchive(45));
+            app.Run(LoadByEnter, MakeArchive(45));
 
-            var first = window.Run(MessagePage);
+            var first = app.Run(Page, "_messagesTsFirstBtn");
             Assert.StartsWith("Page 1 of 3:3001@09:00|3101@09:01|", first);
             Assert.Equal(20, first.Split('|').Length);
-            Assert.StartsWith("Page 2 of 3:3120@09:20|", window.Run(Page, "_messagesTsNextBtn"));
-            Assert.Equal("Page 3 of 3:3140@09:40|3141@09:41|3142@09:42|3143@09:43|3144@09:44", window.Run(Page, "_messagesTsLastBtn"));
-            Assert.StartsWith("Page 1 of 3:3001@", window.Run(Page, "_messagesTsFirstBtn"));
-            Assert.StartsWith("Page 2 of 3:3120@", window.Run(GoToPage, "2"));
-            Assert.StartsWith("Page 1 of 3:3001@", window.Run(Page, "_messagesTsPreviousBtn"));
+            Assert.StartsWith("Page 2 of 3:3120@09:20|", app.Run(Page, "_messagesTsNextBtn"));
+            Assert.Equal("Page 3 of 3:3140@09:40|3141@09:41|3142@09:42|3143@09:43|3144@09:44", app.Run(Page, "_messagesTsLastBtn"));
+            Assert.StartsWith("Page 2 of 3:3120@", app.Run(Page, "_messagesTsPreviousBtn"));
+            Assert.StartsWith("Page 3 of 3:3140@", app.Run(Enter, "_messagesTsGoToPageTextBox=3"));
+            Assert.StartsWith("Page 1 of 3:3001@", app.Run(Page, "_messagesTsFirstBtn"));
 
-            Assert.Equal("", window.Run(Attachments, "1"));
-            Assert.Equal("4001.png", window.Run(Attachments, "0"));
+            Assert.Equal("", app.Run(Attachments, "1"));
+            Assert.Equal("4001.png", app.Run(Attachments, "0"));
 
-            var found = window.Run(Search, "invoice").Split(new[] { ':' }, 2);
+            app.Run(SearchMessageText);
+            var found = app.Run(Enter, "_messagesTsSearchForTextBox=invoice").Split(new[] { ':' }, 2);
             Assert.Equal("Page 1 of 1", found[0]);
             Assert.Equal(new[] { "3107@09:07", "3120@09:20", "3133@09:33" }, found[1].Split('|').OrderBy(m => m));
         }
 
-        private static string SelectAll(Form form, string value)
+        private static void SelectAll() => ArchiveClientApp.OnWindow(form =>
         {
-            W.Call(W.Find(form, "_dgISOContentView"), "OnColumnHeaderMouseClick",
+            Call(Find(form, "_dgISOContentView"), "OnColumnHeaderMouseClick",
                 new DataGridViewCellMouseEventArgs(0, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
             return null;
-        }
+        });
 
-        private static string OpenRestore(Form form, string value)
+        private static void OpenRestore() => ArchiveClientApp.OnWindow(form =>
         {
-            form.BeginInvoke((MethodInvoker)(() => W.Call(form, "RestoreSelectedCalls")));
+            form.BeginInvoke((MethodInvoker)(() => Call(form, "RestoreSelectedCalls")));
             return null;
-        }
+        });
 
         private static Form RestoreForm() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "SRIPArchiveRestoreForm");
 
         // Logs in ("user password") and starts the restore; null while the restore window is not shown.
-        private static string Restore(Form form, string login)
+        private static void Restore() => ArchiveClientApp.OnWindow(form =>
         {
             var restore = RestoreForm();
             if (restore == null)
             {
                 return null;
             }
-            ((TextBox)W.Get(restore, "txtBoxUserName")).Text = login.Split(' ')[0];
-            ((TextBox)W.Get(restore, "txtBoxPassword")).Text = login.Split(' ')[1];
-            ((Button)W.Get(restore, "btnArchiveRestore")).PerformClick();
+            ((TextBox)Get(restore, "txtBoxUserName")).Text = ArchiveClientApp.Value.Split(' ')[0];
+            ((TextBox)Get(restore, "txtBoxPassword")).Text = ArchiveClientApp.Value.Split(' ')[1];
+            ((Button)Get(restore, "btnArchiveRestore")).PerformClick();
             return "started";
-        }
+        });
 
-        private static string RestoreStatus(Form form, string value) => ((TextBox)W.Get(RestoreForm(), "txtBoxStatus")).Text;
+        private static void RestoreStatus() => ArchiveClientApp.OnWindow(form => ((TextBox)Get(RestoreForm(), "txtBoxStatus")).Text);
 
-        private static string CloseRestore(Form form, string value)
+        private static void CloseRestore() => ArchiveClientApp.OnWindow(form =>
         {
-            ((Button)W.Get(RestoreForm(), "btnArchiveClose")).PerformClick();
+            RestoreForm()?.Close();
             return null;
-        }
+        });
 
+        // Restores the ticked calls as the user; returns the restore window's status once it is done.
         private string Restore(string login)
         {
-            window.Wait(Restore, started => started != null, login);
-            return window.Wait(RestoreStatus, status => status.Contains("Total elapsed time"));
+            for (var i = 0; i < 100 && app.Run(Restore, login) == null; i++)
+            {
+                Thread.Sleep(100);
+            }
+            string status = null;
+            for (var i = 0; i < 300 && !(status = app.Run(RestoreStatus)).Contains("Total elapsed time"); i++)
+            {
+                Thread.Sleep(100);
+            }
+            return status;
         }
 
         private XElement[] RestoredCalls() => XDocument.Load(Path.Combine(service.DataFolder, "RecordedCalls.xml")).Root.Elements()
-            .Where(c => long.Parse(c.Elements().Single(e => e.Name.LocalName == "CallID").Value) > 1005).ToArray();
+            .Where(c => long.Parse(Value(c, "CallID")) > 1005).ToArray();
 
         private static string Value(XElement call, string name) => call.Elements().Single(e => e.Name.LocalName == name).Value;
 
@@ -276,37 +297,43 @@ namespace Tests.PelroNo
         public void RestoreOfTheSelectedCallsSendsTheirRecordsAndRecordingsToTheServer()
         {
             var index = MakeArchive(1);
-            window.Start();
-            window.Run(LoadByButton, index);
-            window.Run(SelectAll);
-            window.Run(OpenRestore);
-
-            Assert.Contains("Files restored: 0", Restore("admin wrong"));
-            Assert.Empty(RestoredCalls());
-
-            var status = Restore(ArchiveServiceHost.AdminUser + " " + ArchiveServiceHost.AdminPassword);
-            Assert.Contains("Files restored: 2", status);
-            var restored = RestoredCalls();
-            Assert.Equal(new[] { "2026-03-02T09:15:00Z", "2026-07-01T12:00:00Z" }, restored.Select(c => Value(c, "CallTime")));
-            for (var i = 0; i < 2; i++)
+            app.Start();
+            app.Run(LoadByButton, index);
+            app.Run(SelectAll);
+            app.Run(OpenRestore);
+            try
             {
-                Assert.Equal(Recording(Calls[i].Id), File.ReadAllBytes(Path.Combine(service.DataFolder, "Media", Value(restored[i], "RecordingFileLocation"))));
-            }
-            // The copies made for the restore are removed from the cache.
-            Assert.False(File.Exists(cache + "1001.mp3"));
+                Assert.Contains("Files restored: 0", Restore("admin wrong"));
+                Assert.Empty(RestoredCalls());
 
-            // A call the server fails to restore is reported and not counted.
-            File.WriteAllText(Path.Combine(service.DataFolder, "RecordedCalls.xml"), "not xml");
-            status = Restore(ArchiveServiceHost.AdminUser + " " + ArchiveServiceHost.AdminPassword);
-            window.Run(CloseRestore);
-            Assert.Contains("Restore of 1001.mp3 failed", status);
-            Assert.Contains("Files restored: 0", status);
+                var status = Restore(ArchiveServiceHost.AdminUser + " " + ArchiveServiceHost.AdminPassword);
+                Assert.Contains("Files restored: 2", status);
+                var restored = RestoredCalls();
+                // The times shown in Berlin time go back as UTC.
+                Assert.Equal(new[] { "2026-03-02T09:15:00Z", "2026-07-01T12:00:00Z" }, restored.Select(c => Value(c, "CallTime")));
+                for (var i = 0; i < 2; i++)
+                {
+                    Assert.Equal(Recording(Calls[i].Id), File.ReadAllBytes(Path.Combine(service.DataFolder, "Media", Value(restored[i], "RecordingFileLocation"))));
+                }
+                // The copies made for the restore are removed from the cache.
+                Assert.False(File.Exists(cache + "1001.mp3"));
+
+                // A call the server fails to restore is reported and not counted.
+                File.WriteAllText(Path.Combine(service.DataFolder, "RecordedCalls.xml"), "not xml");
+                status = Restore(ArchiveServiceHost.AdminUser + " " + ArchiveServiceHost.AdminPassword);
+                Assert.Contains("Restore of 1001.mp3 failed", status);
+                Assert.Contains("Files restored: 0", status);
+            }
+            finally
+            {
+                app.Run(CloseRestore);
+            }
         }
 
         [Fact]
         public void IndexReadingKeepsTheRowsBeforeALineWithAnotherNumberOfFields()
         {
-            var csv = Path.Combine(window.Work, "Index.csv");
+            var csv = Path.Combine(app.Work, "Index.csv");
             File.WriteAllLines(csv, new[] { "\"A\",\"B\",", "\"1\",\"x, \"\"y\"\"\",", "\"2\",", "\"3\",\"z\"," });
             var table = global::PelroNo.SRIPArchiveClientForm.ParseCSVComplex(csv);
             Assert.Equal(new[] { "A", "B" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
