@@ -8,15 +8,16 @@ using System.Xml.Linq;
 namespace Tests.Support
 {
     /// <summary>
-    /// Runs SRIPArchiveClientForm.exe's own Main in an AppDomain of its own, which reads its settings from a
-    /// copy of the exe's config in a work folder (Set changes a value in it); Run hands a step to the program's
+    /// Runs SRIPArchiveClientForm.exe's own Main in an AppDomain of its own, from a copy of the exe's folder in a
+    /// work folder, so that it reads its settings from the config copy there (Set changes a value in it) on
+    /// every thread: once a web service call has been made, Mono reads the settings of the exe named in the
+    /// domain's base folder, not the domain's ConfigurationFile. Run hands a step to the program's
     /// domain, where OnWindow runs it on the window's thread. Under the test runner the program's per-run log
     /// goes beside the runner (Application.ExecutablePath) and its window settings under XDG_DATA_HOME: both
     /// are set aside, and Dispose removes them with the work folder.
     /// </summary>
     public sealed class ArchiveClientApp : IDisposable
     {
-        public static readonly string Exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SRIPArchiveClientForm.exe");
         private readonly DateTime started = DateTime.Now.AddSeconds(-1);
         private readonly string dataHome = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
         private AppDomain domain;
@@ -26,12 +27,17 @@ namespace Tests.Support
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Work);
             Directory.CreateDirectory(Work);
-            XDocument.Load(Exe + ".config").Save(Config);
+            foreach (var file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
+            {
+                File.Copy(file, Path.Combine(Work, Path.GetFileName(file)));
+            }
         }
+
+        private string Exe => Path.Combine(Work, "SRIPArchiveClientForm.exe");
 
         public string Work { get; } = Path.Combine(Path.GetTempPath(), "pelrono_" + Path.GetRandomFileName());
 
-        public string Config => Path.Combine(Work, "SRIPArchiveClientForm.exe.config");
+        public string Config => Exe + ".config";
 
         /// <summary>The appSettings value of key in the config copy.</summary>
         public string this[string key]
@@ -73,7 +79,7 @@ namespace Tests.Support
         public void Start()
         {
             domain = AppDomain.CreateDomain("SRIPArchiveClientForm", null,
-                new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = Config });
+                new AppDomainSetup { ApplicationBase = Work, ConfigurationFile = Config });
             // A domain unloaded before its Main returned (a test failing with a dialog open) ends the thread quietly.
             main = new Thread(() => { try { domain.ExecuteAssembly(Exe); } catch (AppDomainUnloadedException) { } }) { IsBackground = true };
             main.SetApartmentState(ApartmentState.STA);
