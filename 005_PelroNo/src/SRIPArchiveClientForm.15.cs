@@ -234,10 +234,13 @@ namespace PelroNo
             {
                 var dgv = sender as DataGridView;
 
-                if (dgv == null)
+                // A page is converted once: the grid raises this again for the same source (when its
+                // tab is shown), and the cells then hold the zone's time already.
+                if (dgv == null || dgv.Tag == dgv.DataSource)
                 {
                     return;
                 }
+                dgv.Tag = dgv.DataSource;
 
                 int idx = GetColumnIndex(dgv, "MessageTime");
                 if (idx < 0)

@@ -184,6 +184,18 @@ namespace Tests.PelroNo
             return MessagePage(form);
         });
 
+        private static void Messages() => ArchiveClientApp.OnWindow(form =>
+        {
+            Show(form, 3);
+            return MessagePage(form);
+        });
+
+        private static void Zone() => ArchiveClientApp.OnWindow(form =>
+        {
+            ((ComboBox)Find(form, "comboBoxTimeZoneList")).SelectedIndex = int.Parse(ArchiveClientApp.Value);
+            return MessagePage(form);
+        });
+
         // Types into a tool strip box of the message page (Search for, Go to page) and presses Enter.
         private static void Enter() => ArchiveClientApp.OnWindow(form =>
         {
@@ -217,6 +229,8 @@ namespace Tests.PelroNo
             app.Run(LoadByButton, MakeArchive(1));
             // Another archive in its place, loaded by Enter: its messages, not those cached from the first.
             app.Run(LoadByEnter, MakeArchive(45));
+            // Its tab shown, the loaded page's times are converted once (Berlin is UTC+1).
+            Assert.StartsWith("Page 1 of 3:3001@09:00|3101@09:01|", app.Run(Messages));
 
             var first = app.Run(Page, "_messagesTsFirstBtn");
             Assert.StartsWith("Page 1 of 3:3001@09:00|3101@09:01|", first);
@@ -234,6 +248,9 @@ namespace Tests.PelroNo
             var found = app.Run(Enter, "_messagesTsSearchForTextBox=invoice").Split(new[] { ':' }, 2);
             Assert.Equal("Page 1 of 1", found[0]);
             Assert.Equal(new[] { "3107@09:07", "3120@09:20", "3133@09:33" }, found[1].Split('|').OrderBy(m => m));
+            // Another zone (Tokyo, UTC+9) converts the page's times from UTC again.
+            found = app.Run(Zone, "8").Split(new[] { ':' }, 2);
+            Assert.Equal(new[] { "3107@17:07", "3120@17:20", "3133@17:33" }, found[1].Split('|').OrderBy(m => m));
         }
 
         private static void SelectAll() => ArchiveClientApp.OnWindow(form =>
