@@ -20,6 +20,12 @@ namespace PelroNo
         /// </summary>
         private static bool _directoryExists = true;
 
+        /// <summary>
+        /// The drive the folders are written on: "C:" where the platform has drives, none where
+        /// paths start at the root.
+        /// </summary>
+        internal static readonly string DrivePrefix = Path.VolumeSeparatorChar == ':' ? "C:" : String.Empty;
+
         private static string _tzDataDir
         {
             get
@@ -47,7 +53,7 @@ namespace PelroNo
         public OlsonTimeZoneObject()
         {
             // Checked without a drive prefix, so the path is taken relative to the current drive,
-            // while extraction below always writes under "C:".
+            // while extraction below writes under DrivePrefix.
             _directoryExists = OlsonDirectoriesExists();
         }
 
@@ -67,21 +73,21 @@ namespace PelroNo
 
                 if (File.Exists(isoInput))
                 {
-                    if (!Directory.Exists("C:" + _destinationDir + _tzDataDir))
+                    if (!Directory.Exists(DrivePrefix + _destinationDir + _tzDataDir))
                     {
-                        Directory.CreateDirectory("C:" + _destinationDir + _tzDataDir);
+                        Directory.CreateDirectory(DrivePrefix + _destinationDir + _tzDataDir);
                     }
 
-                    if (!Directory.Exists("C:" + _destinationDir + _windowsToOlsonMapDir))
+                    if (!Directory.Exists(DrivePrefix + _destinationDir + _windowsToOlsonMapDir))
                     {
-                        Directory.CreateDirectory("C:" + _destinationDir + _windowsToOlsonMapDir);
+                        Directory.CreateDirectory(DrivePrefix + _destinationDir + _windowsToOlsonMapDir);
                     }
 
                     // Shared by both leaf searches; the second search keeps the first value if it
                     // finds no leaf.
                     string leaf = String.Empty;
-                    // These paths have no drive, so they also serve as paths inside the image; the
-                    // image must mirror the configured layout.
+                    // These paths have no drive, so they also serve as paths inside the image, with
+                    // its '\\' separators; the image must mirror the configured layout.
                     string parentDirTzData = _destinationDir + _tzDataDir;
                     string parentDirWindowsToOlson = _destinationDir + _windowsToOlsonMapDir;
 
@@ -94,7 +100,7 @@ namespace PelroNo
                         #region  Write the tzdata files and directory
                         // Finds the deepest directory under the configured path; only the files in
                         // that leaf are copied, not those in parent folders.
-                        GetLeafDir(cd, parentDirTzData, ref leaf);
+                        GetLeafDir(cd, parentDirTzData.Replace('/', '\\'), ref leaf);
 
                         List<string> lstTzData = new List<string>(cd.GetFiles(leaf));
 
@@ -103,7 +109,7 @@ namespace PelroNo
 
                         #region Write the WindowsToOlsonMap files and directory
 
-                        GetLeafDir(cd, parentDirWindowsToOlson, ref leaf);
+                        GetLeafDir(cd, parentDirWindowsToOlson.Replace('/', '\\'), ref leaf);
                         
                         List<string> lstWindowsToOlsonMap = new List<string>(cd.GetFiles(leaf));
 
@@ -126,11 +132,12 @@ namespace PelroNo
                     // adds to file names.
                     string outputFile = line.Split(';')[0];
                     // Keeps only the file name and appends it to the folder path, flattening any
-                    // nesting; the configured folder must end in a backslash.
-                    string outFile = isoInput + outputFile.Substring(outputFile.LastIndexOf('\\') + 1);
+                    // nesting; the configured folder must end in a separator. A name without an
+                    // extension reads "asia.;1": its dot goes, as Windows drops it.
+                    string outFile = isoInput + outputFile.Substring(outputFile.LastIndexOf('\\') + 1).TrimEnd('.');
                     using (Stream file = cd.OpenFile(outputFile, FileMode.Open))
                     {
-                        string value = outFile.StartsWith("C:").Equals(false) ? outFile.Insert(0, "C:") : outFile;
+                        string value = outFile.StartsWith(DrivePrefix).Equals(false) ? outFile.Insert(0, DrivePrefix) : outFile;
                         WriteFileOut(file, value);
                     }
                 }

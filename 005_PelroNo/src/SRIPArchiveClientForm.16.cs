@@ -456,7 +456,7 @@ namespace PelroNo
                 // zip entry names and to build the destination path.
                 var olsonTimezoneDirectory = ConfigurationManager.AppSettings["TzDataDir"].Split(new[] { '\\' })[0];
                 var windowsTimezoneDirectory = ConfigurationManager.AppSettings["WindowsToOlsonMapDir"].Split(new[] { '\\' })[0];
-                var targetBaseDirectory = "C:" + ConfigurationManager.AppSettings["DestinationDir"];
+                var targetBaseDirectory = OlsonTimeZoneObject.DrivePrefix + ConfigurationManager.AppSettings["DestinationDir"];
 
                 var zipFile = new FileInfo(System.Windows.Forms.Application.ExecutablePath).DirectoryName + "\\OlsonTimeZone.iso.zip";
 
@@ -496,10 +496,7 @@ namespace PelroNo
                                             // Runs before the stream is opened because a read-only
                                             // target would make the ReadWrite open throw.
                                             FileAttributesHandler(tzFileName, destinationDirectory);
-                                            // OpenOrCreate does not truncate, so if the archived
-                                            // file is shorter than the one on disk, the old
-                                            // trailing bytes stay after the new content.
-                                            using (var targetFileStream = new FileStream(destinationDirectory + tzFileName, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                                            using (var targetFileStream = new FileStream(destinationDirectory + tzFileName, FileMode.Create, FileAccess.ReadWrite))
                                             {
                                                 entry.Extract(targetFileStream);
                                                 Log.LogWrite(string.Format("Replaced: {0} - {1} With: {2} - {3}",
@@ -542,7 +539,7 @@ namespace PelroNo
                                 try
                                 {
                                     FileAttributesHandler(tzFileName, destinationDirectory);
-                                    using (var targetFileStream = new FileStream(destinationDirectory + tzFileName, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                                    using (var targetFileStream = new FileStream(destinationDirectory + tzFileName, FileMode.Create, FileAccess.ReadWrite))
                                     {
                                         entry.Extract(targetFileStream);
                                         Log.LogWrite(string.Format("Replaced: {0} - {1} With: {2} - {3}", string.IsNullOrEmpty(tzFileName) ? entry.FileName : tzFileName, string.IsNullOrEmpty(tzFileName) ? "N/A" : File.GetLastWriteTime(destinationDirectory + tzFileName).ToString(CultureInfo.InvariantCulture), entry.FileName, entry.LastModified));

@@ -3,6 +3,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using DiscUtils.Iso9660;
+using Ionic.Zip;
 using Tests.Support;
 using Xunit;
 
@@ -22,7 +24,16 @@ namespace Tests.PelroNo
             app["DestinationDir"] = app.Work + "/";
         }
 
-        public void Dispose() => app.Dispose();
+        public void Dispose()
+        {
+            File.Delete(BesideTheExe("OlsonTimeZone.iso"));
+            File.Delete(BesideTheExe("OlsonTimeZone.iso.zip"));
+            app.Dispose();
+        }
+
+        private static string BesideTheExe(string name) => Path.Combine(Path.GetDirectoryName(ArchiveClientApp.ExecutablePath), name);
+
+        private static readonly string Shipped = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "002_TimezoneFunctions", "OlsonTimeZone"));
 
         // Runs one step (a name below) on the window's thread in the program's domain and returns what it reports.
         private string Run(string step, string value = null) => app.Run(Step, step + "|" + value);
@@ -113,6 +124,62 @@ namespace Tests.PelroNo
             {
                 app.Stop();
             }
+        }
+
+        [Fact]
+        public void AMissingTimeZoneLibraryIsRestoredFromTheImageBesideTheExe()
+        {
+            // The image's folders mirror DestinationDir + TzDataDir and DestinationDir + WindowsToOlsonMapDir.
+            var destination = Path.Combine(app.Work, "restored") + "/";
+            app["DestinationDir"] = destination;
+            var builder = new CDBuilder { UseJoliet = true };
+            var files = Directory.GetFiles(Shipped, "*", SearchOption.AllDirectories).Select(f => f.Substring(Shipped.Length + 1)).ToList();
+            foreach (var file in files)
+            {
+                builder.AddFile((destination + file).Replace('/', '\\').TrimStart('\\'), Path.Combine(Shipped, file));
+            }
+            builder.Build(BesideTheExe("OlsonTimeZone.iso"));
+
+            app.Start();
+            try
+            {
+                Assert.StartsWith("(UTC) Coordinated Universal Time|(UTC-08:00) Pacific Time (US & Canada)|", Read("TimeZones"));
+            }
+            finally
+            {
+                app.Stop();
+            }
+            Assert.Equal(new[] { "WindowsToOlsonMap/mapfile", "tzdata/asia", "tzdata/etcetera", "tzdata/europe", "tzdata/northamerica" }, files.OrderBy(f => f, StringComparer.Ordinal));
+            Assert.All(files, file => Assert.Equal(File.ReadAllBytes(Path.Combine(Shipped, file)), File.ReadAllBytes(destination + file)));
+        }
+
+        [Fact]
+        public void TheZipBesideTheExeReplacesOnlyTheTimeZoneFilesItHoldsNewer()
+        {
+            File.WriteAllText(Path.Combine(app.Work, "tzdata", "asia"), "# asia, the copy on disk, longer than the zip's\n");
+            File.WriteAllText(Path.Combine(app.Work, "tzdata", "europe"), "# europe, the copy on disk\n");
+            using (var zip = new ZipFile())
+            {
+                zip.AddEntry("OlsonTimeZone/tzdata/asia", "# asia, newer\n").LastModified = DateTime.Now.AddHours(1);
+                zip.AddEntry("OlsonTimeZone/tzdata/europe", "# europe, older\n").LastModified = DateTime.Now.AddDays(-1);
+                // Excluded by name.
+                zip.AddEntry("OlsonTimeZone/tzdata/asia.bak", "# a backup\n").LastModified = DateTime.Now.AddHours(1);
+                zip.AddEntry("OlsonTimeZone/WindowsToOlsonMap/mapfile", "(UTC+09:00) Osaka, Sapporo, Tokyo\tAsia/Tokyo\n").LastModified = DateTime.Now.AddHours(1);
+                zip.Save(BesideTheExe("OlsonTimeZone.iso.zip"));
+            }
+
+            app.Start();
+            try
+            {
+                Assert.Equal("(UTC+09:00) Osaka, Sapporo, Tokyo#0", Read("TimeZones"));
+            }
+            finally
+            {
+                app.Stop();
+            }
+            Assert.Equal("# asia, newer\n", File.ReadAllText(Path.Combine(app.Work, "tzdata", "asia")));
+            Assert.Equal("# europe, the copy on disk\n", File.ReadAllText(Path.Combine(app.Work, "tzdata", "europe")));
+            Assert.False(File.Exists(Path.Combine(app.Work, "tzdata", "asia.bak")));
         }
     }
 }

@@ -68,10 +68,12 @@ namespace Tests.Support
             }
         }
 
+        /// <summary>The program's Application.ExecutablePath: the runner's, beside which it looks for its files.</summary>
+        public static string ExecutablePath => Path.GetFullPath(Environment.GetCommandLineArgs()[0]);
+
         public string[] Logs()
         {
-            var runner = Path.GetFullPath(Environment.GetCommandLineArgs()[0]);
-            return Directory.GetFiles(Path.GetDirectoryName(runner), Path.GetFileName(runner) + "_*.log")
+            return Directory.GetFiles(Path.GetDirectoryName(ExecutablePath), Path.GetFileName(ExecutablePath) + "_*.log")
                 .Where(f => File.GetLastWriteTime(f) >= started).ToArray();
         }
 
