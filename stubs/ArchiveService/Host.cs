@@ -1,5 +1,6 @@
 // Stand-in for the web server (xsp4/IIS) that would run the archive web service: a small HttpListener on
-// 127.0.0.1 that answers SOAP 1.1 posts to /ArchiveWS.asmx with ArchiveWS's methods and serves the
+// 127.0.0.1 that answers SOAP 1.1 posts to /CallRecorder/ArchiveServices/ArchiveWS.asmx (where the installers
+// put the service) with ArchiveWS's methods and serves the
 // media files that the records' download links name. Not the real host.
 using System;
 using System.Collections.Generic;
@@ -18,6 +19,7 @@ namespace ArchiveService
     public sealed class Host : IDisposable
     {
         public const string ServiceNamespace = "http://archiveservice.example/SmartRecord/ArchiveService";
+        public const string ServicePath = "/CallRecorder/ArchiveServices/ArchiveWS.asmx";
         private const string SoapNamespace = "http://schemas.xmlsoap.org/soap/envelope/";
         private readonly HttpListener _listener = new HttpListener();
         private readonly ArchiveWS _service;
@@ -53,7 +55,7 @@ namespace ArchiveService
         {
             try
             {
-                if (context.Request.HttpMethod == "POST" && context.Request.Url.AbsolutePath.Equals("/ArchiveWS.asmx", StringComparison.OrdinalIgnoreCase))
+                if (context.Request.HttpMethod == "POST" && context.Request.Url.AbsolutePath.Equals(ServicePath, StringComparison.OrdinalIgnoreCase))
                     Soap(context);
                 else
                     Download(context);

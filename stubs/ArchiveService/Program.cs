@@ -17,7 +17,7 @@ namespace ArchiveService
             using (var host = new Host(port, dataFolder, settings["BaseUrl"]))
             {
                 host.Start();
-                Console.WriteLine($"Archive service stand-in: http://127.0.0.1:{port}/ArchiveWS.asmx, data in {dataFolder}");
+                Console.WriteLine($"Archive service stand-in: http://127.0.0.1:{port}{Host.ServicePath}, data in {dataFolder}");
                 Thread.Sleep(Timeout.Infinite);
             }
         }

@@ -24,7 +24,7 @@ namespace Tests.GarmeTor
             var exe = Path.Combine(work, "GarmeTor.exe");
             File.Copy(Path.Combine(Bin, "GarmeTor.exe"), exe, true);
             var config = File.ReadAllText(Path.Combine(Bin, "GarmeTor.exe.config"))
-                .Replace("http://127.0.0.1:8085\"", (serverUrl ?? "http://127.0.0.1:8085") + "\"")
+                .Replace("http://127.0.0.1:8085/", (serverUrl ?? "http://127.0.0.1:8085") + "/")
                 .Replace("/tmp/GarmeTor/ISOLayout/", Path.Combine(work, "layout") + "/")
                 .Replace("/tmp/OlsonTimeZone/", Path.Combine(Repo, "002_TimezoneFunctions", "OlsonTimeZone") + "/");
             File.WriteAllText(exe + ".config", config);

@@ -22,7 +22,7 @@ namespace Tests.PelroNo
         {
             app["DestinationDir"] = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
                 "..", "..", "..", "002_TimezoneFunctions", "OlsonTimeZone")) + "/";
-            app["ARCURL"] = svc.BaseUrl;
+            app["ARCURL"] = svc.ArcUrl;
             app["ISODirectoryLayout"] = Path.Combine(app.Work, "Files") + "/";
             app["OutputLocation"] = Path.Combine(app.Work, "Archive.iso");
             app["ISOViewerOutputLocation"] = Path.Combine(app.Work, "Cache") + "/";

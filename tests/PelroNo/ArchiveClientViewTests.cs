@@ -34,7 +34,7 @@ namespace Tests.PelroNo
                 "..", "..", "..", "002_TimezoneFunctions", "OlsonTimeZone")) + "/";
             // (UTC+01:00) Amsterdam, Berlin... in the shipped map.
             app["TZIndex"] = "6";
-            app["ARCURL"] = service.BaseUrl;
+            app["ARCURL"] = service.ArcUrl;
             // The viewer's cache sits beside the configured ISO file.
             app["OutputLocation"] = Path.Combine(app.Work, "out", "Archive.iso");
             cache = Path.Combine(app.Work, "out", "Cache") + "/";

@@ -9,7 +9,7 @@ namespace Tests.Support
     /// <summary>
     /// Runs the archive service stand-in (stubs/ArchiveService) in the test process on a free port of
     /// 127.0.0.1, on a fresh copy of its sample data; Dispose stops it and deletes the copy.
-    /// Point a proxy at ServiceUrl, or a program's ARCURL at BaseUrl (its ArchiveWebService stays "/ArchiveWS.asmx").
+    /// Point a program's ARCURL at ArcUrl: its ArchiveWebService, "ArchiveServices/ArchiveWS.asmx", follows.
     /// </summary>
     public sealed class ArchiveServiceHost : IDisposable
     {
@@ -32,7 +32,8 @@ namespace Tests.Support
         /// <summary>http://127.0.0.1:port, the start of every link in the records.</summary>
         public string BaseUrl { get; }
 
-        public string ServiceUrl => BaseUrl + "/ArchiveWS.asmx";
+        /// <summary>The address the installers give ARCURL, http://server/CallRecorder/.</summary>
+        public string ArcUrl => BaseUrl + "/CallRecorder/";
 
         /// <summary>The copy of the sample data that this stand-in reads and writes.</summary>
         public string DataFolder { get; }

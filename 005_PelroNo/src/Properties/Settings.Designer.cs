@@ -15,7 +15,7 @@ namespace PelroNo.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.WebServiceUrl)]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8085/ArchiveWS.asmx")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1:8085/CallRecorder/ArchiveServices/ArchiveWS.asmx")]
         public string SRIPArchiveClientForm_ArchiveWebRefClassic_ArchiveWS {
             get {
                 return ((string)(this["SRIPArchiveClientForm_ArchiveWebRefClassic_ArchiveWS"]));
