@@ -115,7 +115,8 @@ namespace Tests.Support
 
         public static void OnWindow(Func<Form, string> step)
         {
-            var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible);
+            // Only once the window's thread has made its handle does Invoke run the step there (before, on the caller's).
+            var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.InvokeRequired);
             if (form != null)
             {
                 AppDomain.CurrentDomain.SetData("result", (string)form.Invoke(step, form));
