@@ -1,7 +1,7 @@
 // Stand-in for the web server (xsp4/IIS) that would run the archive web service: a small HttpListener on
 // 127.0.0.1 that answers SOAP 1.1 posts to /CallRecorder/ArchiveServices/ArchiveWS.asmx (where the installers
-// put the service) with ArchiveWS's methods and serves the
-// media files that the records' download links name. Not the real host.
+// put the service) with ArchiveWS's methods and serves the media files that the records' download links name.
+// Not the real host.
 using System;
 using System.Collections.Generic;
 using System.IO;
