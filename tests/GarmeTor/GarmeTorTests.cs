@@ -10,8 +10,10 @@ using Xunit;
 
 namespace Tests.GarmeTor
 {
-    public class GarmeTorTests
+    public class GarmeTorTests : IDisposable
     {
+        private readonly List<string> works = new List<string>();
+
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
         private static readonly string Repo = Path.GetFullPath(Path.Combine(Bin, "..", "..", ".."));
 
@@ -43,11 +45,17 @@ namespace Tests.GarmeTor
             }
         }
 
-        private static string NewWork()
+        private string NewWork()
         {
             var work = Path.Combine(Path.GetTempPath(), "garmetor_" + Path.GetRandomFileName());
             Directory.CreateDirectory(work);
+            works.Add(work);
             return work;
+        }
+
+        public void Dispose()
+        {
+            works.ForEach(work => Directory.Delete(work, true));
         }
 
         private static string[] Archive(string user, string password, string out_, params string[] more)
