@@ -509,7 +509,7 @@ namespace PelroNo
                             // A backslash in the user name would add a directory level to the file
                             // name, so it becomes an underscore.
                             var userName = txtUserName.Text.Replace("\\", "_");
-                            txtOutputLocation.Text = CreateISOImageOutputFileName(new FileInfo(txtOutputLocation.Text).DirectoryName + "\\" + userName + "_", CreateIndexTextValue(ArcStateItems._isoIterateImageRepository), false);
+                            txtOutputLocation.Text = CreateISOImageOutputFileName(Path.Combine(new FileInfo(txtOutputLocation.Text).DirectoryName, userName + "_"), CreateIndexTextValue(ArcStateItems._isoIterateImageRepository), false);
                         }
                         finally
                         {

@@ -50,7 +50,7 @@ namespace PelroNo
             if (this._fbDlg.ShowDialog(this) == System.Windows.Forms.DialogResult.OK)
             {
                 string username = txtUserName.Text.Replace("\\", "_");
-                txtOutputLocation.Text = CreateISOImageOutputFileName(this._fbDlg.SelectedPath + "\\" + username + "_", "0", true);
+                txtOutputLocation.Text = CreateISOImageOutputFileName(Path.Combine(this._fbDlg.SelectedPath, username + "_"), "0", true);
             }
         }
         /// <summary>

@@ -218,6 +218,8 @@ namespace Tests.PelroNo
 
             Assert.DoesNotContain("2,", File.ReadAllText(Path.Combine(svc.DataFolder, "Archives.csv")));
             Assert.True(File.Exists(Path.Combine(app.Work, "Files", "1001.mp3")));
+            // The last image is loaded into the Media Viewer, its cache beside the images.
+            Assert.True(File.Exists(Path.Combine(app.Work, "Cache", "2_Index.csv")));
         }
 
         [Fact]
