@@ -588,7 +588,7 @@ namespace GarmeTor
                 if (new DirectoryInfo(imageOutputdir).Exists)
                 {
                     SRIPISOWriterUtilities srIP = new SRIPISOWriterUtilities(_maxAttemptsToContactServer, _outputISOFileName, _isoDirectoryLayout, _appName, string.Empty, objFileImageInfo.VolumeName, _updateArchiveDbTables, _doNotDownloadMessageFiles.Equals(false), _doNotDownloadVideoCallZipFiles.Equals(false));
-                    string outputdir = imageOutputdir + @"\" + objFileImageInfo.UserName + "_";
+                    string outputdir = Path.Combine(imageOutputdir, objFileImageInfo.UserName + "_");
                     objFileImageInfo.ArchiveFileName = srIP.CreateISOImageOutputFileName(outputdir, "0", true);
                 }
                 else

@@ -110,7 +110,7 @@ namespace Tests.GarmeTor
                 Assert.DoesNotContain("1003.mp3", index);
 
                 var isoName = Path.GetFileName(Directory.GetFiles(Path.Combine(work, "out"), "*.iso").Single());
-                Assert.Contains(isoName, File.ReadAllText(Path.Combine(server.DataFolder, "Archives.csv")));
+                Assert.Contains(Path.Combine(work, "out", isoName), File.ReadAllText(Path.Combine(server.DataFolder, "Archives.csv")));
                 Assert.Contains("2,1005,2001,,", File.ReadAllText(Path.Combine(server.DataFolder, "ArchiveLinks.csv")));
                 Assert.Contains("Archive link table updated", output);
                 Assert.Empty(Directory.GetFiles(Path.Combine(work, "layout"), "*.mp3"));
