@@ -513,26 +513,8 @@ namespace GarmeTor
                     dlMP3obj = localMp3Obj;
                 } // End lock() statement
 
-                var blnDownLoadStarted = StartFileDownLoad(localMp3Obj, 120000);
-
-                if (blnDownLoadStarted)
-                    lock (_downloadPadLock) Interlocked.Increment(ref _currentDownloadFileCount);
-                else
-                {
-                    // When a download cannot start, the expected physical file count is lowered so
-                    // the completion logic does not wait for a file that will never arrive.
-                    Interlocked.Decrement(ref _physicalFilesToDownLoadCount);
-                    Console.WriteLine("Record not found: " + archiveDownLoadPath);
-                    Console.WriteLine("New callsToDownLoad count: " + _physicalFilesToDownLoadCount);
-                }
-
-                // The run-time estimate is printed once, after more than sampleSize files have
-                // completely downloaded. The check runs again on each later call while no estimate
-                // has been made.
-                if (madeEstimate || (_countOfFilesThatHaveCompletelyDownloaded <= sampleSize)) continue;
-
-                Console.WriteLine("Estimated run time: " + TimeRemainingEstimate(sw, totalTasksToProcess, recCount));
-                madeEstimate = true;
+                CountDownLoadStart(StartFileDownLoad(localMp3Obj, 120000), archiveDownLoadPath);
+                ReportEstimate(sw, totalTasksToProcess, sampleSize, ref madeEstimate, recCount);
             } // END OF FOREACH LOOP
             #endregion LOOP TO DOWNLOAD EACH *.MP3 FILE
 

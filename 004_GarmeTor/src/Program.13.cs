@@ -195,8 +195,8 @@ namespace GarmeTor
         }
 
         /// <summary>
-        /// Counts a download as started, or, when it could not start, takes it off the files
-        /// still expected.
+        /// Counts a download as started, or, when it could not start, lowers the expected physical
+        /// file count so the completion logic does not wait for a file that will never arrive.
         /// </summary>
         private static void CountDownLoadStart(bool started, string downLoadPath)
         {
@@ -217,6 +217,10 @@ namespace GarmeTor
             if (_currentDownloadFileCount >= _maxDownloadFileCount) _autoEventMaxMultiFileDownloadExceeded.WaitOne(2.Minutes());
         }
 
+        /// <summary>
+        /// The run-time estimate is printed once, after more than sampleSize files have completely
+        /// downloaded. The check runs again on each later call while no estimate has been made.
+        /// </summary>
         private static void ReportEstimate(Stopwatch sw, int totalTasksToProcess, int sampleSize, ref bool madeEstimate, int recCount)
         {
             if (madeEstimate || (_countOfFilesThatHaveCompletelyDownloaded <= sampleSize)) return;
