@@ -20,6 +20,9 @@ namespace ScreenRecordingExporter {
         [DllImport("QTCreateMovie.dll", EntryPoint = "FinalizeMovie")]
         private static extern int FinalizeMovie(string srcMovieName, string dstMovieName);
 
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         public MovMaker(string movieFilePath, ProgressBar progressBar)
         {
             MovieFilePath = movieFilePath;
@@ -299,7 +302,14 @@ namespace ScreenRecordingExporter {
             int width = currBitmap.Width;
             int height = currBitmap.Height;
             nint hBitmap = currBitmap.GetHbitmap();
-            long frameRate = QTCreateMovie.AppendNewFrame(hBitmap, 0, 0, width, height, timesToWrite);
+            try
+            {
+                long frameRate = QTCreateMovie.AppendNewFrame(hBitmap, 0, 0, width, height, timesToWrite);
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
         }
         private void GetCurrentImage(CaptureImage captureImage)
         {
