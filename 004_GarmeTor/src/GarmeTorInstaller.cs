@@ -181,8 +181,8 @@ namespace GarmeTor
         {
             var paramValue = Context.Parameters[paramName];
 
-            // Context.Parameters returns null for an absent key, which this check does not catch.
-            if (paramValue == "")
+            // Context.Parameters returns null for an absent key, which this check also catches.
+            if (string.IsNullOrEmpty(paramValue))
             {
                 logError("\"" + paramName + "\" parameter not specified!");
             }
