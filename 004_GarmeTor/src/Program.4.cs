@@ -43,13 +43,15 @@ namespace GarmeTor
                 Console.WriteLine("Number of video downloaded: {0}", screenRecordingVideoArray.Length);
                 Console.WriteLine("Number of video duplicates: {0}", videoDuplicates);
 
-                // This de-duplication keys on the text after the last backslash only, not on
-                // CallId. Two calls that share a file name therefore collapse to one entry, which
-                // differs from the counting key above. If there is no backslash, LastIndexOf
+                // This de-duplication keys on the text after the last backslash joined with the
+                // CallId, so two calls that share a file name keep one entry each. Videos without
+                // a recording location are never merged. If there is no backslash, LastIndexOf
                 // returns -1, so the whole location becomes the key.
                 var groups_new =
                     from v in screenRecordingVideoArray.ToList()
-                    group v by v.RecordingFileLocation.Substring(v.RecordingFileLocation.LastIndexOf("\\", StringComparison.Ordinal) + 1)
+                    group v by string.IsNullOrEmpty(v.RecordingFileLocation)
+                                ? (object)v
+                                : string.Format("{0}-{1}", v.RecordingFileLocation.Substring(v.RecordingFileLocation.LastIndexOf("\\", StringComparison.Ordinal) + 1), v.CallId)
                                 into g
                     select g.First();
 
