@@ -117,6 +117,13 @@ namespace GarmeTor
                                           ToNumber = i.ToNumber, 
                                           ExternalLink = i.ExternalLink,
                                           DirectionFlag = i.DirectionFlag,
+                                          CallGuid = i.CallGuid,
+                                          CallSurveyID = i.CallSurveyID,
+                                          ExtnDescription = i.ExtnDescription,
+                                          HasAudioMiningHit = i.HasAudioMiningHit,
+                                          RedirectFrom = i.RedirectFrom,
+                                          RedirectTo = i.RedirectTo,
+                                          SyncStatus = i.SyncStatus,
                                           HasVideoRecordingFile = i.HasVideoRecordingFile,
                                           ArchiveExternalLink = i.ArchiveExternalLink
 
