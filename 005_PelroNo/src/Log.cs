@@ -83,8 +83,8 @@ namespace PelroNo
         }
 
         /// <summary>
-        /// Writes the message and then closes the log, so later LogWrite calls still reach a closed
-        /// writer, since the field is not cleared.
+        /// Writes the message and then closes the log, so later LogWrite calls are dropped until
+        /// the log is opened again.
         /// </summary>
         public static void LogError(string error)
         {
@@ -105,6 +105,7 @@ namespace PelroNo
             if (_applicationLog != null)
             {
                 _applicationLog.Close();
+                _applicationLog = null;
             }
         }
 
