@@ -115,6 +115,8 @@ namespace PelroNo
             catch (Exception ex)
             {
                 Log.LogWrite(ex.Message);
+                PopulateStatusTextBox(ErrorMessageString(ex), true);
+                RestoreUI();
             }
             finally
             {
@@ -144,8 +146,8 @@ namespace PelroNo
                     PopulateStatusTextBox(ArcStateItems._msgs, true);
                     UpdateEventViewer(ArcStateItems._msgs, EventLogEntryType.Error);
                     // This exception is not caught here, so it reaches the catch in the completed
-                    // handler, which only logs it; the status box and event viewer are written
-                    // first so the user still sees the failure.
+                    // handler, which logs and reports it and restores the UI; the status box and
+                    // event viewer are written first so the user still sees the failure.
                     throw new SRIPArchiveClientFormException(Properties.Resources.RES_AttemptingToCreateAnISOAfterTheCallToTheWebServiceFailed);
                 }
 
