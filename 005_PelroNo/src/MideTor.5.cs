@@ -236,10 +236,8 @@ namespace PelroNo
                 Log.LogWrite("End dump MP3, SRF & ZIP files list...");
                 Log.LogWrite("========================================================================================");
 
-                // ctr is the shared position into both audio lists and only advances at the end of
-                // a full pass. The index CSV and bad-extension skips do not advance it, so after
-                // one skip ctr lags i, and later passes read the pair at ctr while the name comes
-                // from position i.
+                // ctr is the shared position into both audio lists and advances once per record,
+                // including the index CSV and bad-extension skips, so it stays in step with i.
                 var ctr = 0;
                 for (var i = 0; i < count; i++)
                 {
@@ -258,6 +256,7 @@ namespace PelroNo
                     // Check if this the indexd file and skip if it is...
                     if (localMP3FileName.Contains(ArcStateItems._indexCsvFileName))
                     {
+                        Interlocked.Increment(ref ctr);
                         continue;
                     }
 
@@ -266,6 +265,7 @@ namespace PelroNo
                     if (!_audioExtensionList.Contains(ext))
                     {
                         Log.LogWrite($"'{localMP3FileName}' has an extension that is not in the valid audio extension list...");
+                        Interlocked.Increment(ref ctr);
                         continue;
                     }
 
