@@ -581,11 +581,11 @@ namespace PelroNo
                         foreach (var imageFile in xmlDefnMessageCategoriesLinksByMessageId)
                             AddFileToImageRepository(imageFile);
 
-                    // The main XML file is queued on its own only when it is the single dictionary
-                    // entry. When there are related files, it is left to the lists above.
+                    // The main XML file is queued on its own only when it is the single XML
+                    // dictionary entry. When there are related XML files, it is left to the lists above.
                     if (
                         !string.IsNullOrEmpty(messageXmlFileName) &&
-                        fileDictionary.Count == 1
+                        fileDictionary.Count(i => i.Value == SupportedDownloadFileTypes.XML) == 1
                     )
                     {
                         AddFileToImageRepository(messageXmlFileName);
@@ -729,10 +729,10 @@ namespace PelroNo
             }
 
             // The main file is added only when its name contains _messagesXmlFileName, compared
-            // without regard to case. Add is not guarded here, so a name already added from a
-            // related list throws ArgumentException.
+            // without regard to case. A name already added from a related list is skipped.
             if (
                 !string.IsNullOrEmpty(messageXmlFileName) &&
+                !fileDictionary.ContainsKey(messageXmlFileName) &&
                 messageXmlFileName.ToUpper().Contains(_messagesXmlFileName.ToUpper())
             )
             {
