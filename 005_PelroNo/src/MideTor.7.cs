@@ -54,6 +54,8 @@ namespace PelroNo
                         // Captured before the loop; each dictionary key is expected to remove
                         // exactly one entry from each list.
                         var theCountOfItemsToBeRemoved = fileDictionary.Count;
+                        var originalListIsoIndexFileDetails = listIsoIndexFileDetails;
+                        var originalListArchiveDatabaseFields = listArchiveDatabaseFields;
 
                         lock (ArcStateItems._trackDownloadFileSizeAccumLock)
                         {
@@ -130,22 +132,23 @@ namespace PelroNo
                                         (GetRecordingFileName(pair.Key)).ToUpper();
                                     Log.LogWrite("file to move to new ISO: " + fileToMoveToNewIsoImage);
 
-                                    // Matching is a case-insensitive substring test on the bare
-                                    // file name, and only the first hit is taken. A name contained
-                                    // in another file's name can match that other entry.
+                                    // Matching is a case-insensitive equality test on the bare
+                                    // file name, and only the first hit is taken.
                                     isoIndexFileDetails =
                                         (from i in listIsoIndexFileDetails.ToList()
                                             where
-                                                i.MessagesXmlFileName.ToUpper().Contains(fileToMoveToNewIsoImage) ||
-                                                i.MessageAttachmentFileName.ToUpper().Contains(fileToMoveToNewIsoImage)
+                                                (GetRecordingFileName(i.MessagesXmlFileName)).ToUpper()
+                                                    .Equals(fileToMoveToNewIsoImage) ||
+                                                (GetRecordingFileName(i.MessageAttachmentFileName)).ToUpper()
+                                                    .Equals(fileToMoveToNewIsoImage)
                                             select i).FirstOrDefault();
                                     archiveDatabaseFields =
                                         (from i in listArchiveDatabaseFields.ToList()
                                             where
-                                                i.MessagesXmlDownLoadPathAndFileName.ToUpper()
-                                                    .Contains(fileToMoveToNewIsoImage) ||
-                                                i.MessageAttachmentDownLoadPathAndFileName.ToUpper()
-                                                    .Contains(fileToMoveToNewIsoImage)
+                                                (GetRecordingFileName(i.MessagesXmlDownLoadPathAndFileName)).ToUpper()
+                                                    .Equals(fileToMoveToNewIsoImage) ||
+                                                (GetRecordingFileName(i.MessageAttachmentDownLoadPathAndFileName)).ToUpper()
+                                                    .Equals(fileToMoveToNewIsoImage)
                                             select i).FirstOrDefault();
 
                                     if (isoIndexFileDetails != null)
@@ -333,6 +336,12 @@ namespace PelroNo
                             else
                             {
                                 Log.LogWrite("throw an exception");
+
+                                lock (ArcStateItems._modifyIndexDataListLock)
+                                {
+                                    listIsoIndexFileDetails = originalListIsoIndexFileDetails;
+                                    listArchiveDatabaseFields = originalListArchiveDatabaseFields;
+                                }
                             }
                         }
                     }
