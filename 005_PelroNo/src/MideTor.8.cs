@@ -394,6 +394,10 @@ namespace PelroNo
 					}
 				}
 			}
+			catch (Exception ex)
+			{
+				Log.LogWrite(ErrorMessageString(ex));
+			}
 			finally
 			{
 				Log.LogWrite(string.Format("Exit {0}()...{1}", MethodBase.GetCurrentMethod().Name, FormatElapsedTime(stopWatch)));
@@ -685,7 +689,16 @@ namespace PelroNo
 
 				Log.LogWrite(filterExpression);
 
-				DataRow[] dataRows = _messagesDataSource.Select(filterExpression);
+				DataRow[] dataRows;
+				try
+				{
+					dataRows = _messagesDataSource.Select(filterExpression);
+				}
+				catch (InvalidExpressionException ex)
+				{
+					Log.LogWrite("GetFilteredDataTable - " + ex.Message);
+					dataRows = new DataRow[0];
+				}
 
 				if (dataRows.Any())
 				{
