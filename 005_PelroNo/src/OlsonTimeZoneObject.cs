@@ -91,7 +91,7 @@ namespace PelroNo
                     string parentDirTzData = _destinationDir + _tzDataDir;
                     string parentDirWindowsToOlson = _destinationDir + _windowsToOlsonMapDir;
 
-                    using (Stream isoFileStream = File.Open(isoInput, FileMode.Open))
+                    using (Stream isoFileStream = File.Open(isoInput, FileMode.Open, FileAccess.Read))
                     {
                         // The second argument asks for Joliet names to be read, so long file names
                         // survive.
