@@ -115,6 +115,7 @@ namespace PelroNo
             catch (Exception ex)
             {
                 Log.LogWrite(ErrorMessageString(ex));
+                throw;
             }
             finally
             {
@@ -152,8 +153,8 @@ namespace PelroNo
             try
             {
                 // The loop normally runs only once, because done becomes true after a single pass.
-                // The attempts count and the cancellation flag are checked only before that pass
-                // starts. Errors inside the worker are logged there and do not cause a retry here.
+                // The attempts count and the cancellation flag are checked before each pass
+                // starts. Errors inside the worker are logged there and rethrown, so the pass runs again.
                 while (!done && attempts < ArcStateItems._maxAttemptsToContactServer && !ArcStateItems._cancellationPendingWebService)
                 {
                     Interlocked.Increment(ref attempts);
@@ -172,7 +173,14 @@ namespace PelroNo
                     // This call runs on the same thread, and its finally block always calls Set
                     // before it returns. So the WaitOne that follows returns at once. The pairing
                     // must stay in this order, or the wait blocks forever.
-                    PopulateMessageContentSupArrayObjectByMessageId(classicArchiveWS, localBackgroundWorker);
+                    try
+                    {
+                        PopulateMessageContentSupArrayObjectByMessageId(classicArchiveWS, localBackgroundWorker);
+                    }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
 
                     ArcStateItems.AutoEventRetrieveSqlResultSetInChunks.WaitOne();
 
@@ -262,6 +270,7 @@ namespace PelroNo
             catch (Exception ex)
             {
                 Log.LogWrite(ErrorMessageString(ex));
+                throw;
             }
             finally
             {
@@ -307,7 +316,14 @@ namespace PelroNo
 
                     Log.LogWrite(@"1. *#*#*#*#*# PopulateRelatedMessagesArrayObject(): _autoEventRetrieveSqlResultSetInChunks.WaitOne - holding *#*#*#*#*#");
 
-                    PopulateMessageCategoriesLinkArrayObjectByMessageId(classicArchiveWS, localBackgroundWorker);
+                    try
+                    {
+                        PopulateMessageCategoriesLinkArrayObjectByMessageId(classicArchiveWS, localBackgroundWorker);
+                    }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
 
                     // The worker above has already called Set in its finally block, so this wait
                     // returns straight away.
@@ -397,6 +413,7 @@ namespace PelroNo
             catch (Exception ex)
             {
                 Log.LogWrite(ErrorMessageString(ex));
+                throw;
             }
             finally
             {
