@@ -165,6 +165,9 @@ namespace PelroNo
 			            continue;
 			        }
 
+			        // indexCounter is set from i for every record that is read, so the three
+			        // record lists are read at the same position as the path list.
+			        indexCounter = i;
 			        string messagesXmlDownLoadPathAndFileName = localArchiveDatabaseFieldsListMessages[indexCounter].MessagesXmlDownLoadPathAndFileName;
 			        string messageAttachmentDownLoadPathAndFileName = localArchiveDatabaseFieldsListMessages[indexCounter].MessageAttachmentDownLoadPathAndFileName;
 			        xmlDefnRelatedMessagesByMessageId.Clear();
@@ -211,7 +214,6 @@ namespace PelroNo
 			            // would put them on a later image a second time.
 			            if (messageId > 0 && !handledMessageIds.Add(messageId))
 			            {
-			                Interlocked.Increment(ref indexCounter);
 			                continue;
 			            }
 			            if (messageId > 0)
@@ -284,12 +286,16 @@ namespace PelroNo
 			            {
 			                foreach (var attachedFile in messageAttachmentFilesByMessageId)
 			                {
-			                    bool result = UpdateImageWorkerCollectionWithAttachmentFiles(attachedFile,
-			                        messageAttachmentsFilesByMessageIdTemp,
-			                        isoIndexFileDetailsWorker,
-			                        archiveDatabaseFieldsWorker,
-			                        localISOIndexFileDetailsListMessages,
-			                        localArchiveDatabaseFieldsListMessages);
+			                    bool result;
+			                    lock (ArcStateItems._modifyIndexDataListLock)
+			                    {
+			                        result = UpdateImageWorkerCollectionWithAttachmentFiles(attachedFile,
+			                            messageAttachmentsFilesByMessageIdTemp,
+			                            isoIndexFileDetailsWorker,
+			                            archiveDatabaseFieldsWorker,
+			                            localISOIndexFileDetailsListMessages,
+			                            localArchiveDatabaseFieldsListMessages);
+			                    }
 			                    if (!result)
 			                    {
 			                        Log.LogWrite("========================================================================================");
@@ -382,12 +388,6 @@ namespace PelroNo
 			                // workers may change at the same time.
 			                Interlocked.Increment(ref ArcStateItems._invalidHashCount);
 			            }
-
-			            // indexCounter advances only for records that get this far, not for
-			            // skipped ones. So the three record lists are read by this counter rather
-			            // than by i, and they stay in step only while skipped rows line up the
-			            // same way in each.
-			            Interlocked.Increment(ref indexCounter);
 			        }
 			    }
 			}
