@@ -180,6 +180,7 @@ namespace PelroNo
             }
             catch (Exception ex)
             {
+                ArcStateItems.AutoEventCdBuilderIsoCreationInProgress.Set();
                 ArcStateItems._msgs = ErrorMessageString(ex);
                 UpdateEventViewer(ArcStateItems._msgs, EventLogEntryType.Error);
                 e.Result = null;
@@ -203,8 +204,8 @@ namespace PelroNo
             {
                 // Holds this worker until BuildIsoImage signals that the pool-thread build has
                 // ended. Without this wait, RunWorkerCompleted would run while the image file is
-                // still being written. If CdBuilderIsoCreationProcessor throws before queuing
-                // BuildIsoImage, no one sets this event and the wait does not return.
+                // still being written. If CdBuilderIsoCreationProcessor throws, the catch block
+                // sets this event, so the wait returns.
                 ArcStateItems.AutoEventCdBuilderIsoCreationInProgress.WaitOne();
                 if (localBackgroundWorker != null)
                 {
@@ -272,7 +273,7 @@ namespace PelroNo
                                 string suffix = count.Equals(progress) ? Resources.SRIPArchiveClientForm_CdBuilderIsoCreationProcessor_the_ISO_builder_is_binding_these_objects_now_please_wait : "";
                                 var message = string.Format(prefix, progress, count, file.Name, suffix);
                                 strBuilder.Clear();
-                                strBuilder.AppendFormat(message);
+                                strBuilder.Append(message);
                                 // The same StringBuilder is cleared and reused for every report.
                                 // ProgressChanged runs later on the UI thread, so it may read text
                                 // written by a later file.
@@ -337,9 +338,14 @@ namespace PelroNo
                     cdBuilder0 = null;
                     Log.LogWrite("Set cd builder to null...");
                 }
-                catch
+                catch (Exception ex)
                 {
-                    Log.LogWrite("Error setting builder to null...");
+                    Log.LogWrite("Error building ISO image...");
+                    Log.LogWrite(ErrorMessageString(ex));
+                    if (File.Exists(ArcStateItems._outputLocation))
+                    {
+                        File.Delete(ArcStateItems._outputLocation);
+                    }
                 }
             }
             catch (Exception ex)
