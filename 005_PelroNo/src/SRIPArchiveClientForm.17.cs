@@ -627,7 +627,7 @@ namespace PelroNo
 
                 var currentTzValue = 0;
                 // if there is no value here, watch out for errors, and so default to 0
-                if (!Int32.TryParse(ConfigurationManager.AppSettings[tzIndex].ToString(CultureInfo.InvariantCulture), out currentTzValue)) { currentTzValue = 0; }
+                if (!Int32.TryParse(ConfigurationManager.AppSettings[tzIndex], out currentTzValue)) { currentTzValue = 0; }
 
                 // A missing or non-numeric MaxPipelineBufferSize counts as 0, so any non-zero
                 // value in ArcStateItems is then written out.
