@@ -378,17 +378,10 @@ namespace PelroNo
                 while (bytesRead > 0)
                 {
                     bw.Write(buffer, 0, bytesRead);
-                    try
-                    {
-                        bytesRead = br.Read(buffer, 0, read);
-                        FixBufferSizeAsNeeded(ref read, ref buffer, bytesRead);
-                        if (buffer.Length == 0)
-                            bytesRead = 0;
-                    }
-                    catch
-                    {
+                    bytesRead = br.Read(buffer, 0, read);
+                    FixBufferSizeAsNeeded(ref read, ref buffer, bytesRead);
+                    if (buffer.Length == 0)
                         bytesRead = 0;
-                    }
                 }
                 bw.Flush();
             }
