@@ -179,6 +179,7 @@ namespace PelroNo
 
                     //add this file, don't worry that we haven't actually downloaded (we have, on a separate background thread)
                     dObj._objFileImageInfo.PathsAndFileNames.Add(dObj._downLoadPath);
+                    var mainDownLoadPath = dObj._downLoadPath;
 
                     //'ScreenRecording' download path information
                     if (ArcStateItems._doNotDownloadScreenRecordingFiles.Equals(false) && dObj._srfa != null && !string.IsNullOrEmpty(dObj._srfa.RecordingFileLocation))
@@ -202,10 +203,10 @@ namespace PelroNo
                             // Clearing the path here means the stored record's
                             // MP3DownLoadPathAndFileName and RecordedFileName are empty. The XML
                             // path is carried only in the MessagesXml fields. The video-call step
-                            // below reads this same field after it has been cleared.
+                            // below uses the path as it was before clearing.
                             dObj._downLoadPath = String.Empty; //empty the DownLoadpath so 'messages.xml' is not added twice
                         }
-                        else if ((extension != null && (!extension.ToUpper().ToUpper().Equals(".MP3") && !extension.ToUpper().ToUpper().Equals(".ZIP"))) || 
+                        else if ((extension != null && (!extension.ToUpper().ToUpper().Equals(".MP3") && !extension.ToUpper().ToUpper().Equals(".ZIP") && !extension.ToUpper().Equals(".MP3E") && !extension.ToUpper().Equals(".WAV") && !extension.ToUpper().Equals(".SRF") && !extension.ToUpper().Equals(".SRFE"))) || 
                                  (dObj._ma != null && GetRecordingFileName(dObj._ma.MessageAttachmentFileLocation) == GetRecordingFileName(dObj._downLoadPath)))
                         {
                             messageAttachmentDownLoadPathAndName = dObj._downLoadPath;
@@ -217,7 +218,7 @@ namespace PelroNo
                     //'VideoCallZipFile' download path information
                     if (ArcStateItems._doNotDownloadVideoCallZipFiles.Equals(false) && dObj._vczf != null && !string.IsNullOrEmpty(dObj._vczf.DownloadFileName))
                     {
-                        var storageLocationInfo = new FileInfo(dObj._downLoadPath);
+                        var storageLocationInfo = new FileInfo(mainDownLoadPath);
                         // The video-call package is likewise placed beside the main download,
                         // using the server-supplied DownloadFileName.
                         videoCallZipFileDownLoadPathAndName = Path.Combine(storageLocationInfo.DirectoryName, dObj._vczf.DownloadFileName);
@@ -312,13 +313,14 @@ namespace PelroNo
                             // This requires _rc to be non-null. On a null _rc the exception is
                             // caught and false is returned, with the path already removed.
                             var localCallId = dObj._rc.CallID; 
-                            // SingleOrDefault throws InvalidOperationException if more than one
-                            // entry shares this CallID. That exception is caught below, so the
-                            // method returns false after the path has already left
-                            // PathsAndFileNames. StoreMessageAttachmentsData gives every entry
-                            // CallID 0, so a call ID of 0 with more than one message entry reaches
-                            // that case.
-                            var isoObject = dObj._objFileImageInfo.ISOIndexFileDetailsList.SingleOrDefault(i => i.CallID.Equals(localCallId));
+                            // When more than one entry shares this CallID, the entry whose file
+                            // name matches the download path is chosen. StoreMessageAttachmentsData
+                            // gives every entry CallID 0, so a call ID of 0 with more than one
+                            // message entry reaches that case.
+                            var matches = dObj._objFileImageInfo.ISOIndexFileDetailsList.Where(i => i.CallID.Equals(localCallId)).ToList();
+                            var isoObject = matches.Count > 1
+                                ? matches.FirstOrDefault(i => dObj._downLoadPath.Equals(i.RecordedFileName) || dObj._downLoadPath.Equals(i.ScreenRecordingFileName))
+                                : matches.FirstOrDefault();
                             if (isoObject != null)
                             {
                                 Log.LogWrite("Updating callID: " + localCallId);
