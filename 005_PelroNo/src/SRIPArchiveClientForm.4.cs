@@ -242,9 +242,9 @@ namespace PelroNo {
                     // Except compares by reference here, which works because the removal list
                     // holds the same instances that are in WsSqlScreenRecordingVideo.
                     var localWsSqlScreenRecordingVideo = WsSqlScreenRecordingVideo.ToList().Except(screenRecordingVideosWithoutAudioSRFAObjects).ToList();
-                    // When every screen recording lacks audio the list is empty and the array is
-                    // left as it was, so nothing is removed in that case.
-                    if (localWsSqlScreenRecordingVideo.Any()) {
+                    // The array is rebuilt whenever any screen recording lacks audio, even if no
+                    // screen recording is left.
+                    if (screenRecordingVideosWithoutAudioSRFAObjects.Any()) {
                         // Rebuilds each kept item as a new object with the listed properties
                         // copied; properties not listed are not carried over.
                         WsSqlScreenRecordingVideo = localWsSqlScreenRecordingVideo.FindAll(i => i != null).ConvertAll(i => new ArchiveWebRefClassic.ScreenRecordingForArchival {
