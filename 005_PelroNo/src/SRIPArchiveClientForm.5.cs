@@ -256,8 +256,8 @@ namespace PelroNo
                         int counter = 0;
 
                         // Unlike the other three lists, category links are logged in the order the
-                        // service returned them, with no sorting or null filtering.
-                        foreach (var item in emMessageAttachmentsCategories.ToList())
+                        // service returned them, with null entries dropped but no sorting.
+                        foreach (var item in emMessageAttachmentsCategories.Where(i => i != null).ToList())
                         {
                             if (ArcStateItems._cancellationPendingWebService)
                             {
