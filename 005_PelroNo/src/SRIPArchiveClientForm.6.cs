@@ -452,6 +452,14 @@ namespace PelroNo
                     return;
                 }
 
+                if (string.IsNullOrEmpty(messageAttachment.MessageAttachmentPath))
+                {
+                    Interlocked.Decrement(ref ArcStateItems._countPhysicalFilesExpectedToDownLoad);
+                    UpdateEventViewer(string.Format("Error: string.IsNullOrEmpty(messageAttachment.MessageAttachmentPath) ==> File: '{0}'", messageAttachment.OriginalFilename), EventLogEntryType.Error);
+                    Log.LogWrite("New physicalFilesToDownLoadCount count: " + ArcStateItems._countPhysicalFilesExpectedToDownLoad);
+                    return;
+                }
+
                 string zipDownLoadPath = ArcStateItems._isoDirectoryLayout + GetRecordingFileName(messageAttachment.MessageAttachmentFileLocation);
                 Log.LogWrite("DownloadMessageAttachmentFile() processing: " + zipDownLoadPath);
                 Log.LogWrite("1) MessageAttachmentFileLocation: " + messageAttachment.MessageAttachmentFileLocation);
