@@ -34,7 +34,11 @@ namespace PelroNo
 
                 // The check is case-insensitive because the path is lowered first. Every other
                 // file type adds nothing to the wait.
-                var _sriDownloadCount = _archiveWebClientsDictionary.Count(f => f.Value._downLoadPath.ToLower().EndsWith(@".srf") || f.Value._downLoadPath.ToLower().EndsWith(@".srf.zip"));
+                int _sriDownloadCount;
+                lock (ArcStateItems._modifyArchiveWebClientDictionaryLock)
+                {
+                    _sriDownloadCount = _archiveWebClientsDictionary.Count(f => f.Value._downLoadPath.ToLower().EndsWith(@".srf") || f.Value._downLoadPath.ToLower().EndsWith(@".srf.zip"));
+                }
 
                 // Each .srf or .srf.zip download adds 180 s on top of a 180 s base. For example, 3
                 // such downloads give 3*180+180 = 720 s, which is 12 minutes in the message. With
