@@ -16,7 +16,7 @@ namespace PelroNo
         /// <summary>
         /// Counts videos that share a file name and CallId, and adds the surplus copies to
         /// videoDuplicates, which is returned. For example, three copies of one name add 2. If any
-        /// surplus exists, the array is then reduced to one entry per file name.
+        /// surplus exists, the array is then reduced to one entry per file name and CallId.
         /// </summary>
         private int ProcessVideoDuplicates(int videoDuplicates)
         {
@@ -59,13 +59,13 @@ namespace PelroNo
 
                 if (videoDuplicates > 0)
                 {
-                    // g.First() keeps the first occurrence in array order for each name. Entries
-                    // with an empty location are grouped here too, so all of them collapse to a
-                    // single entry.
+                    // g.First() keeps the first occurrence in array order for each name and call.
+                    // Entries with an empty or no location are grouped here too, so they collapse
+                    // to a single entry per call.
                     List<ScreenRecordingForArchival> videos =
                         (from g in
                              wsSqlScreenRecordingVideos.ToList()
-                         group g by GetRecordingFileName(g.RecordingFileLocation)
+                         group g by String.Format("{0}-{1}", GetRecordingFileName(g.RecordingFileLocation ?? String.Empty), g.CallId)
                              into g
                              select g.First()).ToList();
 
