@@ -268,7 +268,15 @@ public partial class SRIPArchiveClientForm : Form
                     WsSqlMessageAttachments = new ArchiveWebRefClassic.MessageAttachment[0];
                     ArcStateItems.AutoEventRetrieveSqlResultSetInChunks.Reset(); //WaitOne until end of work...
                     Log.LogWrite("1. *#*#*#*#*# PopulateRelatedMessagesArrayObject(): _autoEventRetrieveSqlResultSetInChunks.WaitOne - holding *#*#*#*#*#");
-                    PopulateMessagesAttachmentsArrayObjectByMessageId(classicArchiveWS, localBackgroundWorker);
+                    try
+                    {
+                        PopulateMessagesAttachmentsArrayObjectByMessageId(classicArchiveWS, localBackgroundWorker);
+                    }
+                    catch (Exception)
+                    {
+                        // The error is logged by the fetch; the loop tries again while attempts remain.
+                        continue;
+                    }
                     // The fetch below signals the event in its finally block, including after a
                     // caught error, so this wait does not block once the call returns.
                     ArcStateItems.AutoEventRetrieveSqlResultSetInChunks.WaitOne();
@@ -370,6 +378,7 @@ public partial class SRIPArchiveClientForm : Form
             catch(Exception ex)
             {
                 Log.LogWrite(ErrorMessageString(ex));
+                throw;
             }
             finally
             {
@@ -401,7 +410,15 @@ public partial class SRIPArchiveClientForm : Form
                     WsSqlRelatedMessages = new ArchiveWebRefClassic.Message[0];
                     ArcStateItems.AutoEventRetrieveSqlResultSetInChunks.Reset(); //WaitOne until end of work...
                     Log.LogWrite("1. *#*#*#*#*# PopulateRelatedMessagesArrayObject(): _autoEventRetrieveSqlResultSetInChunks.WaitOne - holding *#*#*#*#*#");
-                    PopulateRelatedMessagesArrayObjectByMessageId(classicArchiveWS, localBackgroundWorker);
+                    try
+                    {
+                        PopulateRelatedMessagesArrayObjectByMessageId(classicArchiveWS, localBackgroundWorker);
+                    }
+                    catch (Exception)
+                    {
+                        // The error is logged by the fetch; the loop tries again while attempts remain.
+                        continue;
+                    }
                     ArcStateItems.AutoEventRetrieveSqlResultSetInChunks.WaitOne();
                     Log.LogWrite("2. *#*#*#*#*# PopulateRelatedMessagesArrayObject(): _autoEventRetrieveSqlResultSetInChunks.WaitOne - released *#*#*#*#*#");
                     done = true;
