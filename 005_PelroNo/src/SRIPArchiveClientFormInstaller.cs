@@ -219,9 +219,9 @@ namespace PelroNo
         private String GetParam(String paramName)
         {
             String param = Context.Parameters[paramName];
-            // Only an empty string is rejected here. Any other value is logged and returned
+            // A missing or empty value is rejected here. Any other value is logged and returned
             // unchanged.
-            if (param == "")
+            if (String.IsNullOrEmpty(param))
             {
                 logError("\"" + paramName + "\" parameter not specified!");
             }
