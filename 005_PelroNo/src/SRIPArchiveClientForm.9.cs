@@ -397,6 +397,20 @@ namespace PelroNo
                                 ,
                                 DirectionFlag = i.DirectionFlag
                                 ,
+                                CallGuid = i.CallGuid
+                                ,
+                                CallSurveyID = i.CallSurveyID
+                                ,
+                                ExtnDescription = i.ExtnDescription
+                                ,
+                                HasAudioMiningHit = i.HasAudioMiningHit
+                                ,
+                                RedirectFrom = i.RedirectFrom
+                                ,
+                                RedirectTo = i.RedirectTo
+                                ,
+                                SyncStatus = i.SyncStatus
+                                ,
                                 HasVideoRecordingFile = i.HasVideoRecordingFile,
                                 ArchiveExternalLink = i.ArchiveExternalLink
                             }).ToArray();
