@@ -238,6 +238,19 @@ namespace Tests.PelroNo
             Assert.DoesNotContain("2,1005,", File.ReadAllText(Path.Combine(svc.DataFolder, "ArchiveLinks.csv")));
         }
 
+        [Fact]
+        public void AFileNameWithBracesIsArchived()
+        {
+            // The attachment's name holds braces, which a format string would take for a placeholder.
+            var attachments = Path.Combine(svc.DataFolder, "MessageAttachments.xml");
+            File.WriteAllText(attachments, File.ReadAllText(attachments).Replace("msg-3001-4001.png", "msg-3001-4001{a}.png"));
+            File.Move(Path.Combine(svc.DataFolder, "Media", "msg-3001-4001.png"), Path.Combine(svc.DataFolder, "Media", "msg-3001-4001{a}.png"));
+
+            Create("");
+
+            Assert.Equal(Sample("msg-3001-4001.png"), IsoFiles(Path.Combine(app.Work, "Archive.iso"))["msg-3001-4001{a}.png"]);
+        }
+
         private static void CreateAndCancel() => ArchiveClientApp.OnWindow(form =>
         {
             var button = ArchiveClientApp.Find<Button>(form, "btnBeginAllArcProcesses");
