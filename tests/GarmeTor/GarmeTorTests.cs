@@ -150,6 +150,28 @@ namespace Tests.GarmeTor
         }
 
         [Fact]
+        public void AVideoListedTwiceIsTakenOnceAndAnotherCallsVideoOfTheSameNameIsKept()
+        {
+            var work = NewWork();
+            using (var server = new ArchiveServiceHost())
+            {
+                // 2001 is listed twice; 2002, call 1001's, has the same file name.
+                var recordings = Path.Combine(server.DataFolder, "ScreenRecordings.xml");
+                var text = File.ReadAllText(recordings);
+                var start = text.IndexOf("  <ScreenRecordingForArchival>");
+                var entry = text.Substring(start, text.IndexOf("</ArrayOf") - start);
+                File.WriteAllText(recordings, text.Replace(entry, entry + entry + entry.Replace(">2001<", ">2002<").Replace("1c2d00002001", "1c2d00002002").Replace(">1005<", ">1001<")));
+
+                Run(work, server.BaseUrl, Archive(ArchiveServiceHost.AgentUser, ArchiveServiceHost.AgentPassword, Path.Combine(work, "out"),
+                    "/startDate:2026-03-02", "/endDate:2026-03-03", "/updateArchiveDbTables:true"));
+
+                var links = File.ReadAllText(Path.Combine(server.DataFolder, "ArchiveLinks.csv"));
+                Assert.Contains("2,1001,2002,,", links);
+                Assert.Single(links.Split('\n'), l => l.StartsWith("2,1005,2001,"));
+            }
+        }
+
+        [Fact]
         public void TzListsTheZonesTheMapNames()
         {
             var output = Run(NewWork(), null, "/tz");
@@ -170,6 +192,26 @@ namespace Tests.GarmeTor
                 Assert.Contains("Invalid credentials provided, login attempt failed.", output);
                 Assert.Empty(Directory.GetFiles(Path.Combine(work, "out")));
             }
+        }
+
+        [Fact]
+        public void TheInstallerRefusesARunWithoutTheServerAddressAndLeavesTheConfig()
+        {
+            var work = NewWork();
+            foreach (var file in Directory.GetFiles(Bin, "GarmeTor.exe*"))
+                File.Copy(file, Path.Combine(work, Path.GetFileName(file)));
+            var config = File.ReadAllText(Path.Combine(work, "GarmeTor.exe.config"));
+
+            var installUtil = Path.Combine(Repo, "stubs", "InstallUtil", "bin", "Release", "InstallUtil.exe");
+            var start = new ProcessStartInfo("mono", "\"" + installUtil + "\" GarmeTor.exe") { WorkingDirectory = work, UseShellExecute = false };
+            start.EnvironmentVariables["MONO_PATH"] = Bin;
+            using (var process = Process.Start(start))
+            {
+                process.WaitForExit();
+                Assert.Equal(1, process.ExitCode);
+            }
+            Assert.Contains("\"UXURL\" parameter not specified!", File.ReadAllText(Path.Combine(work, "Installation.log")));
+            Assert.Equal(config, File.ReadAllText(Path.Combine(work, "GarmeTor.exe.config")));
         }
 
         [Fact]
