@@ -634,7 +634,7 @@ namespace PelroNo
                                             ArcStateItems._msgs = string.Format(Properties.Resources.RES_VerifyZeroByteFileDownloadError, localzerobytefile,
                                                 fileDownloadWorkObject.NoIsoImageFileCount, fileDownloadWorkObject.NoIsoImageFileCount - 1, ErrorMessageString(ex));
 
-                                            if (!PopulateStatusTextBox(String.Format(ArcStateItems._msgs), true))
+                                            if (!PopulateStatusTextBox(ArcStateItems._msgs, true))
                                             {
                                                 UpdateEventViewer(ArcStateItems._msgs, EventLogEntryType.Error);
                                             }
@@ -656,7 +656,7 @@ namespace PelroNo
             {
                 ArcStateItems._msgs = ErrorMessageString(ex);
 
-                if (!PopulateStatusTextBox(String.Format(ArcStateItems._msgs), true))
+                if (!PopulateStatusTextBox(ArcStateItems._msgs, true))
                 {
                     UpdateEventViewer(ArcStateItems._msgs, EventLogEntryType.Error);
                 }

@@ -318,7 +318,7 @@ namespace PelroNo
 		}
 		private static void WriteTransportErrorsToEventViewer()
 		{
-			foreach (var s in ArcStateItems._transportErrors.Select(s => string.Format("Transport Error: " + s)))
+			foreach (var s in ArcStateItems._transportErrors.Select(s => "Transport Error: " + s))
 			{
 				UpdateEventViewer(s, EventLogEntryType.Warning);
 			}

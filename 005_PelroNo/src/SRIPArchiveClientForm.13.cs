@@ -626,7 +626,7 @@ namespace PelroNo
                         catch (Exception ex)
                         {
 
-                            ArcStateItems._msgs = string.Format("File not found: " + txtOutputLocation.Text);
+                            ArcStateItems._msgs = "File not found: " + txtOutputLocation.Text;
                             Log.LogWrite(ArcStateItems._msgs);
                             Log.LogWrite(ErrorMessageString(ex));
                         }
@@ -639,7 +639,7 @@ namespace PelroNo
                         else
                         {
                             completedSuccessfully = false;
-                            ArcStateItems._msgs = string.Format("File not found: " + txtOutputLocation.Text);
+                            ArcStateItems._msgs = "File not found: " + txtOutputLocation.Text;
                             Log.LogWrite(ArcStateItems._msgs);
                         }
                         PopulateStatusTextBox(ArcStateItems._msgs, true);
