@@ -318,7 +318,7 @@ namespace PelroNo
 		}
 		private static void WriteTransportErrorsToEventViewer()
 		{
-			foreach (var s in ArcStateItems._transportErrors.Select(s => string.Format("Transport Error: " + s)))
+			foreach (var s in ArcStateItems._transportErrors.Select(s => "Transport Error: " + s))
 			{
 				UpdateEventViewer(s, EventLogEntryType.Warning);
 			}
@@ -393,6 +393,10 @@ namespace PelroNo
 						Log.LogWrite("Exit code: " + exitCode);
 					}
 				}
+			}
+			catch (Exception ex)
+			{
+				Log.LogWrite(ErrorMessageString(ex));
 			}
 			finally
 			{
@@ -685,7 +689,16 @@ namespace PelroNo
 
 				Log.LogWrite(filterExpression);
 
-				DataRow[] dataRows = _messagesDataSource.Select(filterExpression);
+				DataRow[] dataRows;
+				try
+				{
+					dataRows = _messagesDataSource.Select(filterExpression);
+				}
+				catch (InvalidExpressionException ex)
+				{
+					Log.LogWrite("GetFilteredDataTable - " + ex.Message);
+					dataRows = new DataRow[0];
+				}
 
 				if (dataRows.Any())
 				{
