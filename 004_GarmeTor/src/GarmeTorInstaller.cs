@@ -96,28 +96,28 @@ namespace GarmeTor
 
                 // Keys are compared upper-cased, so "uxUrl" and "UXURL" both match; a missing key
                 // attribute throws before the null check.
-                String strTemp = appSettings.ChildNodes[i].Attributes["key"].Value.ToUpper();
-                if (strTemp == null)
+                String settingKey = appSettings.ChildNodes[i].Attributes["key"].Value.ToUpper();
+                if (settingKey == null)
                 {
                     logError(@" Can't get appSettings 'key' value");
                 }
 
-                XmlAttribute att = appSettings.ChildNodes[i].Attributes["value"];
-                if (att == null)
+                XmlAttribute valueAttribute = appSettings.ChildNodes[i].Attributes["value"];
+                if (valueAttribute == null)
                 {
                     logError(@" Can't get appSettings 'value' attribute");
                 }
-                String strTemp2 = att.Value;
-                if (strTemp2 == null)
+                String settingValue = valueAttribute.Value;
+                if (settingValue == null)
                 {
                     logError(@" Can't get appSettings 'value' value");
                 }
 
                 // Update the UXURL and ARCURL with the new address
-                if (strTemp.Equals("UXURL") || strTemp.Equals("ARCURL"))
+                if (settingKey.Equals("UXURL") || settingKey.Equals("ARCURL"))
                 {
                     // Both the UX and archive URLs point at the same server address.
-                    att.Value = @"http://" + uxServerAddress + @"/CallRecorder/";
+                    valueAttribute.Value = @"http://" + uxServerAddress + @"/CallRecorder/";
                 }
             }
 

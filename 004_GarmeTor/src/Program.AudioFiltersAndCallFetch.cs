@@ -37,7 +37,7 @@ namespace GarmeTor
                 // Maps each file name, placed under the ISO folder, to the first call ID seen with
                 // it. Videos are added before audio, so when a video and an audio file share a
                 // name, the key keeps the video's call ID.
-                var localDictionaryOfSuccessfulDownload = new Dictionary<string, long>();
+                var callIdByFileName = new Dictionary<string, long>();
 
                 var listOfAllAudioCallsIds = new List<long>();
                 var listOfAllVideoCallsIds = new List<long>();
@@ -58,8 +58,8 @@ namespace GarmeTor
                         // once.
                         if (listOfAllVideoCallsIds.Contains(v.CallId).Equals(false))
                             listOfAllVideoCallsIds.Add(v.CallId);
-                        if (localDictionaryOfSuccessfulDownload.ContainsKey(videoFileName).Equals(false))
-                            localDictionaryOfSuccessfulDownload.Add(videoFileName, v.CallId);
+                        if (callIdByFileName.ContainsKey(videoFileName).Equals(false))
+                            callIdByFileName.Add(videoFileName, v.CallId);
                     }
                 if (callsArray != null)
                     foreach (RecordedCalls c in callsArray.ToList())
@@ -70,8 +70,8 @@ namespace GarmeTor
                                                        StringComparison.Ordinal) + 1);
                         if (listOfAllAudioCallsIds.Contains(c.CallID).Equals(false))
                             listOfAllAudioCallsIds.Add(c.CallID);
-                        if (localDictionaryOfSuccessfulDownload.ContainsKey(audioFileName).Equals(false))
-                            localDictionaryOfSuccessfulDownload.Add(
+                        if (callIdByFileName.ContainsKey(audioFileName).Equals(false))
+                            callIdByFileName.Add(
                                 audioFileName,
                                 c.CallID);
                     }
@@ -92,7 +92,7 @@ namespace GarmeTor
                 // removal.
                 foreach (
                     string pathOfVideoWithoutAudio in
-                    (from entry in localDictionaryOfSuccessfulDownload
+                    (from entry in callIdByFileName
                         let inThere = listOfVideosWithoutMatchingAudio.Contains(entry.Value)
                         where inThere
                         select entry.Key))
@@ -126,15 +126,15 @@ namespace GarmeTor
                 {
                     // Except removes the marked recordings and also collapses duplicates left in
                     // the input, by the element type's equality.
-                    List<ScreenRecordingForArchival> screenRecordingVideosWithoutAudioSRFAObjectsClone =
+                    List<ScreenRecordingForArchival> screenRecordingsWithAudio =
                         (from i in screenRecordingVideoArray.ToList()
                             select i).Except(screenRecordingVideosWithoutAudioSRFAObjects).ToList();
 
                     // The kept recordings are copied field by field into new objects, and null
                     // entries are discarded.
-                    if (screenRecordingVideosWithoutAudioSRFAObjectsClone.Any() || screenRecordingVideosWithoutAudioSRFAObjects.Any())
+                    if (screenRecordingsWithAudio.Any() || screenRecordingVideosWithoutAudioSRFAObjects.Any())
                         screenRecordingVideoArray =
-                            (screenRecordingVideosWithoutAudioSRFAObjectsClone.FindAll(i => i != null)).ConvertAll(
+                            (screenRecordingsWithAudio.FindAll(i => i != null)).ConvertAll(
                                 i => new ScreenRecordingForArchival
                                 {
                                     AudioPosition = i.AudioPosition,

@@ -129,9 +129,9 @@ namespace GarmeTor
             public bool RemoveFileDownLoadResults(DownLoadFileObject dObj)
             {
 
-                // True means the removal step ran without an exception, not that the file was bad
-                // or that an entry was found; any exception turns this false.
-                bool fileBad = true;
+                // True means the removal step ran without an exception, not that an entry was
+                // found; any exception turns this false.
+                bool removalSucceeded = true;
 
                 try
                 {
@@ -156,11 +156,11 @@ namespace GarmeTor
                             // entries from StoreMessageAttachmentsData all do with 0), and the
                             // catch below then returns false after the path has already been
                             // removed from PathsAndFileNames.
-                            var isoId = dObj._objFII.ISOIndexFileDetailsList.SingleOrDefault(i => i.CallID.Equals(rcCallId));
-                            if (isoId != null)
+                            var indexEntry = dObj._objFII.ISOIndexFileDetailsList.SingleOrDefault(i => i.CallID.Equals(rcCallId));
+                            if (indexEntry != null)
                             {
                                 Console.WriteLine(@"Updating callID: " + rcCallId);
-                                int ndx = dObj._objFII.ISOIndexFileDetailsList.IndexOf(isoId);
+                                int ndx = dObj._objFII.ISOIndexFileDetailsList.IndexOf(indexEntry);
 
                                 // Only one of the two file names is blanked; the entry stays in
                                 // the list so the other file it describes is still indexed.
@@ -192,12 +192,12 @@ namespace GarmeTor
                 }
                 catch (Exception)
                 {
-                    fileBad = false;
+                    removalSucceeded = false;
                 }
 
                 // Callers get true both when an entry was cleared and when there was nothing to
                 // clear.
-                return fileBad;
+                return removalSucceeded;
             }
 
         }
@@ -208,7 +208,7 @@ namespace GarmeTor
         /// Returns paths only for messages whose XML file already exists in the ISO layout folder;
         /// an empty result can mean a missing folder, no messages, or no files yet.
         /// </summary>
-        static IEnumerable<string> GetMessageUriArray(Message[] userMessages, string fileName)
+        static IEnumerable<string> GetMessageXmlFilePaths(Message[] userMessages, string fileName)
         {
             // The folder is taken from the directory part of _isoDirectoryLayout; a root or bare
             // name gives null or empty and the sequence ends empty.
@@ -231,14 +231,14 @@ namespace GarmeTor
 
             foreach (Message msg in msgArray.ToList().Where(msg => msg != null))
             {
-                string msgUri = string.Format(@"{0}{1}.xml", Path.Combine(isoPathName, fileName), msg.MessageID);
-                if (!File.Exists(msgUri))
+                string messageXmlPath = string.Format(@"{0}{1}.xml", Path.Combine(isoPathName, fileName), msg.MessageID);
+                if (!File.Exists(messageXmlPath))
                 {
                     continue;
                 }
                 // Because this is an iterator, the folder and file checks run on enumeration, not
                 // when the method is called.
-                yield return msgUri;
+                yield return messageXmlPath;
             }
         }
 

@@ -176,7 +176,7 @@ namespace GarmeTor
             Stopwatch sw,
             FileImageInfo objFileImageInfo,
             ArchiveWebRefClassic.RecordedCalls[] calls,
-            DownLoadFileObject dlMP3obj,
+            DownLoadFileObject lastDownloadObject,
             List<ArchiveWebRefClassic.ScreenRecordingForArchival> listSRFA,
             List<VideoCallZipFile> listVCZF,
             int totalFilesToDownload,
@@ -203,7 +203,7 @@ namespace GarmeTor
 
             if (calls.Length > 0)
             {
-                recCount = MP3DownLoadProcessor(sw, objFileImageInfo, calls, totalTasksToProcess, sampleSize, ref madeEstimate, ref dlMP3obj, listSRFA, listOfCallsWithScreenRecordings, listVCZF, listOfCallsWithVideoCallZipFiles);
+                recCount = MP3DownLoadProcessor(sw, objFileImageInfo, calls, totalTasksToProcess, sampleSize, ref madeEstimate, ref lastDownloadObject, listSRFA, listOfCallsWithScreenRecordings, listVCZF, listOfCallsWithVideoCallZipFiles);
             }
             else
             {
@@ -218,22 +218,22 @@ namespace GarmeTor
             {
                 // Wait one more time for any downloading to finish.
                 Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllAudioFilesDownloaded.WaitOne - hold for max of 2 minutes *#*#*#*#*#");
-                // WaitOne returns false on timeout, so waited is true when the limit was exceeded,
+                // WaitOne returns false on timeout, so audioWaitTimedOut is true when the limit was exceeded,
                 // not when the signal arrived.
-                var waited = !_autoEventAllAudioFilesDownloaded.WaitOne(2.Minutes());
-                Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllVideoFilesDownloaded.WaitOne - release {(waited ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
+                var audioWaitTimedOut = !_autoEventAllAudioFilesDownloaded.WaitOne(2.Minutes());
+                Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllVideoFilesDownloaded.WaitOne - release {(audioWaitTimedOut ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
             }
 
             if (_totalNumberOfScreenRecordingFilesToDownload > 0)
             {
                 // A copy is taken so the download loop works on its own list rather than the one
                 // filled during the audio pass.
-                var screenRecordURIs = new List<ArchiveWebRefClassic.RecordedCalls>(listOfCallsWithScreenRecordings);
-                Console.WriteLine($"Screen Recordings to download: {screenRecordURIs.Count}");
+                var callsWithScreenRecordings = new List<ArchiveWebRefClassic.RecordedCalls>(listOfCallsWithScreenRecordings);
+                Console.WriteLine($"Screen Recordings to download: {callsWithScreenRecordings.Count}");
 
                 var before = recCount;
                 Console.WriteLine($"Total files downloaded so far (before Screen Recording download): {before}");
-                recCount = ScreenRecordingVideoDownLoadProcessor(sw, objFileImageInfo, recCount, totalTasksToProcess, sampleSize, ref madeEstimate, ref dlMP3obj, listSRFA, screenRecordURIs);
+                recCount = ScreenRecordingVideoDownLoadProcessor(sw, objFileImageInfo, recCount, totalTasksToProcess, sampleSize, ref madeEstimate, ref lastDownloadObject, listSRFA, callsWithScreenRecordings);
                 Console.WriteLine($"Total files downloaded so far: {recCount}");
             }
             else
@@ -249,17 +249,17 @@ namespace GarmeTor
             Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllVideoFilesDownloaded.WaitOne - hold for max of 5 minutes *#*#*#*#*#");
             // This wait runs whether or not screen recordings were started. It relies on the event
             // being set either by the download side or by the branch above.
-            var waited1 = !_autoEventScreenRecordingFilesDownloaded.WaitOne(5.Minutes());
-            Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllVideoFilesDownloaded.WaitOne - release {(waited1 ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
+            var screenRecordingWaitTimedOut = !_autoEventScreenRecordingFilesDownloaded.WaitOne(5.Minutes());
+            Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllVideoFilesDownloaded.WaitOne - release {(screenRecordingWaitTimedOut ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
 
             if (_totalNumberOfVideoCallZipFilesToDownload > 0)
             {
-                var videoCallZipFileUris = new List<ArchiveWebRefClassic.RecordedCalls>(listOfCallsWithVideoCallZipFiles);
-                Console.WriteLine($"Video Call Zip Files to download: {videoCallZipFileUris.Count}");
+                var callsWithVideoCallZipFiles = new List<ArchiveWebRefClassic.RecordedCalls>(listOfCallsWithVideoCallZipFiles);
+                Console.WriteLine($"Video Call Zip Files to download: {callsWithVideoCallZipFiles.Count}");
 
                 var before = recCount;
                 Console.WriteLine($"Total files downloaded so far (before Video Call Zip file download): {before}");
-                recCount = VideoCallZipFilesDownLoadProcessor(sw, objFileImageInfo, recCount, totalTasksToProcess, sampleSize, ref madeEstimate, ref dlMP3obj, listVCZF, videoCallZipFileUris);
+                recCount = VideoCallZipFilesDownLoadProcessor(sw, objFileImageInfo, recCount, totalTasksToProcess, sampleSize, ref madeEstimate, ref lastDownloadObject, listVCZF, callsWithVideoCallZipFiles);
                 Console.WriteLine($"Total files downloaded so far: {recCount}");
             }
             else
@@ -273,8 +273,8 @@ namespace GarmeTor
 
             // Wait one more time for any downloading to finish.
             Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllVideoCallZipFilesDownloaded.WaitOne - hold for max of 5 minutes *#*#*#*#*#");
-            var waited4 = !_autoEventAllVideoCallZipFilesDownloaded.WaitOne(5.Minutes());
-            Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllVideoCallZipFilesDownloaded.WaitOne - release {(waited4 ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
+            var videoCallZipWaitTimedOut = !_autoEventAllVideoCallZipFilesDownloaded.WaitOne(5.Minutes());
+            Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllVideoCallZipFilesDownloaded.WaitOne - release {(videoCallZipWaitTimedOut ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
 
             if (_totalNumberOfMessagesXmlFilesToDownload > 0)
             {
@@ -289,7 +289,7 @@ namespace GarmeTor
                 #region BUILD FILE DOWNLOAD OBJECT
                 // One object is reused for every generated XML file. _downLoadPath is overwritten
                 // before each completion call, so each call sees the path of the file it reports.
-                var localMessageDlMp3Obj = new DownLoadFileObject
+                var messageXmlDownloadObject = new DownLoadFileObject
                 {
                     _rc = new ArchiveWebRefClassic.RecordedCalls(),
                     _downLoadPath = "srfDownLoadPath",
@@ -305,11 +305,11 @@ namespace GarmeTor
                 {
                     var messageFilePath = $"{_isoDirectoryLayout}{GlobalMessagesXmlFileName}";
                     Console.WriteLine($"Message XML: {messageFilePath}");
-                    localMessageDlMp3Obj._downLoadPath = messageFilePath;
+                    messageXmlDownloadObject._downLoadPath = messageFilePath;
                     // XML files written locally go through the same completion handler as real
                     // downloads. This way they are counted and indexed for the image like any
                     // downloaded file. recCount is increased once per file reported.
-                    FireFakeDownloadCompleteEvent(localMessageDlMp3Obj, messageFilePath);
+                    FireFakeDownloadCompleteEvent(messageXmlDownloadObject, messageFilePath);
                     Interlocked.Increment(ref recCount);
                 }
 
@@ -317,66 +317,66 @@ namespace GarmeTor
                 {
                     // Per-message file names are built from userMessages, and null entries are
                     // dropped. The nulls cover messages for which no per-message file was written.
-                    var messageFilePaths = GetMessageUriArray(userMessages, _relatedMessagesXmlFileName).Where(i => i != null);
+                    var messageFilePaths = GetMessageXmlFilePaths(userMessages, _relatedMessagesXmlFileName).Where(i => i != null);
                     foreach (var messageFilePath in messageFilePaths)
                     {
                         Console.WriteLine($"Related XML: {messageFilePath}");
-                        localMessageDlMp3Obj._downLoadPath = messageFilePath;
-                        FireFakeDownloadCompleteEvent(localMessageDlMp3Obj, messageFilePath);
+                        messageXmlDownloadObject._downLoadPath = messageFilePath;
+                        FireFakeDownloadCompleteEvent(messageXmlDownloadObject, messageFilePath);
                         Interlocked.Increment(ref recCount);
                     }
                 }
 
                 if (hasMessageAttachments)
                 {
-                    var messageFilePaths = GetMessageUriArray(userMessages, _messageAttachmentsXmlFileName).Where(i => i != null);
+                    var messageFilePaths = GetMessageXmlFilePaths(userMessages, _messageAttachmentsXmlFileName).Where(i => i != null);
                     foreach (var messageFilePath in messageFilePaths)
                     {
                         Console.WriteLine($"Message Attachments XML: {messageFilePath}");
-                        localMessageDlMp3Obj._downLoadPath = messageFilePath;
-                        FireFakeDownloadCompleteEvent(localMessageDlMp3Obj, messageFilePath);
+                        messageXmlDownloadObject._downLoadPath = messageFilePath;
+                        FireFakeDownloadCompleteEvent(messageXmlDownloadObject, messageFilePath);
                         Interlocked.Increment(ref recCount);
                     }
                 }
 
                 if (hasMessageContentSup)
                 {
-                    var messageFilePaths = GetMessageUriArray(userMessages, _messageContentSupXmlFileName).Where(i => i != null);
+                    var messageFilePaths = GetMessageXmlFilePaths(userMessages, _messageContentSupXmlFileName).Where(i => i != null);
                     foreach (var messageFilePath in messageFilePaths)
                     {
                         Console.WriteLine($"Message Content Sup XML: {messageFilePath}");
-                        localMessageDlMp3Obj._downLoadPath = messageFilePath;
-                        FireFakeDownloadCompleteEvent(localMessageDlMp3Obj, messageFilePath);
+                        messageXmlDownloadObject._downLoadPath = messageFilePath;
+                        FireFakeDownloadCompleteEvent(messageXmlDownloadObject, messageFilePath);
                         Interlocked.Increment(ref recCount);
                     }
                 }
 
                 if (hasMessageCategoriesLinks)
                 {
-                    var messageFilePaths = GetMessageUriArray(userMessages, _messageCategoriesLinkXmlFileName).Where(i => i != null);
+                    var messageFilePaths = GetMessageXmlFilePaths(userMessages, _messageCategoriesLinkXmlFileName).Where(i => i != null);
                     foreach (var messageFilePath in messageFilePaths)
                     {
                         Console.WriteLine($"Message Category Link XML: {messageFilePath}");
-                        localMessageDlMp3Obj._downLoadPath = messageFilePath;
-                        FireFakeDownloadCompleteEvent(localMessageDlMp3Obj, messageFilePath);
+                        messageXmlDownloadObject._downLoadPath = messageFilePath;
+                        FireFakeDownloadCompleteEvent(messageXmlDownloadObject, messageFilePath);
                         Interlocked.Increment(ref recCount);
                     }
                 }
 
                 if ((userMessageAttachments != null) && _totalNumberOfMessagesAttachmentsToDownload > 0)
                 {
-                    var messageAttachmentsUrIs = new Dictionary<long, List<string>>();
+                    var messageAttachmentLinks = new Dictionary<long, List<string>>();
 
                     // When two messages yield the same key, the later links replace the earlier
                     // ones, because the indexer overwrites existing entries.
                     foreach (var link in userMessages.Select(GetMessageAttachmentLinksDictionary).SelectMany(links => links))
                     {
-                        messageAttachmentsUrIs[link.Key] = link.Value;
+                        messageAttachmentLinks[link.Key] = link.Value;
                     }
 
                     var before = recCount;
                     MessageAttachmentsDownLoadProcessor(sw, objFileImageInfo, before, totalTasksToProcess,
-                        sampleSize, ref madeEstimate, userMessageAttachments, messageAttachmentsUrIs);
+                        sampleSize, ref madeEstimate, userMessageAttachments, messageAttachmentLinks);
                 }
             }
             else
@@ -389,32 +389,32 @@ namespace GarmeTor
             }
 
             Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllMessagesFilesDownloaded.WaitOne - hold for max of 2 minutes *#*#*#*#*#");
-            var waited3 = !_autoEventAllMessagesFilesDownloaded.WaitOne(2.Minutes());
-            Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllMessageAttachmentFilesDownloaded.WaitOne - release {(waited3 ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
+            var messageWaitTimedOut = !_autoEventAllMessagesFilesDownloaded.WaitOne(2.Minutes());
+            Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllMessageAttachmentFilesDownloaded.WaitOne - release {(messageWaitTimedOut ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
 
             // This last wait covers downloads still running from any phase before the item count
             // is taken for the image.
-            WaitForDownloadsToComplete(objFileImageInfo, dlMP3obj, totalFilesToDownload);
+            WaitForDownloadsToComplete(objFileImageInfo, lastDownloadObject, totalFilesToDownload);
         }
 
-        private static void WaitForDownloadsToComplete(FileImageInfo objFileImageInfo, DownLoadFileObject dlMP3obj, int totalFilesToDownload)
+        private static void WaitForDownloadsToComplete(FileImageInfo objFileImageInfo, DownLoadFileObject lastDownloadObject, int totalFilesToDownload)
         {
             Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventMultiFileDownload.WaitOne - hold for max of 2 minutes *#*#*#*#*#");
-            var waited = !_autoEventMultiFileDownload.WaitOne(2.Minutes());
-            Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventMultiFileDownload.WaitOne - release {(waited ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
+            var timedOut = !_autoEventMultiFileDownload.WaitOne(2.Minutes());
+            Console.WriteLine($"*#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventMultiFileDownload.WaitOne - release {(timedOut ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
             Console.WriteLine("Downloaded " + objFileImageInfo.PathsAndFileNames.Count.ToString(CultureInfo.InvariantCulture) + " file(s) for archive into " + objFileImageInfo.ArchiveFileName);
 
             // The index list, not the console count of paths, is compared against the expected
             // total. A shortfall is only reported; the run continues.
-            if (dlMP3obj._objFII.ISOIndexFileDetailsList.Count < totalFilesToDownload)
+            if (lastDownloadObject._objFII.ISOIndexFileDetailsList.Count < totalFilesToDownload)
             {
-                Console.WriteLine("This is {0} less file(s) than expected...", totalFilesToDownload - dlMP3obj._objFII.ISOIndexFileDetailsList.Count);
+                Console.WriteLine("This is {0} less file(s) than expected...", totalFilesToDownload - lastDownloadObject._objFII.ISOIndexFileDetailsList.Count);
                 Console.WriteLine("Review event viewer starting at {0} for more details...", DateTime.Now.ToString(CultureInfo.InvariantCulture));
             }
 
             // ItemCount comes from the index entries actually recorded, so it can be lower than
             // totalFilesToDownload.
-            objFileImageInfo.ItemCount = dlMP3obj._objFII.ISOIndexFileDetailsList.Count;
+            objFileImageInfo.ItemCount = lastDownloadObject._objFII.ISOIndexFileDetailsList.Count;
             objFileImageInfo.UseObjectDates = false;
         }
 
@@ -441,7 +441,7 @@ namespace GarmeTor
             int totalTasksToProcess,
             int sampleSize,
             ref bool madeEstimate,
-            ref DownLoadFileObject dlMP3obj,
+            ref DownLoadFileObject lastDownloadObject,
             List<ArchiveWebRefClassic.ScreenRecordingForArchival> listSRFA,
             List<ArchiveWebRefClassic.RecordedCalls> listCallsWithScreenRecordings,
             List<VideoCallZipFile> listVCZF,
@@ -495,13 +495,13 @@ namespace GarmeTor
                     continue;
                 }
 
-                var rsUri = UpdatePathForBackCompatibility(rc.ArchiveExternalLink, "eid");
+                var recordingUrl = UpdatePathForBackCompatibility(rc.ArchiveExternalLink, "eid");
 
                 var localMp3Obj = new DownLoadFileObject
                 {
                     _rc = rc,
                     _downLoadPath = archiveDownLoadPath,
-                    _recordingLinkURL = rsUri,
+                    _recordingLinkURL = recordingUrl,
                     _objFII = objFileImageInfo,
                     _totalWeDownloadedSuccessfully = Interlocked.Increment(ref recCount),
                     _srfa = srfa,
@@ -510,7 +510,7 @@ namespace GarmeTor
 
                 lock (localMp3Obj)
                 {
-                    dlMP3obj = localMp3Obj;
+                    lastDownloadObject = localMp3Obj;
                 } // End lock() statement
 
                 CountDownLoadStart(StartFileDownLoad(localMp3Obj, 120000), archiveDownLoadPath);

@@ -235,7 +235,7 @@ namespace GarmeTor
             int totalTasksToProcess,
             int sampleSize,
             ref bool madeEstimate,
-            ref DownLoadFileObject dlMP3obj,
+            ref DownLoadFileObject lastDownloadObject,
             List<ArchiveWebRefClassic.ScreenRecordingForArchival> listSRFA,
             List<ArchiveWebRefClassic.RecordedCalls> listCallsWithScreenRecordings)
         {
@@ -253,7 +253,7 @@ namespace GarmeTor
                     _totalWeDownloadedSuccessfully = Interlocked.Increment(ref recCount),
                     _srfa = srfa
                 };
-                dlMP3obj = localSrfObj;
+                lastDownloadObject = localSrfObj;
 
                 CountDownLoadStart(StartFileDownLoad(localSrfObj, 300000), archiveDownLoadPath);
                 ReportEstimate(sw, totalTasksToProcess, sampleSize, ref madeEstimate, recCount);
@@ -267,7 +267,7 @@ namespace GarmeTor
             int totalTasksToProcess,
             int sampleSize,
             ref bool madeEstimate,
-            ref DownLoadFileObject dlMP3obj,
+            ref DownLoadFileObject lastDownloadObject,
             List<VideoCallZipFile> listVCZF,
             List<ArchiveWebRefClassic.RecordedCalls> listCallsWithVideoCallZipFiles)
         {
@@ -285,7 +285,7 @@ namespace GarmeTor
                     _totalWeDownloadedSuccessfully = Interlocked.Increment(ref recCount),
                     _vczf = vczf
                 };
-                dlMP3obj = localZipObj;
+                lastDownloadObject = localZipObj;
 
                 CountDownLoadStart(!_doNotDownloadVideoCallZipFiles && StartFileDownLoad(localZipObj, 300000), archiveDownLoadPath);
                 ReportEstimate(sw, totalTasksToProcess, sampleSize, ref madeEstimate, recCount);
@@ -388,7 +388,7 @@ namespace GarmeTor
 
         private static int GetCountOfAllSupportingMessagingXmlFiles(ArchiveWebRefClassic.Message[] userMessages, string fileName)
         {
-            return GetMessageUriArray(userMessages, fileName).Count();
+            return GetMessageXmlFilePaths(userMessages, fileName).Count();
         }
 
         #endregion

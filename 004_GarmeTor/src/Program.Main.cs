@@ -104,7 +104,7 @@ namespace GarmeTor
             FileImageInfo objFileImageInfo = new FileImageInfo();
             objFileImageInfo.Initialize();
 
-            // *UPATE* - new url determination because can't trust the Application.Windows.Url
+            // new url determination because can't trust the Application.Windows.Url
             // If we find the multi url tag, then try and determine url to use local box
             if (_callRecordingURL.ToUpper().Contains("VALIDDOMAINNAMEREQUIREDHERE"))
             {
@@ -158,12 +158,12 @@ namespace GarmeTor
                     minScreenRecordingID, maxScreenRecordingID, totalCountOfVideoRecordsThatMatchCriteria, videoCallZipFilesCollection);
                 if (!_doNotDownloadMessageFiles)
                 {
-                    messagesArray = GetMessagesFrowWebServer(objFileImageInfo, objArchiveWebService, messagesArray,
+                    messagesArray = GetMessagesFromWebServer(objFileImageInfo, objArchiveWebService, messagesArray,
                         minSmsMessageID, maxSmsMessageID, totalCountOfSmsMessagesThatMatchCriteria);
                     if (messagesArray != null &&
                         messagesArray.Length > 0)
                     {
-                        relatedMessagesArray = GetRelatedMessagesFrowWeb(objFileImageInfo, objArchiveWebService, messagesArray, relatedMessagesArray);
+                        relatedMessagesArray = GetRelatedMessagesFromWebServer(objFileImageInfo, objArchiveWebService, messagesArray, relatedMessagesArray);
                         messageAttachmentsArray = GetMessageAttachmentsFromWebServer(objFileImageInfo, objArchiveWebService, messagesArray, messageAttachmentsArray);
                         messageContentSupArray = GetMessageContentSupFromWebServer(objFileImageInfo, objArchiveWebService, messagesArray, messageContentSupArray);
                         objMsgCatLinkArray = GetMessageCategoryLinks(objFileImageInfo, objArchiveWebService, messagesArray, objMsgCatLinkArray);
@@ -174,15 +174,15 @@ namespace GarmeTor
                 _audioExtensionList = _audioExtensionConfigItem.ToUpper().Split(new char[] {';'}).ToList();
                 _validFileExtensionsList = _validFileExtensionsConfigItem.ToUpper().Split(new char[] { ';' }).ToList();
                 
-                int physicalAudioCount = callDataRecordArray.Count(rfl => !string.IsNullOrEmpty(rfl.RecordingFileLocation));
-                _totalNumberOfAudioFilesToDownload = physicalAudioCount;
+                int physicalFileCount = callDataRecordArray.Count(rfl => !string.IsNullOrEmpty(rfl.RecordingFileLocation));
+                _totalNumberOfAudioFilesToDownload = physicalFileCount;
 
                 List<ArchiveWebRefClassic.ScreenRecordingForArchival> allScreenRecordingsList = screenRecordingsArray != null ? new List<ArchiveWebRefClassic.ScreenRecordingForArchival>(screenRecordingsArray) : new List<ArchiveWebRefClassic.ScreenRecordingForArchival>();
                 if (screenRecordingsArray != null)
                 {
                     _totalNumberOfScreenRecordingFilesToDownload = screenRecordingsArray.Length;
                     _screenRecordingsToDownLoadCount = _totalNumberOfScreenRecordingFilesToDownload;
-                    physicalAudioCount += _totalNumberOfScreenRecordingFilesToDownload;
+                    physicalFileCount += _totalNumberOfScreenRecordingFilesToDownload;
                 }
                 
                 List<VideoCallZipFile> videoCallZipFilesList = videoCallZipFilesCollection != null ? new List<VideoCallZipFile>(videoCallZipFilesCollection) : new List<VideoCallZipFile>();
@@ -190,7 +190,7 @@ namespace GarmeTor
                 {
                     _totalNumberOfVideoCallZipFilesToDownload = videoCallZipFilesCollection.Length;
                     _countVideoCallZipFilesExpectedToDownLoad = _totalNumberOfVideoCallZipFilesToDownload;
-                    physicalAudioCount += _totalNumberOfVideoCallZipFilesToDownload;
+                    physicalFileCount += _totalNumberOfVideoCallZipFilesToDownload;
                 }
 
                 int totalSupportingMessageXmlFilesExpected;
@@ -213,13 +213,13 @@ namespace GarmeTor
                     
                     _messagesToDownLoadCount = (_totalNumberOfMessagesXmlFilesToDownload + _totalNumberOfMessagesAttachmentsToDownload);
                     _countMessagesExpectedToDownLoad = _messagesToDownLoadCount;
-                    Interlocked.Add(ref physicalAudioCount, _messagesToDownLoadCount);
+                    Interlocked.Add(ref physicalFileCount, _messagesToDownLoadCount);
                 }
 
-                _physicalFilesToDownLoadCount = physicalAudioCount; // instance level count to evaluate succesfully downloaded files...
+                _physicalFilesToDownLoadCount = physicalFileCount; // instance level count to evaluate succesfully downloaded files...
                 DownLoadFileObject downLoadFileObject = new DownLoadFileObject
                                                         {
-                                                            _recCount = physicalAudioCount,
+                                                            _recCount = physicalFileCount,
                                                             _totalWeDownloadedSuccessfully = 0,
                                                             _rc = null,
                                                             _objFII = objFileImageInfo,
@@ -229,7 +229,7 @@ namespace GarmeTor
 
                 Console.WriteLine("Ready to start download call processor - file count: {0} ", _physicalFilesToDownLoadCount);
                 DownLoadRecordedMediaProcessor(elapsedTime, objFileImageInfo, callDataRecordArray,
-                                                            downLoadFileObject, allScreenRecordingsList, videoCallZipFilesList, physicalAudioCount,
+                                                            downLoadFileObject, allScreenRecordingsList, videoCallZipFilesList, physicalFileCount,
                                                             messagesArray, relatedMessagesArray, messageAttachmentsArray, messageContentSupArray,
                                                             objMsgCatLinkArray);
 

@@ -305,14 +305,14 @@ namespace GarmeTor
                 var tmpMessageAttachments = new List<ArchiveWebRefClassic.MessageAttachment>();
                 foreach (var archiveMessage in archiveMessages.ToList().Where(msg => msg != null))
                 {
-                    var messages = objArchiveWebService.GetAllSelectedMessageAttachmentsToBeArchived(objFileImageInfo.UserName, objFileImageInfo.PassWord, objFileImageInfo.IsAdmin, archiveMessage.MessageID).ToList();
-                    if (messages.Count <= 0)
+                    var attachments = objArchiveWebService.GetAllSelectedMessageAttachmentsToBeArchived(objFileImageInfo.UserName, objFileImageInfo.PassWord, objFileImageInfo.IsAdmin, archiveMessage.MessageID).ToList();
+                    if (attachments.Count <= 0)
                     {
                         continue;
                     }
                     //create individual XML file for each Message for which attachments are gotten
-                    CreateXmlFromIEnumerable(messages, string.Format("{0}{1}.xml", _messageAttachmentsXmlFileName, archiveMessage.MessageID));
-                    tmpMessageAttachments.AddRange(messages);
+                    CreateXmlFromIEnumerable(attachments, string.Format("{0}{1}.xml", _messageAttachmentsXmlFileName, archiveMessage.MessageID));
+                    tmpMessageAttachments.AddRange(attachments);
                 }
 
                 if (tmpMessageAttachments.Count > 0)

@@ -47,7 +47,7 @@ namespace GarmeTor
                 // CallId, so two calls that share a file name keep one entry each. Videos without
                 // a recording location are never merged. If there is no backslash, LastIndexOf
                 // returns -1, so the whole location becomes the key.
-                var groups_new =
+                var videosByFileNameAndCall =
                     from v in screenRecordingVideoArray.ToList()
                     group v by string.IsNullOrEmpty(v.RecordingFileLocation)
                                 ? (object)v
@@ -56,13 +56,13 @@ namespace GarmeTor
                     select g.First();
 
                 // g.First() keeps the first entry in the original array order for each file name.
-                List<ScreenRecordingForArchival> t = groups_new.ToList();
+                List<ScreenRecordingForArchival> firstVideoPerGroup = videosByFileNameAndCall.ToList();
 
                 // When the grouping is empty the caller's array reference stays unchanged.
-                if (t.Any())
+                if (firstVideoPerGroup.Any())
                 {
                     //get rid of nulls
-                    screenRecordingVideoArray = t.FindAll(delegate(ScreenRecordingForArchival i)
+                    screenRecordingVideoArray = firstVideoPerGroup.FindAll(delegate(ScreenRecordingForArchival i)
                     {
                         return i != null;
                     })
@@ -109,7 +109,7 @@ namespace GarmeTor
         /// </summary>
         private static void RemoveAllRecordsWithNoRecordingFileLocation(ref RecordedCalls[] callsArray)
         {
-            var query2 =
+            var callsWithoutRecordingOrVideo =
                 from v in callsArray.ToList()
                 let x = new
                 {
@@ -121,9 +121,9 @@ namespace GarmeTor
                 select x.v;
 
             //we have records where there is not RecordingFileLocation
-            if (query2.Any())
+            if (callsWithoutRecordingOrVideo.Any())
             {
-                // This keeps exactly the complement of query2. The array is only rebuilt when at
+                // This keeps exactly the complement of callsWithoutRecordingOrVideo. The array is only rebuilt when at
                 // least one record would be dropped. Otherwise the caller's reference is left as
                 // is.
                 var newCallArray =
@@ -204,7 +204,7 @@ namespace GarmeTor
                 var ourVideoFilesList = new List<string>();
                 var ourCallIdList = new List<long>();
                 var ourVideoCallIdList = new List<long>();
-                List<long> countOfOrphanedVideos = new List<long>();
+                List<long> orphanedVideoCallIds = new List<long>();
 
                 var layout = _isoDirectoryLayout;
 
@@ -212,9 +212,9 @@ namespace GarmeTor
                 {
                     foreach (var v in ScreenRecordingVideoArray.ToList())
                     {
-                        // Video entries keep their file extension, while call entries at 225 drop
-                        // it. A call and a video with the same base name therefore both stay in
-                        // the list.
+                        // Video entries keep their file extension, while call entries (added in
+                        // the CallsArray loop below) drop it. A call and a video with the same
+                        // base name therefore both stay in the list.
                         var sr = layout + @"\" + v.RecordingFileLocation.Substring(v.RecordingFileLocation.LastIndexOf(@"\", StringComparison.Ordinal) + 1);
 
                         //lets skip any dups here ...
@@ -271,9 +271,9 @@ namespace GarmeTor
                 {
                     // Except is a set difference and returns distinct values. For example, video
                     // CallIds {1, 2, 3} against call CallIds {2} give {1, 3}, a count of 2.
-                    countOfOrphanedVideos = ourVideoCallIdList.Except(ourCallIdList).ToList();
+                    orphanedVideoCallIds = ourVideoCallIdList.Except(ourCallIdList).ToList();
 
-                    Console.WriteLine(string.Format("Count Of Videos Without Matching Audio CallIDs: {0}", countOfOrphanedVideos.Count));
+                    Console.WriteLine(string.Format("Count Of Videos Without Matching Audio CallIDs: {0}", orphanedVideoCallIds.Count));
 
                     if (CallsArray != null && ScreenRecordingVideoArray != null)
                     {
@@ -281,12 +281,12 @@ namespace GarmeTor
                         // calls plus 4 videos with 1 orphan prints 13 expected files.
                         int expectedTotal = (CallsArray.Length + ScreenRecordingVideoArray.Length);
                         var message = string.Format("{2} files matched search criteria; however, we found {0} orphan video file(s), so your final total will have {0} less file(s). Now expecting {1} total files...",
-                            countOfOrphanedVideos.Count, expectedTotal - countOfOrphanedVideos.Count, ourVideoFilesList.Count);
+                            orphanedVideoCallIds.Count, expectedTotal - orphanedVideoCallIds.Count, ourVideoFilesList.Count);
                         Console.WriteLine(message);
                     }
                 }
 
-                return countOfOrphanedVideos.Count;
+                return orphanedVideoCallIds.Count;
             }
             finally
             {

@@ -94,16 +94,16 @@ namespace GarmeTor
             ref RecordedCalls[] calls)
         {
             // Recycle-bin calls are appended after the calls already passed in.
-            var recyleBinCalls = objArchiveWebService.GetRecordedCallsInRecycleBin(objFileImageInfo.UserName,
+            var recycleBinCalls = objArchiveWebService.GetRecordedCallsInRecycleBin(objFileImageInfo.UserName,
                 objFileImageInfo.PassWord, objFileImageInfo.IsAdmin, _includeArchivedCalls);
 
             var items = new List<RecordedCalls>(calls);
 
             try
             {
-                foreach (var recordedCallse in recyleBinCalls)
+                foreach (var recycleBinCall in recycleBinCalls)
                 {
-                    items.Add(recordedCallse);
+                    items.Add(recycleBinCall);
                 }
 
                 // Null entries are dropped, and each remaining record is copied field by field
@@ -216,7 +216,7 @@ namespace GarmeTor
             }
             else
             {
-                var worker = totalCountOfVideoRecordsThatMatchCriteria;
+                var remainingCount = totalCountOfVideoRecordsThatMatchCriteria;
                 var min = minScreenRecordingId;
                 // Each window covers MaxItemsInPipeLineBuffer + 1 IDs, inclusive, and is clipped
                 // to maxScreenRecordingId. With a buffer of 2000 and a minimum of 1, the windows
@@ -224,14 +224,14 @@ namespace GarmeTor
                 var max = min + MaxItemsInPipeLineBuffer;
                 max = max > maxScreenRecordingId ? maxScreenRecordingId : max;
 
-                // worker starts at the expected total, so the loop can stop before reaching
+                // remainingCount starts at the expected total, so the loop can stop before reaching
                 // maxScreenRecordingId once that many records have arrived.
-                while (worker > 0 && min <= maxScreenRecordingId)   // Either we're done because we ran out of items or we reached our max screen recording Id
+                while (remainingCount > 0 && min <= maxScreenRecordingId)   // Either we're done because we ran out of items or we reached our max screen recording Id
                 {
                     var batchVideoArray = objArchiveWebService.GetScreenRecordingsToBeArchivedById(objFileImageInfo.UserName, objFileImageInfo.PassWord, objFileImageInfo.IsAdmin, min, max);
-                    // This chained assignment decrements worker and logs the new value in the same
+                    // This chained assignment decrements remainingCount and logs the new value in the same
                     // step. It can go negative if a window returns more than the expected count.
-                    var updatedTotalRecordsInPipelineAfterBatchFetch = worker -= batchVideoArray.Length;
+                    var updatedTotalRecordsInPipelineAfterBatchFetch = remainingCount -= batchVideoArray.Length;
                     Console.WriteLine("MinScreenRecordingId: {0} MaxScreenRecordingId: {1} Found: {2} Remaining: {3}", min, max, batchVideoArray.Count(), updatedTotalRecordsInPipelineAfterBatchFetch);
 
                     totalVideos.AddRange(batchVideoArray);

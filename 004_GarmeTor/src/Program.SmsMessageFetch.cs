@@ -197,16 +197,16 @@ namespace GarmeTor
                     PopulateSmsMessageArrayObjectIn2KChunks(ref objFileImageInfo, objArchiveWebService, minSmsMessageId, maxSmsMessageId, totalCountOfSmsMessagesThatMatchCriteria, ref userMessages);
                     done = true;
                 }
-                catch (System.Web.Services.Protocols.SoapException exceptionDBError)
+                catch (System.Web.Services.Protocols.SoapException ex)
                 {
-                    var msg = string.Format("Invalid credentials provided, login attempt failed. Msg: {0} Exception: {1} StackTrace: {2}...", exceptionDBError.Message, exceptionDBError.InnerException, exceptionDBError.StackTrace);
+                    var msg = string.Format("Invalid credentials provided, login attempt failed. Msg: {0} Exception: {1} StackTrace: {2}...", ex.Message, ex.InnerException, ex.StackTrace);
                     UpdateEventViewer(msg, EventLogEntryType.Error);
                     msg = string.Format("An error occurred while running this application:\nInvalid credentials provided, login attempt failed.");
                     throw new ZALRAREXArchiveServerException(msg);
                 }
-                catch (Exception exceptionDBError)
+                catch (Exception ex)
                 {
-                    var msg = string.Format("Web service request failed. Attempt #{2}. Msg: {0} Exception {1}...", exceptionDBError.Message, exceptionDBError.InnerException, attempts);
+                    var msg = string.Format("Web service request failed. Attempt #{2}. Msg: {0} Exception {1}...", ex.Message, ex.InnerException, attempts);
                     UpdateEventViewer(msg, EventLogEntryType.Error);
                     // After the last allowed attempt the failure is raised to the caller. Earlier
                     // failures pause one second and loop again.
@@ -343,7 +343,7 @@ namespace GarmeTor
         }
 
         /// <summary>
-        /// Populates the message array objecy - version 1.0.0.1
+        /// Populates the message array objecy
         /// </summary>
         /// <param name="objFileImageInfo">The object file image info.</param>
         /// <param name="objArchiveWebService">The object archive web service.</param>
@@ -367,17 +367,17 @@ namespace GarmeTor
                         PopulateMessageArrayObjectInHourlyChunks(ref objFileImageInfo, objArchiveWebService, endTime, startTime, ref userMessages);
                         done = true;
                     }
-                    catch (FaultException exceptionDBError)
+                    catch (FaultException ex)
                     {
                         // Faults are not retried; they end the run as a credentials failure.
-                        var msg = string.Format("Invalid credentials provided, login attempt failed. Msg: {0} Exception: {1} StackTrace: {2}...", exceptionDBError.Message, exceptionDBError.InnerException, exceptionDBError.StackTrace);
+                        var msg = string.Format("Invalid credentials provided, login attempt failed. Msg: {0} Exception: {1} StackTrace: {2}...", ex.Message, ex.InnerException, ex.StackTrace);
                         UpdateEventViewer(msg, EventLogEntryType.Error);
                         msg = string.Format("An error occurred while running this application:\nInvalid credentials provided, login attempt failed.");
                         throw new ZALRAREXArchiveServerException(msg);
                     }
-                    catch (Exception exceptionDBError)
+                    catch (Exception ex)
                     {
-                        var msg = string.Format("Web service request failed. Attempt #{2}. Msg: {0} Exception {1}...", exceptionDBError.Message, exceptionDBError.InnerException, attempts);
+                        var msg = string.Format("Web service request failed. Attempt #{2}. Msg: {0} Exception {1}...", ex.Message, ex.InnerException, attempts);
                         UpdateEventViewer(msg, EventLogEntryType.Error);
                         if (attempts >= _maxAttemptsToContactServer)
                         {
@@ -400,7 +400,7 @@ namespace GarmeTor
         }
 
         /// <summary>
-        /// Populates the message array objecy in hourly chunks - version 1.0.0.4
+        /// Populates the message array objecy in hourly chunks
         /// </summary>
         /// <param name="objFileImageInfo">The obj file image info.</param>
         /// <param name="wsSoapClient">The ws soap client.</param>

@@ -28,8 +28,8 @@ namespace GarmeTor
 
             #region Initialize Variables
 
-            var countOfRecordsDownloaded = 0;
-            var requiresPostProcessingOfScreenRecordings = false;
+            var attempts = 0;
+            var done = false;
             var countWithRecording = 0;
             var hasVideoFiles = false;
 
@@ -43,8 +43,8 @@ namespace GarmeTor
             #region Populate CallsArray Object by CallID
 
             PopulateCallsArrayObjectByCallID(objFileImageInfo, objArchiveWebService,
-                                                     ref countOfRecordsDownloaded,
-                                                     ref requiresPostProcessingOfScreenRecordings,
+                                                     ref attempts,
+                                                     ref done,
                                                      ref calls, minCallId, maxCallId,
                                                      totalCountOfAudioRecordsThatMatchCriteria);
 
@@ -191,17 +191,17 @@ namespace GarmeTor
         {
             #region Get Video from Web Server
 
-            var countOfRecordsDownloaded = 0;
+            var attempts = 0;
             var countWithRecording = 0;
-            var requiresPostProcessingOfScreenRecordings = false;
+            var done = false;
 
             PopulateScreenRecordingVideoArrayObjectByScreenRecordingId(objFileImageInfo,
                                                                                    objArchiveWebService,
                                                                                    totalCountOfVideoRecordsThatMatchCriteria,
                                                                                    minScreenRecordingId,
                                                                                    maxScreenRecordingId,
-                                                                                   ref countOfRecordsDownloaded,
-                                                                                   ref requiresPostProcessingOfScreenRecordings,
+                                                                                   ref attempts,
+                                                                                   ref done,
                                                                                    ref videos);
             if (videos != null)
             {
@@ -251,20 +251,20 @@ namespace GarmeTor
             return videos;
         }
 
-        private static ArchiveWebRefClassic.Message[] GetMessagesFrowWebServer(FileImageInfo objFileImageInfo, ArchiveWebRefClassic.ArchiveWS objArchiveWebService, ArchiveWebRefClassic.Message[] userMessages, long minSmsMessageId, long maxSmsMessageId, int totalCountOfSmsMessagesThatMatchCriteria)
+        private static ArchiveWebRefClassic.Message[] GetMessagesFromWebServer(FileImageInfo objFileImageInfo, ArchiveWebRefClassic.ArchiveWS objArchiveWebService, ArchiveWebRefClassic.Message[] userMessages, long minSmsMessageId, long maxSmsMessageId, int totalCountOfSmsMessagesThatMatchCriteria)
         {
             #region Get SMS Messages from Web Server
 
-            var countOfRecordsDownloaded = 0;
-            var requiresPostProcessingOfSmsMessages = false;
+            var attempts = 0;
+            var done = false;
           
             PopulateSmsMessageArrayObjectByMessageId(objFileImageInfo,
                                                                      objArchiveWebService,
                                                                      totalCountOfSmsMessagesThatMatchCriteria,
                                                                      minSmsMessageId,
                                                                      maxSmsMessageId,
-                                                                     ref countOfRecordsDownloaded,
-                                                                     ref requiresPostProcessingOfSmsMessages,
+                                                                     ref attempts,
+                                                                     ref done,
                                                                      ref userMessages);
             if (userMessages != null)
             {
@@ -287,20 +287,20 @@ namespace GarmeTor
             #endregion
             return userMessages;
         }
-        private static ArchiveWebRefClassic.Message[] GetRelatedMessagesFrowWeb(FileImageInfo objFileImageInfo, ArchiveWebRefClassic.ArchiveWS objArchiveWebService, ArchiveWebRefClassic.Message[] userMessages, ArchiveWebRefClassic.Message[] relatedUserMessages)
+        private static ArchiveWebRefClassic.Message[] GetRelatedMessagesFromWebServer(FileImageInfo objFileImageInfo, ArchiveWebRefClassic.ArchiveWS objArchiveWebService, ArchiveWebRefClassic.Message[] userMessages, ArchiveWebRefClassic.Message[] relatedUserMessages)
         {
 
             #region Get Related Messages Info from Web Server
 
-            var countOfRecordsDownloaded = 0;
-            var requiresPostProcessingOfSmsMessages = false;
+            var attempts = 0;
+            var done = false;
 
             // userMessages is passed by ref, so this call may replace the caller's copy only
             // inside this method. That array is not returned.
             PopulateRelatedMessagesArrayObject(objFileImageInfo,
                                                                      objArchiveWebService,
-                                                                     ref countOfRecordsDownloaded,
-                                                                     ref requiresPostProcessingOfSmsMessages,
+                                                                     ref attempts,
+                                                                     ref done,
                                                                      ref userMessages,
                                                                      ref relatedUserMessages);
             if (relatedUserMessages != null)
@@ -325,8 +325,8 @@ namespace GarmeTor
 
             #region Get Message Attachments Info from Web Server
 
-            var countOfRecordsDownloaded = 0;
-            var requiresPostProcessingOfSmsMessages = false;
+            var attempts = 0;
+            var done = false;
 
             #endregion
 
@@ -334,8 +334,8 @@ namespace GarmeTor
 
             PopulateMessagesAttachmentsArrayObject(objFileImageInfo,
                                                                      objArchiveWebService,
-                                                                     ref countOfRecordsDownloaded,
-                                                                     ref requiresPostProcessingOfSmsMessages,
+                                                                     ref attempts,
+                                                                     ref done,
                                                                      ref userMessages,
                                                                      ref userMessageAttachments);
 
@@ -367,8 +367,8 @@ namespace GarmeTor
 
             #region Get userMessages Content Sup Info from Web Server
 
-            var countOfRecordsDownloaded = 0;
-            var requiresPostProcessingOfSmsMessages = false;
+            var attempts = 0;
+            var done = false;
 
             #endregion
 
@@ -376,8 +376,8 @@ namespace GarmeTor
 
             PopulateMessageContentSupArrayObject(objFileImageInfo,
                                                                      objArchiveWebService,
-                                                                     ref countOfRecordsDownloaded,
-                                                                     ref requiresPostProcessingOfSmsMessages,
+                                                                     ref attempts,
+                                                                     ref done,
                                                                      ref userMessages,
                                                                      ref messageContentSup);
 
@@ -415,8 +415,8 @@ namespace GarmeTor
 
             #region Get messageCategoriesLink Content Sup Info from Web Server
 
-            var countOfRecordsDownloaded = 0;
-            var requiresPostProcessingOfSmsMessages = false;
+            var attempts = 0;
+            var done = false;
 
             #endregion
 
@@ -424,8 +424,8 @@ namespace GarmeTor
 
             PopulateMessageCategoriesLinkArrayObject(objFileImageInfo,
                                                                      objArchiveWebService,
-                                                                     ref countOfRecordsDownloaded,
-                                                                     ref requiresPostProcessingOfSmsMessages,
+                                                                     ref attempts,
+                                                                     ref done,
                                                                      ref userMessages,
                                                                      ref messageCategoriesLinks);
 

@@ -261,8 +261,8 @@ namespace GarmeTor
                     Console.WriteLine("Begin removing download results for file: {0}", dObj._downLoadPath);
                     // Withdrawing the stored results keeps a failed file from being treated as
                     // downloaded later on.
-                    bool suc = dObj.RemoveFileDownLoadResults(dObj);
-                    Console.WriteLine(suc ? string.Format("Successfully removed download results for {0}", dObj._downLoadPath)
+                    bool removed = dObj.RemoveFileDownLoadResults(dObj);
+                    Console.WriteLine(removed ? string.Format("Successfully removed download results for {0}", dObj._downLoadPath)
                         : string.Format("Unable to remove download results for {0}", dObj._downLoadPath));
                 }
                 catch (Exception ex)
@@ -328,7 +328,7 @@ namespace GarmeTor
         /// </summary>
         private static bool VerifySenderIsMP3(AsyncCompletedEventArgs e)
         {
-            var suc = false;
+            var isAudioFile = false;
             try
             {
                 var dObj = e.UserState as DownLoadFileObject;
@@ -339,18 +339,18 @@ namespace GarmeTor
                         // FileInfo.Extension includes the leading dot, and the comparison uses the
                         // upper-cased form, so the audio list has to hold entries such as ".MP3".
                         var fileInfo = new FileInfo(dObj._downLoadPath);
-                        suc = _audioExtensionList.Contains(fileInfo.Extension.ToUpper());
+                        isAudioFile = _audioExtensionList.Contains(fileInfo.Extension.ToUpper());
                     }
                 }
-                Console.WriteLine(!suc
+                Console.WriteLine(!isAudioFile
                     ? "Sender is ***NOT*** an audio file..."
                     : "Sender is an audio file...");
             }
-            catch(Exception oex)
+            catch(Exception ex)
             {
-                Console.WriteLine(oex.Message);
+                Console.WriteLine(ex.Message);
             }
-            return suc;
+            return isAudioFile;
         }
 
 #region Classic Archive WS Support
