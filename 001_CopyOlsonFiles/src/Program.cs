@@ -23,7 +23,7 @@ namespace CopyOlsonFiles
 
         private static int Main(string[] args)
         {
-            int bRet = 0;
+            int exitCode = 0;
 
             try
             {
@@ -41,34 +41,34 @@ namespace CopyOlsonFiles
                 SetDestinationFileAttributes(m_destDir + m_wtomDir);
                 CopyFilesToDestination(_currentDir, m_destDir, m_wtomDir);
 
-                WrapUp(bRet);
+                WrapUp(exitCode);
             }
             catch (SystemException ex)
             {
                 // A failure still prints the log first, then the error, and the process returns 1;
                 // success returns 0.
-                bRet = 1;
-                WrapUp(bRet);
+                exitCode = 1;
+                WrapUp(exitCode);
                 Console.WriteLine("Error Msg ===>\n" + ex.Message + "\nInner Exception: " + (ex.InnerException != null ? ex.InnerException.Message : string.Empty));
             }
 
-            return bRet;
+            return exitCode;
 
         } //MAIN
 
-        private static void SetDestinationFileAttributes(string sourceDir)
+        private static void SetDestinationFileAttributes(string destinationDir)
         {
 
-            DirectoryInfo diSource = new DirectoryInfo(sourceDir);
+            DirectoryInfo destination = new DirectoryInfo(destinationDir);
 
-            foreach (FileInfo fi in diSource.GetFiles())
+            foreach (FileInfo fi in destination.GetFiles())
             {
                 fi.Attributes = FileAttributes.Normal;
             }
 
         }
 
-        private static void WrapUp(int bRet)
+        private static void WrapUp(int exitCode)
         {
             if (m_viewLog)
             {
@@ -79,7 +79,7 @@ namespace CopyOlsonFiles
                 }
 
                 Console.WriteLine();
-                Console.WriteLine("Copy successful? " + (bRet == 1 ? "no" : "yes"));
+                Console.WriteLine("Copy successful? " + (exitCode == 1 ? "no" : "yes"));
             }
         }
 
@@ -94,57 +94,51 @@ namespace CopyOlsonFiles
             logToScreen.Add("Destination Path ===>\n" + targetPath);
         }
 
-        private static void CopyFilesToDestination(string currentDir, string destDir, string inputDir)
+        private static void CopyFilesToDestination(string currentDir, string destDir, string subfolderName)
         {
             
             if (m_viewLog) { logToScreen.Add("CurrentDir ===>\n" + currentDir); }
 
-            try
-            {
-                DirectoryInfo dir = new DirectoryInfo(currentDir);
-                DirectoryInfo dest = new DirectoryInfo(destDir);
+            DirectoryInfo dir = new DirectoryInfo(currentDir);
+            DirectoryInfo dest = new DirectoryInfo(destDir);
 
-                // When the working folder is itself the tz folder, its subfolders are searched
-                // directly; otherwise the tz folder is looked for one level below it first.
-                if(dir.Name.Contains(m_tzFolderName))
+            // When the working folder is itself the tz folder, its subfolders are searched
+            // directly; otherwise the tz folder is looked for one level below it first.
+            if(dir.Name.Contains(m_tzFolderName))
+            {
+                // Backslashes are removed so that a setting such as "\tzdata\" works as a
+                // folder-name search pattern.
+                foreach (DirectoryInfo srcSubDir in dir.GetDirectories(subfolderName.Replace("\\", string.Empty)))
                 {
-                    // Backslashes are removed so that a setting such as "\tzdata\" works as a
-                    // folder-name search pattern.
-                    foreach (DirectoryInfo srcSubDir in dir.GetDirectories(inputDir.Replace("\\", string.Empty)))
+                    foreach (FileInfo fi in srcSubDir.GetFiles())
+                    {
+                        // This test matches any extension containing ".scc", while the other
+                        // branch skips only an exact ".scc" extension.
+                        if (!fi.Extension.Contains(".scc"))
+                        {
+                            Console.WriteLine(@"Copying {0}\{1}", dest.FullName + srcSubDir.Name, fi.Name);
+                            // The target is the destination path joined to the source
+                            // subfolder name with no separator added, and overwrite is on.
+                            fi.CopyTo(Path.Combine(dest.ToString() + srcSubDir.Name, fi.Name), true);
+                        }
+                    }
+                }
+            } else
+            {
+                foreach(DirectoryInfo di in dir.GetDirectories(m_tzFolderName))
+                {
+                    foreach (DirectoryInfo srcSubDir in di.GetDirectories(subfolderName.Replace("\\", string.Empty)))
                     {
                         foreach (FileInfo fi in srcSubDir.GetFiles())
                         {
-                            // This test matches any extension containing ".scc", while the other
-                            // branch skips only an exact ".scc" extension.
-                            if (!fi.Extension.Contains(".scc"))
+                            if (!fi.Extension.Equals(".scc"))
                             {
                                 Console.WriteLine(@"Copying {0}\{1}", dest.FullName + srcSubDir.Name, fi.Name);
-                                // The target is the destination path joined to the source
-                                // subfolder name with no separator added, and overwrite is on.
                                 fi.CopyTo(Path.Combine(dest.ToString() + srcSubDir.Name, fi.Name), true);
                             }
                         }
                     }
-                } else
-                {
-                    foreach(DirectoryInfo di in dir.GetDirectories(m_tzFolderName))
-                    {
-                        foreach (DirectoryInfo srcSubDir in di.GetDirectories(inputDir.Replace("\\", string.Empty)))
-                        {
-                            foreach (FileInfo fi in srcSubDir.GetFiles())
-                            {
-                                if (!fi.Extension.Equals(".scc"))
-                                {
-                                    Console.WriteLine(@"Copying {0}\{1}", dest.FullName + srcSubDir.Name, fi.Name);
-                                    fi.CopyTo(Path.Combine(dest.ToString() + srcSubDir.Name, fi.Name), true);
-                                }
-                            }
-                        }
-                    }
                 }
-          } catch (Exception ex)
-            {
-                throw ex;
             }
             
         }

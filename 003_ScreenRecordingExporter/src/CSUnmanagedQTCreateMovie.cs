@@ -22,7 +22,7 @@ namespace ScreenRecordingExporter
 		private static extern Int64 AppendNewFrame(IntPtr pQTMovieFile, IntPtr hNewBitmap, Int32 x, Int32 y, Int32 width, Int32 height, Int64 durationPerSample);
 
 		[DllImport("QTCreateMovie.dll", EntryPoint="AddMP3Track")]
-		private static extern unsafe int AddMP3Track(IntPtr pQTMovieFile, String strFileName, Int32 trackCount, Int64* startPos, Int64* duration);
+		private static extern unsafe int AddMP3Track(IntPtr pQTMovieFile, String strFileName, Int32 trackId, Int64* startPos, Int64* duration);
 		
 		private IntPtr _NativeObject;
 		private	Boolean _GWInitialized = false;
@@ -73,11 +73,11 @@ namespace ScreenRecordingExporter
 			return AppendNewFrame(this._NativeObject, hNewBitmap, x, y, width, height, durationPerSample);
 		}
 
-		public unsafe int AddMP3Track( String strFileName, Int32 trackCount, Int64 startPos, Int64 duration)
+		public unsafe int AddMP3Track( String strFileName, Int32 trackId, Int64 startPos, Int64 duration)
 		{
 			// The pointers refer to this method's own copies of startPos and duration, so the
 			// caller never sees values written through them.
-			return AddMP3Track(this._NativeObject, strFileName, trackCount, &startPos, &duration);
+			return AddMP3Track(this._NativeObject, strFileName, trackId, &startPos, &duration);
 		}
 	}
 }

@@ -85,15 +85,15 @@ namespace ScreenRecordingExporter
 
         private void StartMovie()
         {
-            System.Diagnostics.Process t = new System.Diagnostics.Process();
+            System.Diagnostics.Process player = new System.Diagnostics.Process();
 
             // With shell execute, the bare file name, resolved against the working directory set
             // below, opens in the player associated with .mov.
-            t.StartInfo.FileName = Path.GetFileName(txtMovFile.Text);
-            t.StartInfo.CreateNoWindow = true;
-            t.StartInfo.UseShellExecute = true;
-            t.StartInfo.WorkingDirectory = Path.GetDirectoryName(txtMovFile.Text);
-            t.Start();
+            player.StartInfo.FileName = Path.GetFileName(txtMovFile.Text);
+            player.StartInfo.CreateNoWindow = true;
+            player.StartInfo.UseShellExecute = true;
+            player.StartInfo.WorkingDirectory = Path.GetDirectoryName(txtMovFile.Text);
+            player.Start();
         }
 
     }

@@ -71,13 +71,13 @@ namespace ScreenRecordingExporter {
         private long _lastFrameClock = 0;
         private int _framesWritten = 0;
         private int _captureFrameCount = 0;
-        public bool MakeMovie(string scrFilePath, long durationSeconds, string[] mp3Paths, long[] startPoss, long[] durations)
+        public bool MakeMovie(string scrFilePath, long durationSeconds, string[] mp3Paths, long[] startPositions, long[] durations)
         {
             try
             {
                 DateTime processStartDate = DateTime.Now;
                 
-                Stream scrStreamReader = new FileStream(scrFilePath, FileMode.Open, FileAccess.Read);
+                Stream scrStream = new FileStream(scrFilePath, FileMode.Open, FileAccess.Read);
                 long t1 = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
 
                 var finalPath = MovieFilePath;
@@ -87,7 +87,7 @@ namespace ScreenRecordingExporter {
                 MovieFilePath = MovieFilePath.Substring(0, MovieFilePath.LastIndexOf(".")) + ".tmp";
 
                 QTCreateMovie = new CSUnmanagedQTCreateMovie();
-                ProcessStream(scrStreamReader);
+                ProcessStream(scrStream);
 
                 AdjustDuration(durationSeconds);
 
@@ -97,7 +97,7 @@ namespace ScreenRecordingExporter {
                     // AddMP3Track returns how many ids it used, so the next track starts after
                     // them. The three arrays are read by the same index and must be at least as
                     // long as mp3Paths.
-                    trackId += QTCreateMovie.AddMP3Track(mp3Paths[i], trackId, startPoss[i], durations[i]);
+                    trackId += QTCreateMovie.AddMP3Track(mp3Paths[i], trackId, startPositions[i], durations[i]);
                 }
 
                 // The native writer is disposed before flattening, so its output file is closed
@@ -135,10 +135,10 @@ namespace ScreenRecordingExporter {
                 } while (bytesRead != 0 && bytesRead >= bufferSize);
             }
         }
-        private void ProcessStream(Stream scrStreamReader)
+        private void ProcessStream(Stream scrStream)
         {
-            ReadVersion(scrStreamReader);
-            while (ProcessFrame(scrStreamReader))
+            ReadVersion(scrStream);
+            while (ProcessFrame(scrStream))
             {
             }
         }
@@ -147,13 +147,13 @@ namespace ScreenRecordingExporter {
             UTF8Encoding enc = new UTF8Encoding();
             return enc.GetString(dBytes);
         }
-        private int  ReadVersion(Stream scrStreamReader)
+        private int  ReadVersion(Stream scrStream)
         {
             byte[] tagBytes = new byte[4];
-            scrStreamReader.Read(tagBytes, 0, tagBytes.Length);
+            scrStream.Read(tagBytes, 0, tagBytes.Length);
             return BitConverter.ToInt32(tagBytes, 0);
         }
-        private bool ProcessFrame(Stream scrStreamReader)
+        private bool ProcessFrame(Stream scrStream)
         {
             _captureFrameCount++;
 
@@ -163,29 +163,29 @@ namespace ScreenRecordingExporter {
             CaptureImage captureImage = new CaptureImage();
             // A short read of the start tag is the normal end-of-stream signal. The tag text
             // itself is read but never checked.
-            int cnt = scrStreamReader.Read(tagBytes, 0, tagBytes.Length);
+            int cnt = scrStream.Read(tagBytes, 0, tagBytes.Length);
             if (cnt < tagBytes.Length)
             {
                 return false;
             }
             String startTag = ByteArrayToStr(tagBytes); // Ref
-            scrStreamReader.Read(intBytes, 0, intBytes.Length);
+            scrStream.Read(intBytes, 0, intBytes.Length);
             int refValue = BitConverter.ToInt32(intBytes, 0);
-            char frameFormat = (char)scrStreamReader.ReadByte();
-            scrStreamReader.Read(longBytes, 0, longBytes.Length);
+            char frameFormat = (char)scrStream.ReadByte();
+            scrStream.Read(longBytes, 0, longBytes.Length);
             long clockLong = BitConverter.ToInt64(longBytes, 0);
             // The stored offset is in ticks, 10,000 per millisecond, so 25,000,000 ticks becomes
             // 2500 ms.
             long timeOffSetMs = clockLong / TimeSpan.TicksPerMillisecond;
-            scrStreamReader.Read(intBytes, 0, intBytes.Length);
+            scrStream.Read(intBytes, 0, intBytes.Length);
             int left = BitConverter.ToInt32(intBytes, 0);
-            scrStreamReader.Read(intBytes, 0, intBytes.Length);
+            scrStream.Read(intBytes, 0, intBytes.Length);
             int top = BitConverter.ToInt32(intBytes, 0);
-            scrStreamReader.Read(intBytes, 0, intBytes.Length);
+            scrStream.Read(intBytes, 0, intBytes.Length);
             int right = BitConverter.ToInt32(intBytes, 0);
-            scrStreamReader.Read(intBytes, 0, intBytes.Length);
+            scrStream.Read(intBytes, 0, intBytes.Length);
             int bottom = BitConverter.ToInt32(intBytes, 0);
-            scrStreamReader.Read(intBytes, 0, intBytes.Length);
+            scrStream.Read(intBytes, 0, intBytes.Length);
             int capturedBytesLength = BitConverter.ToInt32(intBytes, 0);
             // A length outside 1..100000000 bytes ends the frame loop as if the stream were
             // exhausted, so a corrupt record truncates the movie instead of allocating a huge
@@ -193,13 +193,13 @@ namespace ScreenRecordingExporter {
             if (capturedBytesLength <= 0 || capturedBytesLength > 100000000)
                 return false;
             byte[] CapturedBytes = new byte[capturedBytesLength];
-            scrStreamReader.Read(CapturedBytes, 0, CapturedBytes.Length);
-            captureImage.KeyFrame = (frameFormat == 'K' ? true : false); // key frame, or increment frame
+            scrStream.Read(CapturedBytes, 0, CapturedBytes.Length);
+            captureImage.KeyFrame = frameFormat == 'K'; // key frame, or increment frame
             // Rectangle takes width and height, so the stored edges are converted, e.g. left 10,
             // right 110 gives width 100.
             captureImage.ImageRect = new Rectangle(left, top, (right - left), (bottom - top));
             captureImage.CapturedImage = CapturedBytes;
-            scrStreamReader.Read(tagBytes, 0, tagBytes.Length);
+            scrStream.Read(tagBytes, 0, tagBytes.Length);
             String endTag = ByteArrayToStr(tagBytes); // Ref
             ProcessImage(captureImage, timeOffSetMs);
             return true;
@@ -271,14 +271,14 @@ namespace ScreenRecordingExporter {
 
             _clock = timeOffSetMs;
         }
-        private void AddCurrentImageToVideo(Bitmap bitmap, long timesToWrite)
+        private void AddCurrentImageToVideo(Bitmap bitmap, long durationMs)
         {
             using (Bitmap CurrWriteFrame = bitmap.Clone() as Bitmap)
             {
                 // The clone is flipped so the bitmap handed to the native writer has the row order
                 // it expects. The shared frame is left upright for later partial draws.
                 CurrWriteFrame.RotateFlip(RotateFlipType.Rotate180FlipX);
-                AddCurrentImageToVideoRaw(CurrWriteFrame, timesToWrite);
+                AddCurrentImageToVideoRaw(CurrWriteFrame, durationMs);
             }
             _framesWritten++;
 
@@ -292,7 +292,7 @@ namespace ScreenRecordingExporter {
                 _progressBar.PerformStep();
             }
         }
-        private void AddCurrentImageToVideoRaw(Bitmap currBitmap, long timesToWrite)
+        private void AddCurrentImageToVideoRaw(Bitmap currBitmap, long durationMs)
         {
             // Before the graphics world is set up, frames are dropped silently.
             if (!QTCreateMovie.GWInitialized)
@@ -304,7 +304,7 @@ namespace ScreenRecordingExporter {
             nint hBitmap = currBitmap.GetHbitmap();
             try
             {
-                long frameRate = QTCreateMovie.AppendNewFrame(hBitmap, 0, 0, width, height, timesToWrite);
+                QTCreateMovie.AppendNewFrame(hBitmap, 0, 0, width, height, durationMs);
             }
             finally
             {
@@ -338,7 +338,7 @@ namespace ScreenRecordingExporter {
                     {
                         using (Bitmap partialImage = (Bitmap)System.Drawing.Image.FromStream(new MemoryStream(captureImage.CapturedImage)))
                         {
-                            g.DrawImageUnscaled((System.Drawing.Image)partialImage, captureImage.ImageRect);
+                            g.DrawImageUnscaled(partialImage, captureImage.ImageRect);
                         }
                     }
                     image.RotateFlip(RotateFlipType.Rotate180FlipX);

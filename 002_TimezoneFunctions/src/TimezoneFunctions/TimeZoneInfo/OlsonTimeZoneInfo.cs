@@ -129,7 +129,7 @@ namespace TimezoneFunctions.TimeZoneInfo
             List<OlsonTimeZoneRules> tblTimeZoneRules = new List<OlsonTimeZoneRules>();
 
             OlsonTimeZones olsonTzZone;
-            OlsonTimeZoneRules olsonLRules;
+            OlsonTimeZoneRules olsonRule;
             DateTime dateStartTime;
             int holdToYear;
 
@@ -143,21 +143,21 @@ namespace TimezoneFunctions.TimeZoneInfo
 
                 try
                 {
-                    olsonLRules = new OlsonTimeZoneRules();
+                    olsonRule = new OlsonTimeZoneRules();
                     dateStartTime = SetStartEndDates(tzRule);
                     // In the source data, int.MaxValue stands for an open-ended rule. It is capped
                     // to DateTime.MaxValue.Year (9999) so later year comparisons and DateTime
                     // construction stay valid.
                     holdToYear = (int.MaxValue == tzRule.ToYear ? DateTime.MaxValue.Year : tzRule.ToYear);
 
-                    olsonLRules.FromYear = tzRule.FromYear;
-                    olsonLRules.RuleName = tzRule.RuleName;
-                    olsonLRules.SaveTimeInSeconds = tzRule.SaveTime.TotalSeconds;
-                    olsonLRules.StartDay = tzRule.StartDay;
-                    olsonLRules.StartDay_DayOfWeek = tzRule.StartDay_DayOfWeek;
-                    olsonLRules.StartMonthNumeric = (int)tzRule.StartMonth;
-                    olsonLRules.ToYear = holdToYear;
-                    olsonLRules.RuleValidFromThisDateTime = dateStartTime;
+                    olsonRule.FromYear = tzRule.FromYear;
+                    olsonRule.RuleName = tzRule.RuleName;
+                    olsonRule.SaveTimeInSeconds = tzRule.SaveTime.TotalSeconds;
+                    olsonRule.StartDay = tzRule.StartDay;
+                    olsonRule.StartDay_DayOfWeek = tzRule.StartDay_DayOfWeek;
+                    olsonRule.StartMonthNumeric = (int)tzRule.StartMonth;
+                    olsonRule.ToYear = holdToYear;
+                    olsonRule.RuleValidFromThisDateTime = dateStartTime;
 
                     // The filter reads the raw ToYear, not holdToYear. An open-ended int.MaxValue
                     // rule therefore always passes.
@@ -169,7 +169,7 @@ namespace TimezoneFunctions.TimeZoneInfo
                     // _withinTheLastXYears or later. With the value 7 and a current year of 2024,
                     // for example, rules ending before 2017 are dropped.
                     if (holdDateYear >= holdDateNow.Year)
-                        tblTimeZoneRules.Add(olsonLRules);
+                        tblTimeZoneRules.Add(olsonRule);
                 }
                 catch (Exception e)
                 {
@@ -292,11 +292,11 @@ namespace TimezoneFunctions.TimeZoneInfo
         }
 
 
-        public static List<WindowsToOlson_NameMap> GetWindowsToOlsonNameMap(String m_windowsToOlsonMapDir, ref Dictionary<int, OlsonTimeZoneInfo> friendlyNameListFromOlsonMapfile)
+        public static List<WindowsToOlson_NameMap> GetWindowsToOlsonNameMap(String windowsToOlsonMapDir, ref Dictionary<int, OlsonTimeZoneInfo> friendlyNameListFromOlsonMapfile)
         {
             List<WindowsToOlson_NameMap> windowstoOlsonNameMap = new List<WindowsToOlson_NameMap>();
 
-            ReadWindowsToOlsonNameMapFile(m_windowsToOlsonMapDir, ref windowstoOlsonNameMap);
+            ReadWindowsToOlsonNameMapFile(windowsToOlsonMapDir, ref windowstoOlsonNameMap);
 
             // The caller receives the shared static dictionary itself, not a copy.
             friendlyNameListFromOlsonMapfile = friendlyNamesDictionary;
@@ -402,11 +402,11 @@ namespace TimezoneFunctions.TimeZoneInfo
             //
             //  now figure out if current zone at current zoneLocal year has a SAVE / DST
             //
-            List<OlsonTimeZoneRules> newRule = rules.FindAll(rule => rule.RuleName.Equals(fixedZones[0].RuleName));
+            List<OlsonTimeZoneRules> zoneRules = rules.FindAll(rule => rule.RuleName.Equals(fixedZones[0].RuleName));
 
             // The DST test runs on the local time itself: the rule start and end dates are local
             // wall-clock times.
-            saveRuleDstOffsetInSeconds = GetOffsetForTimeZoneToUtc(localDateTime, newRule);
+            saveRuleDstOffsetInSeconds = GetOffsetForTimeZoneToUtc(localDateTime, zoneRules);
 
             // Subtracting both the standard offset and the DST save turns local time into UTC. For
             // example, with a standard offset of -18000 s and a save of 3600 s, 10:00 local gives
@@ -524,26 +524,26 @@ namespace TimezoneFunctions.TimeZoneInfo
             // rule's start date is then moved into the year of saveUtcDateTime. This changes the
             // shared OlsonTimeZoneRules objects in the caller's table, so
             // RuleValidFromThisDateTime, StartDST and EndDST carry over into later conversions.
-            foreach (OlsonTimeZoneRules tmpRuleList in rules1.FindAll(tmpRuleList => tmpRuleList.FromYear == fromYear || tmpRuleList.ToYear == toYear))
+            foreach (OlsonTimeZoneRules rule in rules1.FindAll(rule => rule.FromYear == fromYear || rule.ToYear == toYear))
             {
-                holdDateTime = tmpRuleList.RuleValidFromThisDateTime;  // start with the assupmption that this dater is valid
+                holdDateTime = rule.RuleValidFromThisDateTime;  // start with the assupmption that this dater is valid
 
-                if (-1 == tmpRuleList.StartDay)
+                if (-1 == rule.StartDay)
                 {
                     //
                     //  fix to C# rules to enforce absolute dates
-                    holdDateTime = GetLastDay(saveUtcDateTime.Year, tmpRuleList.StartMonthNumeric, tmpRuleList.StartDay_DayOfWeek.Value, tmpRuleList.RuleValidFromThisDateTime);
+                    holdDateTime = GetLastDay(saveUtcDateTime.Year, rule.StartMonthNumeric, rule.StartDay_DayOfWeek.Value, rule.RuleValidFromThisDateTime);
                 }
                 else
                 {
-                    holdDateTime = new DateTime(saveUtcDateTime.Year, tmpRuleList.StartMonthNumeric, tmpRuleList.StartDay, tmpRuleList.RuleValidFromThisDateTime.Hour, tmpRuleList.RuleValidFromThisDateTime.Minute, tmpRuleList.RuleValidFromThisDateTime.Second);
+                    holdDateTime = new DateTime(saveUtcDateTime.Year, rule.StartMonthNumeric, rule.StartDay, rule.RuleValidFromThisDateTime.Hour, rule.RuleValidFromThisDateTime.Minute, rule.RuleValidFromThisDateTime.Second);
 
-                    if (tmpRuleList.StartDay_DayOfWeek.HasValue)
+                    if (rule.StartDay_DayOfWeek.HasValue)
                     {
                         // When a weekday is also given, StartDay is a lower bound. The loop walks
                         // forward to the first matching weekday on or after that day. For example,
                         // Sunday on or after day 8 lands on day 8 to 14.
-                        while (holdDateTime.DayOfWeek != tmpRuleList.StartDay_DayOfWeek.Value)
+                        while (holdDateTime.DayOfWeek != rule.StartDay_DayOfWeek.Value)
                         {
                             holdDateTime = holdDateTime.AddDays(1);
                         }
@@ -552,11 +552,11 @@ namespace TimezoneFunctions.TimeZoneInfo
 
                 // A rule with a positive save marks the start of DST. A save of zero or less marks
                 // the end of DST.
-                tmpRuleList.StartDST = (tmpRuleList.SaveTimeInSeconds > 0 ? true : false);
-                tmpRuleList.EndDST   = !tmpRuleList.StartDST;
-                tmpRuleList.RuleValidFromThisDateTime = holdDateTime;
+                rule.StartDST = rule.SaveTimeInSeconds > 0;
+                rule.EndDST   = !rule.StartDST;
+                rule.RuleValidFromThisDateTime = holdDateTime;
 
-                rules0.Add(tmpRuleList);
+                rules0.Add(rule);
             }
 
             return rules0;
@@ -569,7 +569,7 @@ namespace TimezoneFunctions.TimeZoneInfo
             // rule is present, the end stays at 0001-01-01. In either case the range test in the
             // Finalize methods falls to the no-DST branch.
             startDST_Date = new DateTime(9999, 1, 1);
-            endDST_Date   = new DateTime(1, 1, 1);
+            endDST_Date   = DateTime.MinValue;
 
             rules3 = new List<OlsonTimeZoneRules>();
 
@@ -593,14 +593,14 @@ namespace TimezoneFunctions.TimeZoneInfo
             }
         }
 
-        private static DateTime RulesPreProcessorStageOne(DateTime saveUtcDateTime, List<OlsonTimeZoneRules> newRule,out int fromYear, out int toYear, out List<OlsonTimeZoneRules> rules2)
+        private static DateTime RulesPreProcessorStageOne(DateTime saveUtcDateTime, List<OlsonTimeZoneRules> zoneRules,out int fromYear, out int toYear, out List<OlsonTimeZoneRules> rules2)
         {
-            GetValidYearRanges(saveUtcDateTime, newRule, out fromYear, out toYear);
+            GetValidYearRanges(saveUtcDateTime, zoneRules, out fromYear, out toYear);
 
             int holdFromYear = fromYear;
             int holdToYear   = toYear;
 
-            List<OlsonTimeZoneRules> rules1 = newRule.FindAll(tmpRuleList => tmpRuleList.FromYear == holdFromYear || tmpRuleList.ToYear == holdToYear);
+            List<OlsonTimeZoneRules> rules1 = zoneRules.FindAll(rule => rule.FromYear == holdFromYear || rule.ToYear == holdToYear);
 
             rules2 = ParseAndSaveRules(ref saveUtcDateTime, rules1, holdFromYear, holdToYear);
 
@@ -631,7 +631,7 @@ namespace TimezoneFunctions.TimeZoneInfo
             return saveUtcDateTime;
         }
 
-        private static double GetOffsetForTimeZoneToUtc(DateTime saveUtcDateTime, List<OlsonTimeZoneRules> newRule)
+        private static double GetOffsetForTimeZoneToUtc(DateTime saveUtcDateTime, List<OlsonTimeZoneRules> zoneRules)
         {
 			int      fromYear;
 			int      toYear;
@@ -641,7 +641,7 @@ namespace TimezoneFunctions.TimeZoneInfo
             //
             //  if a rule exists, need to see which years...
             //
-            if (newRule.Count > 0)
+            if (zoneRules.Count > 0)
 			{
 				//
 				//  need to see if current year has a SavtTimeInSeconds
@@ -650,7 +650,7 @@ namespace TimezoneFunctions.TimeZoneInfo
 				//
 				List<OlsonTimeZoneRules> rules1;
 
-                saveUtcDateTime = RulesPreProcessorStageOne(saveUtcDateTime, newRule, out fromYear, out toYear, out rules1);
+                saveUtcDateTime = RulesPreProcessorStageOne(saveUtcDateTime, zoneRules, out fromYear, out toYear, out rules1);
 
                 if (rules1.Count > 0)
                 {
