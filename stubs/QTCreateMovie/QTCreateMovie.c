@@ -9,14 +9,14 @@
 #include <string.h>
 #include <stdint.h>
 
-typedef struct { int x, y, w, h; } Rect;
-typedef struct { unsigned w, h; int stride, format; unsigned char *scan0; uintptr_t reserved; char more[128]; } Locked;
+typedef struct { int x, y, w, h; } GpRect;
+typedef struct { unsigned w, h; int stride, format; unsigned char *scan0; uintptr_t reserved; char more[128]; } BitmapData;
 extern int GdipGetImageWidth(void *image, unsigned *w);
 extern int GdipGetImageHeight(void *image, unsigned *h);
-extern int GdipBitmapLockBits(void *bitmap, const Rect *rect, unsigned flags, int format, Locked *data);
-extern int GdipBitmapUnlockBits(void *bitmap, Locked *data);
-#define LOCK_READ 1
-#define FORMAT_24RGB 0x21808
+extern int GdipBitmapLockBits(void *bitmap, const GpRect *rect, unsigned flags, int format, BitmapData *data);
+extern int GdipBitmapUnlockBits(void *bitmap, BitmapData *data);
+#define ImageLockModeRead 1
+#define PixelFormat24bppRGB 0x21808
 
 typedef struct { int64_t start, off; int rate, chans, spf, n; uint32_t *sizes; } Sound;
 typedef struct {
@@ -51,13 +51,13 @@ int64_t InitGraphicsWorld(Movie *m, void *hdc, void *bitmap, const char *tmpPath
 
 int64_t AppendNewFrame(Movie *m, void *bitmap, int x, int y, int w, int h, int64_t durationMs)
 {
-    Rect r = { 0, 0, w, h };
-    Locked d;
+    GpRect r = { 0, 0, w, h };
+    BitmapData d;
     int row, col;
     if (!m->world) return -1;
     if (x + r.w > m->w) r.w = m->w - x;
     if (y + r.h > m->h) r.h = m->h - y;
-    if (r.w <= 0 || r.h <= 0 || GdipBitmapLockBits(bitmap, &r, LOCK_READ, FORMAT_24RGB, &d)) return -1;
+    if (r.w <= 0 || r.h <= 0 || GdipBitmapLockBits(bitmap, &r, ImageLockModeRead, PixelFormat24bppRGB, &d)) return -1;
     for (row = 0; row < r.h; row++) {  /* bottom row first: flip back, BGR to RGB */
         unsigned char *src = d.scan0 + (size_t)(r.h - 1 - row) * d.stride;
         unsigned char *dst = m->world + ((size_t)(y + row) * m->w + x) * 3;
