@@ -64,7 +64,7 @@ namespace PelroNo
         /// </summary>
         public bool OlsonTimeZoneFolderPopulated()
         {
-            var iRetVal = _directoryExists;
+            var populated = _directoryExists;
             
             if (!_directoryExists)
             {
@@ -116,13 +116,13 @@ namespace PelroNo
                         PopulateTimeZoneDirectory(parentDirWindowsToOlson, cd, lstWindowsToOlsonMap);
                         #endregion
                     }
-                    iRetVal = true;
+                    populated = true;
                 }
             }
-            return iRetVal;
+            return populated;
         }
 
-        private void PopulateTimeZoneDirectory(string isoInput, CDReader cd, List<string> tzData)
+        private void PopulateTimeZoneDirectory(string outputFolder, CDReader cd, List<string> tzData)
         {
             try
             {
@@ -130,14 +130,14 @@ namespace PelroNo
                 {
                     // Text after a ';' is cut off, for example the ";1" version suffix ISO 9660
                     // adds to file names.
-                    string outputFile = line.Split(';')[0];
+                    string isoFilePath = line.Split(';')[0];
                     // Keeps only the file name and appends it to the folder path, flattening any
                     // nesting; the configured folder must end in a separator. A name without an
                     // extension reads "asia.;1": its dot goes, as Windows drops it.
-                    string outFile = isoInput + outputFile.Substring(outputFile.LastIndexOf('\\') + 1).TrimEnd('.');
-                    using (Stream file = cd.OpenFile(outputFile, FileMode.Open))
+                    string outputFilePath = outputFolder + isoFilePath.Substring(isoFilePath.LastIndexOf('\\') + 1).TrimEnd('.');
+                    using (Stream file = cd.OpenFile(isoFilePath, FileMode.Open))
                     {
-                        string value = outFile.StartsWith(DrivePrefix).Equals(false) ? outFile.Insert(0, DrivePrefix) : outFile;
+                        string value = outputFilePath.StartsWith(DrivePrefix).Equals(false) ? outputFilePath.Insert(0, DrivePrefix) : outputFilePath;
                         WriteFileOut(file, value);
                     }
                 }
@@ -150,32 +150,32 @@ namespace PelroNo
  
         private bool OlsonDirectoriesExists()
         {
-            var iRetVal = false;
+            var exists = false;
             
             if (Directory.Exists(_destinationDir) && Directory.Exists(_destinationDir + _tzDataDir) &&
                  Directory.Exists(_destinationDir + _windowsToOlsonMapDir))
             {
-                iRetVal = true;
+                exists = true;
             }
-            return iRetVal;
+            return exists;
         }
 
         /// <summary>
         /// Depth-first, so leafNode ends up holding the last leaf reached, and the node itself is
         /// taken only when it has no children. With several branches, only the final one wins.
         /// </summary>
-        private static void GetLeafDir(CDReader cd, string fileName, ref string leafNode)
+        private static void GetLeafDir(CDReader cd, string directory, ref string leafNode)
         {
-            String[] directories = cd.GetDirectories(fileName);
+            String[] directories = cd.GetDirectories(directory);
 
             foreach (String dir in directories)
             {
                 GetLeafDir(cd, dir, ref leafNode);
             }
 
-            if (cd.GetDirectories(fileName).Length.Equals(0))
+            if (cd.GetDirectories(directory).Length.Equals(0))
             {
-                leafNode = fileName;
+                leafNode = directory;
             }
         }
 
@@ -183,27 +183,27 @@ namespace PelroNo
         {
             int chunkSize = 4096;
             int totalBytesRead;
-            var Buffer = new Byte[chunkSize];
-            using (var BinaryReader = new BinaryReader(inStream))
+            var buffer = new Byte[chunkSize];
+            using (var reader = new BinaryReader(inStream))
             {
-                using (var BinaryWriter = new BinaryWriter(new FileStream(sLocalPath, FileMode.Create, FileAccess.Write, FileShare.None)))
+                using (var writer = new BinaryWriter(new FileStream(sLocalPath, FileMode.Create, FileAccess.Write, FileShare.None)))
                 {
                     // A short read shrinks Buffer to the byte count. A zero-byte read leaves an
                     // empty buffer and ends the loop, and so does any exception in the loop.
-                    totalBytesRead = BinaryReader.Read(Buffer, 0, chunkSize);
-                    FixBufferSizeAsNeeded(ref chunkSize, ref Buffer, totalBytesRead);
-                    if (Buffer.Length == 0)
+                    totalBytesRead = reader.Read(buffer, 0, chunkSize);
+                    FixBufferSizeAsNeeded(ref chunkSize, ref buffer, totalBytesRead);
+                    if (buffer.Length == 0)
                     {
                         totalBytesRead = 0;
                     }
                     while (totalBytesRead > 0)
                     {
-                        BinaryWriter.Write(Buffer, 0, totalBytesRead);
+                        writer.Write(buffer, 0, totalBytesRead);
                         try
                         {
-                            totalBytesRead = BinaryReader.Read(Buffer, 0, chunkSize);
-                            FixBufferSizeAsNeeded(ref chunkSize, ref Buffer, totalBytesRead);
-                            if (Buffer.Length == 0)
+                            totalBytesRead = reader.Read(buffer, 0, chunkSize);
+                            FixBufferSizeAsNeeded(ref chunkSize, ref buffer, totalBytesRead);
+                            if (buffer.Length == 0)
                             {
                                 totalBytesRead = 0;
                             }
@@ -213,9 +213,9 @@ namespace PelroNo
                             totalBytesRead = 0;
                         }
                     }
-                    BinaryWriter.Close();
+                    writer.Close();
                 }
-                BinaryReader.Close();
+                reader.Close();
             }
         }
 
@@ -224,14 +224,14 @@ namespace PelroNo
         /// Read asks for no more than that. After a 100-byte read, reads are capped at 100 bytes
         /// from then on.
         /// </summary>
-        private static void FixBufferSizeAsNeeded(ref int chunkSize, ref byte[] Buffer, int bytesRead)
+        private static void FixBufferSizeAsNeeded(ref int chunkSize, ref byte[] buffer, int bytesRead)
         {
-            if (bytesRead != Buffer.Length)
+            if (bytesRead != buffer.Length)
             {
                 chunkSize = bytesRead;
                 var buffer2 = new Byte[bytesRead];
-                Array.Copy(Buffer, buffer2, bytesRead);
-                Buffer = buffer2;
+                Array.Copy(buffer, buffer2, bytesRead);
+                buffer = buffer2;
             }
         }        
     }

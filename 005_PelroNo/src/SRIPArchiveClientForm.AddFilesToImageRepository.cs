@@ -23,21 +23,21 @@ namespace PelroNo
             functionTimer.Start();
             Log.LogWrite(string.Format("Enter {0}()...", (System.Reflection.MethodBase.GetCurrentMethod().Name)));
 
-            VideoCallZipFile vOut = null;
+            VideoCallZipFile videoCallZipFile = null;
 
             try
             {
                 if (listVCZF != null)
                 {
                     Log.LogWrite("Perform lookup for Video Zip Call object that matches the callID: " + callID);
-                    vOut = listVCZF.Find(i => i.CallId.Equals(callID));
-                    if (vOut == null)
+                    videoCallZipFile = listVCZF.Find(i => i.CallId.Equals(callID));
+                    if (videoCallZipFile == null)
                     {
                         Log.LogWrite("No Video Zip Call object found that matches the callID: " + callID);
                     }
                     else
                     {
-                        Log.LogWrite("Found Video Zip Call object that matches the callID: " + callID + " Zip File: " + vOut.DownloadFileName);
+                        Log.LogWrite("Found Video Zip Call object that matches the callID: " + callID + " Zip File: " + videoCallZipFile.DownloadFileName);
                     }
                 }
                 else
@@ -60,7 +60,7 @@ namespace PelroNo
 
             // Never returns null. A miss or an error gives a placeholder with CallId -1 and empty
             // names, so callers check for CallId -1 and not for null.
-            return vOut ?? CreateDefaultVideCallZipFileObject();
+            return videoCallZipFile ?? CreateDefaultVideCallZipFileObject();
         }
 
         private static VideoCallZipFile CreateDefaultVideCallZipFileObject()
@@ -170,18 +170,18 @@ namespace PelroNo
             return hash;
         }
 
-        private static void CreateXmlFromIEnumerable<T>(IList<T> toList, string xmlOutputFile)
+        private static void CreateXmlFromIEnumerable<T>(IList<T> items, string xmlOutputFile)
         {
             Log.LogWrite(string.Format("Enter {0}()...", (System.Reflection.MethodBase.GetCurrentMethod().Name)));
 
             try
             {
-                if (toList == null)
+                if (items == null)
                 {
                     return;
                 }
 
-                if (toList.Count <= 0)
+                if (items.Count <= 0)
                 {
                     return;
                 }
@@ -197,7 +197,7 @@ namespace PelroNo
                         // The table name is everything before the first '.' of the output name. A
                         // name with no '.' makes Substring throw.
                         var index = xmlOutputFile.IndexOf('.');
-                        using (var dt = toList.ToDataTable(xmlOutputFile.Substring(0, index)))
+                        using (var dt = items.ToDataTable(xmlOutputFile.Substring(0, index)))
                         {
                             dt.WriteXml(string.Format("{0}\\{1}", dir.FullName, xmlOutputFile), XmlWriteMode.WriteSchema);
                         }
@@ -725,8 +725,8 @@ namespace PelroNo
                 _totalTasksProcessed = 0;
 
                 var isoIndex = 0;
-                var localIsoIndexFileDetailsList3000 = new List<FileImageInfo.ISOIndexFileDetails>();
-                var localArchiveDatabaseFieldsList3000 = new List<FileImageInfo.ArchiveDatabaseFields>();
+                var currentImageIndexDetails = new List<FileImageInfo.ISOIndexFileDetails>();
+                var currentImageDatabaseFields = new List<FileImageInfo.ArchiveDatabaseFields>();
 
                 var objProgress = new ObjProgressInfo
                                       {
@@ -762,12 +762,12 @@ namespace PelroNo
 
                 // Write audio files
                 ParseAudioPathsAndFileNames(localFileCountToProcess, ref localFileCountToProcessIndex, ref isoIndex,
-                    ref localIsoIndexFileDetailsList3000, ref localArchiveDatabaseFieldsList3000,
+                    ref currentImageIndexDetails, ref currentImageDatabaseFields,
                     localBackgroundWorker, localArchiveDatabaseFieldsListAudio, localIsoIndexFileDetailsListAudio, objProgress);
 
                 // Process messages
                 ParseMessagePathsAndFileNames(localFileCountToProcess, ref localFileCountToProcessIndex, ref isoIndex,
-                    ref localIsoIndexFileDetailsList3000, ref localArchiveDatabaseFieldsList3000,
+                    ref currentImageIndexDetails, ref currentImageDatabaseFields,
                     localBackgroundWorker, localArchiveDatabaseFieldsListMessages, localIsoIndexFileDetailsListMessages, objProgress);
 
                 Log.LogWrite("========================================================================================");
@@ -780,7 +780,7 @@ namespace PelroNo
                     // Files not added to the last batch are counted as the remainder. A positive
                     // value, or no images produced so far, causes the final partial batch to be
                     // written below.
-                    totalFilesWithValidHashes = localFileCountToProcess - localIsoIndexFileDetailsList3000.Count;
+                    totalFilesWithValidHashes = localFileCountToProcess - currentImageIndexDetails.Count;
                 }
                 lock (ArcStateItems._trackDownloadFileSizeAccumLock)
                 {
@@ -794,11 +794,11 @@ namespace PelroNo
                             "\r\n\tImage Capacity: {3}" +
                             "\r\n\tImage(s): {4}" +
                             "\r\n\tInvalid hash count: {6}",
-                            localFileCountToProcess, localIsoIndexFileDetailsList3000.Count,
+                            localFileCountToProcess, currentImageIndexDetails.Count,
                             ArcStateItems._downloadFileSizeRunningTotal.ToString("#,#"),
                             ArcStateItems._formatFileSize.ToString("#,#"),
                             ArcStateItems._dictionaryOfArchiveDatabaseTablesContent.Count + 1,
-                            localArchiveDatabaseFieldsList3000.Count, ArcStateItems._invalidHashCount));
+                            currentImageDatabaseFields.Count, ArcStateItems._invalidHashCount));
                 }
 
                 // Quit if all DataGridView records had invalid hash values...
@@ -827,7 +827,7 @@ namespace PelroNo
                     lock (ArcStateItems._createIndexNameLock)
                     {
                         finalNewIndexFile = CreateIndexTextValue(isoIndex) + "_" + ArcStateItems._indexCsvFileName;
-                        CreateArchiveIndexFile(localIsoIndexFileDetailsList3000, finalNewIndexFile);
+                        CreateArchiveIndexFile(currentImageIndexDetails, finalNewIndexFile);
                     }
                     // Create XML index from the ISO details objects for this image
 
@@ -865,7 +865,7 @@ namespace PelroNo
                                                                                             FileImageInfo.
                                                                                             ArchiveDatabaseFields
                                                                                             >(
-                                                                                            localArchiveDatabaseFieldsList3000));
+                                                                                            currentImageDatabaseFields));
                             Log.LogWrite("Added new item to _dictionaryOfArchiveDataTableContent");
 
                             foreach (var dtc in ArcStateItems._dictionaryOfArchiveDatabaseTablesContent)

@@ -75,13 +75,12 @@ namespace PelroNo
                 ObjFileImageInfo.ArchiveFileName = ArcStateItems._outputLocation;
                 ObjFileImageInfo.UserName = ArcStateItems._userName;
                 ObjFileImageInfo.PassWord = ArcStateItems._password;
-                // This int is passed by value into GetRecordedCallDataFromWebServer. The byte
-                // total reported at the end is a separate long computed from the files on disk.
-                var totalBytesDownloaded = 0;
+                // This int is passed by value into GetRecordedCallDataFromWebServer.
+                var attempts = 0;
                 var itemCounter = 0;
-                var duplicateAudioCallID = 0;
-                var duplicateAudioCallFilesThatExist = false;
-                var duplicateVideoCallID = 0;
+                var audioDuplicateCount = 0;
+                var done = false;
+                var videoDuplicateCount = 0;
                 // Per-pass counters are cleared so a second run does not carry totals over from
                 // the previous one.
                 ArcStateItems._countVideoCallZipFilesExpectedToDownLoad = ArcStateItems._countMessagesExpectedToDownLoad = ArcStateItems._countMessageAttachmentsWithNoRecordingFileLocation =
@@ -117,7 +116,7 @@ namespace PelroNo
                     {
                         if (
                             !GetRecordedCallDataFromWebServer(localBackgroundWorker, archiveWS,
-                                ref duplicateAudioCallID, ref duplicateAudioCallFilesThatExist, totalBytesDownloaded,
+                                ref audioDuplicateCount, ref done, attempts,
                                 (totalCountOfAudioRecordsThatMatchCriteria + totalCountOfVideoCallsThatMatchCriteria),
                                 minCallId, maxCallId, totalCountOfVideoCallsThatMatchCriteria))
                         {
@@ -138,7 +137,7 @@ namespace PelroNo
                     {
                         if (
                             !GetScreenRecordingVideoFromWebServer(localBackgroundWorker, archiveWS,
-                                ref duplicateVideoCallID, totalCountOfScreenRecordingVideoRecordsThatMatchCriteria,
+                                ref videoDuplicateCount, totalCountOfScreenRecordingVideoRecordsThatMatchCriteria,
                                 minScreenRecordingId, maxScreenRecordingId))
                         {
                             return;
@@ -153,7 +152,7 @@ namespace PelroNo
 
                     if (totalCountOfSmsMessagesThatMatchCriteria > 0)
                     {
-                        if (!GetMessagesFrowWebServer(localBackgroundWorker, archiveWS, totalCountOfSmsMessagesThatMatchCriteria, minSmsMessageId, maxSmsMessageId))
+                        if (!GetMessagesFromWebServer(localBackgroundWorker, archiveWS, totalCountOfSmsMessagesThatMatchCriteria, minSmsMessageId, maxSmsMessageId))
                         {
                             return;
                         }
@@ -161,7 +160,7 @@ namespace PelroNo
                         // back. Each of the four steps can abort the pass.
                         if (WsSqlMessages != null)
                         {
-                            if (!GetRelatedMessagesFrowWeb(archiveWS, localBackgroundWorker))
+                            if (!GetRelatedMessagesFromWebServer(archiveWS, localBackgroundWorker))
                             {
                                 return;
                             }
@@ -194,16 +193,16 @@ namespace PelroNo
                     {
                         //do not count empty file locations, we can not do anything with those.
                         //There will be a message telling users of empty recording file locations.
-                        Log.LogWrite(string.Format("Total audio duplicates: {0}", duplicateAudioCallID));
+                        Log.LogWrite(string.Format("Total audio duplicates: {0}", audioDuplicateCount));
                         Log.LogWrite(string.Format("Total audio with no recording file location: {0}", ArcStateItems._countAudioWithNoRecordingFileLocation));
-                        Log.LogWrite(string.Format("Total video duplicates: {0}", duplicateVideoCallID));
+                        Log.LogWrite(string.Format("Total video duplicates: {0}", videoDuplicateCount));
                         Log.LogWrite(string.Format("Total video with no recording file location: {0}", ArcStateItems._countScreenRecordingWithNoRecordingFileLocation));
                         // Rows with an empty RecordingFileLocation are left out, because there is
                         // nothing to download for them. They are tallied in
                         // _countAudioWithNoRecordingFileLocation instead.
-                        var totalNumberOfAudioCallsToDownload =
+                        var totalNumberOfFilesToDownload =
                             WsSqlRecordedCalls.Count(rfl => !string.IsNullOrEmpty(rfl.RecordingFileLocation));
-                        ArcStateItems._totalNumberOfAudioFilesToDownload = totalNumberOfAudioCallsToDownload;
+                        ArcStateItems._totalNumberOfAudioFilesToDownload = totalNumberOfFilesToDownload;
                         //allow user message from ISO Maker Form...
                         ArcStateItems._showStartUpMsg = true;
                         // Screen recordings are added to the running total only when they are
@@ -213,7 +212,7 @@ namespace PelroNo
                             ArcStateItems._totalNumberOfScreenRecordingVideoFilesToDownload = WsSqlScreenRecordingVideo.Length;
                             //2015-05-11 Additional screen recording videos (call by call)
                             ArcStateItems._countVideosExpectedToDownLoad = ArcStateItems._totalNumberOfScreenRecordingVideoFilesToDownload;
-                            Interlocked.Add(ref totalNumberOfAudioCallsToDownload, ArcStateItems._totalNumberOfScreenRecordingVideoFilesToDownload);
+                            Interlocked.Add(ref totalNumberOfFilesToDownload, ArcStateItems._totalNumberOfScreenRecordingVideoFilesToDownload);
                         }
                         if (ArcStateItems._doNotDownloadMessageFiles.Equals(false) && WsSqlMessages != null)
                         {
@@ -247,8 +246,8 @@ namespace PelroNo
                                 ArcStateItems._totalNumberOfMessagesAttachmentsToDownload;
                             Log.LogWrite(string.Format("Total message files: {0}", ArcStateItems._countMessagesExpectedToDownLoad));
                             // From this point the total covers audio, screen recordings and
-                            // messages, despite the variable name.
-                            Interlocked.Add(ref totalNumberOfAudioCallsToDownload, ArcStateItems._countMessagesExpectedToDownLoad);
+                            // messages.
+                            Interlocked.Add(ref totalNumberOfFilesToDownload, ArcStateItems._countMessagesExpectedToDownLoad);
                         }
                         if (ArcStateItems._doNotDownloadVideoCallZipFiles.Equals(false) &&
                             WsSqlVideoCallZipFiles != null)
@@ -257,20 +256,20 @@ namespace PelroNo
                             //2015-05-11 Additional Video Calls
                             ArcStateItems._countVideoCallZipFilesExpectedToDownLoad = ArcStateItems._totalNumberOfVideoCallZipFilesToDownload;
                             // Video-call zip files are the last part of the physical file total.
-                            Interlocked.Add(ref totalNumberOfAudioCallsToDownload, ArcStateItems._totalNumberOfVideoCallZipFilesToDownload);
+                            Interlocked.Add(ref totalNumberOfFilesToDownload, ArcStateItems._totalNumberOfVideoCallZipFilesToDownload);
                         }
                         //Log total items to download...
-                        ArcStateItems._countPhysicalFilesExpectedToDownLoad = totalNumberOfAudioCallsToDownload;
+                        ArcStateItems._countPhysicalFilesExpectedToDownLoad = totalNumberOfFilesToDownload;
                         // The remaining count starts equal to the expected count and is counted
                         // down as files are processed.
-                        ArcStateItems._countOfFilesRemainingToDownload = totalNumberOfAudioCallsToDownload;
+                        ArcStateItems._countOfFilesRemainingToDownload = totalNumberOfFilesToDownload;
                         ArcStateItems._countInitialNumberOfCallsExpectedToDownLoad =
                             ArcStateItems._countPhysicalFilesExpectedToDownLoad;
                         Log.LogWrite(string.Format("***** Total of all physical files to download and store in ISO: {0} *****",
                                 ArcStateItems._countPhysicalFilesExpectedToDownLoad));
                         //2016-01-29 ARC Message Enhancements...
                         //Download here (DownloadRecordedMediaProcessor)
-                        _totalTasksToProcess = totalNumberOfAudioCallsToDownload + 1;
+                        _totalTasksToProcess = totalNumberOfFilesToDownload + 1;
                         _totalTasksProcessed = 0;
 
                         // Copied into lists so the processor always gets a non-null collection,
@@ -285,7 +284,7 @@ namespace PelroNo
                         // throughput, covers only the download phase and not the queries.
                         ARCStateItems.ElapsedFileDownloadTime.Reset();
                         ARCStateItems.ElapsedFileDownloadTime.Start();
-                        itemCounter = DownLoadRecordedMediaProcessor(totalNumberOfAudioCallsToDownload, itemCounter,
+                        itemCounter = DownLoadRecordedMediaProcessor(totalNumberOfFilesToDownload, itemCounter,
                             WsSqlRecordedCalls, ObjFileImageInfo, screenRecordingList, localBackgroundWorker,
                             WsSqlMessages, WsSqlMessageAttachments, videoCallZipFileList);
                         // Blocks until the queued downloads finish, so the elapsed time read next

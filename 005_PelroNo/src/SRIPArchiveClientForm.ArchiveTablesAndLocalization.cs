@@ -82,7 +82,7 @@ namespace PelroNo
 
         private int UpdateArchiveTable()
         {
-            var numberTicks = 0;
+            var attempts = 0;
             var successUploadingArchiveIndexFile = false;
             var archiveId = -1;
 
@@ -96,11 +96,11 @@ namespace PelroNo
             {
                 // Each pass is one attempt to register the archive. The loop stops at the first
                 // success or after _maxAttemptsToContactServer attempts.
-                while ((!successUploadingArchiveIndexFile) && (numberTicks < ArcStateItems._maxAttemptsToContactServer))
+                while ((!successUploadingArchiveIndexFile) && (attempts < ArcStateItems._maxAttemptsToContactServer))
                 {
                     try
                     {
-                        Interlocked.Increment(ref numberTicks);
+                        Interlocked.Increment(ref attempts);
 
                         // update ARCHIVETABLE 
                         archiveId = classicWS.AddArchive(
@@ -115,13 +115,13 @@ namespace PelroNo
 
                         successUploadingArchiveIndexFile = true;
 
-                        ArcStateItems._msgs = string.Format(Resources.RES_UpdateOfArchiveTableSucceeded, numberTicks);
+                        ArcStateItems._msgs = string.Format(Resources.RES_UpdateOfArchiveTableSucceeded, attempts);
                         PopulateStatusTextBox(ArcStateItems._msgs, true);
                     }
                     catch (Exception ex)
                     {
                         ArcStateItems._msgs = string.Format(Resources.RES_UpdateOfArchiveTableFailed,
-                            ex.Message, numberTicks, ArcStateItems._maxAttemptsToContactServer);
+                            ex.Message, attempts, ArcStateItems._maxAttemptsToContactServer);
                         PopulateStatusTextBox(ArcStateItems._msgs, true);
 
                         ArcStateItems._msgs = string.Format(Resources.RES_UpdateOfArchiveTableFailedEventViewer,
@@ -131,7 +131,7 @@ namespace PelroNo
                         // After the last attempt the error is raised instead of retried, so the
                         // caller sees the final message. Earlier failures wait one second and try
                         // again.
-                        if (numberTicks >= ArcStateItems._maxAttemptsToContactServer)
+                        if (attempts >= ArcStateItems._maxAttemptsToContactServer)
                         {
                             throw new SRIPArchiveClientFormException(ArcStateItems._msgs);
                         }
@@ -156,7 +156,7 @@ namespace PelroNo
 
         private void UpdateArchiveLinkTable(int archiveID)
         {
-            var numberTicks = 0;
+            var attempts = 0;
             var successUploadingArchiveIndexFile = false;
             
             var timer = new Stopwatch();
@@ -172,11 +172,11 @@ namespace PelroNo
 
                 // Each pass sends the whole list. If an exception interrupts a pass, the next pass
                 // starts again from the first item, including items already sent.
-                while ((!successUploadingArchiveIndexFile) && (numberTicks < MessageViewerPageSize))
+                while ((!successUploadingArchiveIndexFile) && (attempts < MessageViewerPageSize))
                 {
                     try
                     {
-                        Interlocked.Increment(ref numberTicks);
+                        Interlocked.Increment(ref attempts);
 
                         // update ARCHIVELINKTABLEs 
                         var archiveDatabaseFieldsList = ObjFileImageInfo.ArchiveDatabaseFieldsList.ToList();
@@ -229,13 +229,13 @@ namespace PelroNo
                         Log.LogWrite(string.Format("Number of items failed to add to the ArchiveLinkTable: {0}", tallyOfAddFailures));
                         successUploadingArchiveIndexFile = true;
 
-                        ArcStateItems._msgs = string.Format(Resources.RES_UpdateOfArchiveLinkTableSucceeded, numberTicks);
+                        ArcStateItems._msgs = string.Format(Resources.RES_UpdateOfArchiveLinkTableSucceeded, attempts);
                         PopulateStatusTextBox(ArcStateItems._msgs, true);
                     }
                     catch (Exception ex)
                     {
                         ArcStateItems._msgs = string.Format(Resources.RES_UpdateOfArchiveLinkTableFailed,
-                            ex.Message, numberTicks, ArcStateItems._maxAttemptsToContactServer);
+                            ex.Message, attempts, ArcStateItems._maxAttemptsToContactServer);
                         PopulateStatusTextBox(ArcStateItems._msgs, true);
 
                         ArcStateItems._msgs = string.Format(Resources.RES_UpdateOfArchiveLinkTableFailedEventViewer,
@@ -244,7 +244,7 @@ namespace PelroNo
 
                         // The attempt limit is _maxAttemptsToContactServer, the same limit used
                         // for the archive table.
-                        if (numberTicks >= ArcStateItems._maxAttemptsToContactServer)
+                        if (attempts >= ArcStateItems._maxAttemptsToContactServer)
                         {
                             throw new SRIPArchiveClientFormException(ArcStateItems._msgs);
                         }

@@ -222,7 +222,7 @@ namespace PelroNo
                 // ArchiveWebClient gives null, which using allows.
                 using (var webClient = sender as ArchiveWebClient)
                 {
-                    lock (ArcStateItems._downloadPadLock)// #32897
+                    lock (ArcStateItems._downloadPadLock)
                     {
                         // Determine completion state of download event
                         // handle any cancellation state
@@ -407,9 +407,9 @@ namespace PelroNo
         /// </summary>
         private static string GetArgState(AsyncCompletedEventArgs e)
         {
-            var sb = string.Empty;
+            var argState = string.Empty;
             if (e == null)
-                return sb;
+                return argState;
             var downLoadPath = string.Empty;
             var dObj = e.UserState as DownLoadFileObject;
             if (dObj != null)
@@ -426,11 +426,11 @@ namespace PelroNo
             var cancelledState = e.Cancelled
                                      ? "Download Cancelled - " + errorState
                                      : "Download was not cancelled";
-            sb = string.Format("Results for AsyncCompleteEvent Raised:\r\n\t\t\tDownloadPath is {2};\r\n\t\t\tErrors? {0};\r\n\t\t\tCancelled? {1};",
+            argState = string.Format("Results for AsyncCompleteEvent Raised:\r\n\t\t\tDownloadPath is {2};\r\n\t\t\tErrors? {0};\r\n\t\t\tCancelled? {1};",
                                errorState,
                                cancelledState,
                                downLoadPath);
-            return sb;
+            return argState;
         }
 
         /// <summary>
@@ -443,7 +443,6 @@ namespace PelroNo
             {
                 if (e == null)
                     return;
-                object dLock;
                 // A progress report with zero bytes received puts the file back. Both counters are
                 // raised here, and the later completion event lowers them again, so the file stays
                 // counted as outstanding.
@@ -451,7 +450,7 @@ namespace PelroNo
                 {
                     // The lock is taken on the event args instance, so it only serialises work
                     // that uses that same instance.
-                    lock (dLock = e)
+                    lock (e)
                     {
                         if (e.UserState == null)
                             return;
@@ -474,7 +473,7 @@ namespace PelroNo
                 }
                 else if (e.TotalBytesToReceive > 0 && e.ProgressPercentage > 99)
                 {
-                    lock (dLock = e)
+                    lock (e)
                     {
                         if (e.UserState == null)
                             return;

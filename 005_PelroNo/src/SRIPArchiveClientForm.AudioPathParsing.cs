@@ -271,7 +271,7 @@ namespace PelroNo
 
                     var localArchiveDatabaseFieldsOnDiskAudioFilePath = localArchiveDatabaseFieldsListAudio[ctr].MP3DownLoadPathAndFileName;
                     var localArchiveDatabaseFieldsOnDiskScreenCaptureFilePath = localArchiveDatabaseFieldsListAudio[ctr].ScreenRecordingDownLoadPathAndFileName;
-                    var localMP3FileFolderAndFileName = localArchiveDatabaseFieldsListAudio[ctr].VideoCallZipFileDownLoadPathAndFileName;
+                    var localVideoCallZipFilePath = localArchiveDatabaseFieldsListAudio[ctr].VideoCallZipFileDownLoadPathAndFileName;
 
                     // The message paths stay empty for audio; they are passed on only to fill the
                     // shared build-list signature.
@@ -303,9 +303,9 @@ namespace PelroNo
                     }
 
                     // Check for a zipped file
-                    if (!string.IsNullOrEmpty(localMP3FileFolderAndFileName))
+                    if (!string.IsNullOrEmpty(localVideoCallZipFilePath))
                     {
-                        Log.LogWrite($"!!%%%%%%%%%%%%%%!! {localMP3FileFolderAndFileName} is a ZIP file");
+                        Log.LogWrite($"!!%%%%%%%%%%%%%%!! {localVideoCallZipFilePath} is a ZIP file");
                         showZippedContent = true;
                     }
 
@@ -352,7 +352,7 @@ namespace PelroNo
                             localArchiveDatabaseFieldsOnDiskScreenCaptureFilePath,
                             localMessagesXmlDownLoadPathAndFileName,
                             localMessageAttachmentDownLoadPathAndFileName,
-                            localMP3FileFolderAndFileName,
+                            localVideoCallZipFilePath,
                             localBackgroundWorker);
                     }
                     else

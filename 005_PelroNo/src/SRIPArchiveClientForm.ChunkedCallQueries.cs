@@ -311,7 +311,7 @@ namespace PelroNo
             Log.LogWrite($"Enter {MethodBase.GetCurrentMethod().Name}()...");
             try
             {
-                var sbTCT = new StringBuilder();
+                var progressStatus = new StringBuilder();
                 var callsArrayChunks = new List<RecordedCalls>(WsSqlRecordedCalls);
 
                 // Below the buffer size one call covers the whole ID range; at or above it the
@@ -320,7 +320,7 @@ namespace PelroNo
                 {
                     //  Get page 1 of the result set
                     //
-                    var arrRecordcalls = classicArchiveWS.GetRecordedCallsToBeArchivedById(
+                    var recordedCallsBatch = classicArchiveWS.GetRecordedCallsToBeArchivedById(
                         ObjFileImageInfo.UserName,
                         ObjFileImageInfo.PassWord,
                         ObjFileImageInfo.StartDateRange,
@@ -331,21 +331,21 @@ namespace PelroNo
                         maxCallID
                     );
 
-                    callsArrayChunks.AddRange(arrRecordcalls);
+                    callsArrayChunks.AddRange(recordedCallsBatch);
 
                     var msg =
-                        $"Audio Files Found: {arrRecordcalls.Count().ToString("#,#")}; MinID: {minCallID}; MaxID: {maxCallID};";
+                        $"Audio Files Found: {recordedCallsBatch.Count().ToString("#,#")}; MinID: {minCallID}; MaxID: {maxCallID};";
                     Log.LogWrite(msg);
 
                     msg = string.Format(
                         Properties.Resources.SRIPArchiveClientForm_PopulateCallsArrayObjectIn2KChunks_Audio_Files_Found_MinID_MaxID,
                         minCallID,
                         maxCallID,
-                        arrRecordcalls.Count().ToString("#,#")
+                        recordedCallsBatch.Count().ToString("#,#")
                     );
 
-                    sbTCT.AppendFormat(msg);
-                    localBackgroundWorker.ReportProgress(0, sbTCT);
+                    progressStatus.AppendFormat(msg);
+                    localBackgroundWorker.ReportProgress(0, progressStatus);
                 }
                 else
                 {
@@ -367,7 +367,7 @@ namespace PelroNo
                         && startCallId <= maxCallID
                     )
                     {
-                        var arrRecordcalls = classicArchiveWS.GetRecordedCallsToBeArchivedById(
+                        var recordedCallsBatch = classicArchiveWS.GetRecordedCallsToBeArchivedById(
                             ObjFileImageInfo.UserName,
                             ObjFileImageInfo.PassWord,
                             ObjFileImageInfo.StartDateRange,
@@ -378,11 +378,11 @@ namespace PelroNo
                             endCallId
                         );
 
-                        var thisChunk = arrRecordcalls.Count();
+                        var thisChunk = recordedCallsBatch.Count();
 
                         // Can go below zero if the server returns more rows than first counted;
                         // the log shows 0 in that case.
-                        var thisPassRemaining = (remainingRecordsToRetrieve -= arrRecordcalls.Length);
+                        var thisPassRemaining = (remainingRecordsToRetrieve -= recordedCallsBatch.Length);
                         var msg =
                             $"Audio Files Found: {thisChunk.ToString("0#,#")}; MinID: {startCallId}; MaxID: {endCallId}; Remaining: {(thisPassRemaining > 0 ? thisPassRemaining.ToString("0#,#") : "0")};";
                         Log.LogWrite(msg);
@@ -415,13 +415,13 @@ namespace PelroNo
                             )
                         );
 
-                        sbTCT.Clear();
-                        sbTCT.AppendFormat(msg);
-                        localBackgroundWorker.ReportProgress(0, sbTCT);
+                        progressStatus.Clear();
+                        progressStatus.AppendFormat(msg);
+                        localBackgroundWorker.ReportProgress(0, progressStatus);
 
                         if (thisChunk > 0)
                         {
-                            callsArrayChunks.AddRange(arrRecordcalls);
+                            callsArrayChunks.AddRange(recordedCallsBatch);
                         }
 
                         // The next slice starts one past the last end, since both ends of a range
@@ -653,14 +653,14 @@ namespace PelroNo
             Log.LogWrite($"Enter {MethodBase.GetCurrentMethod().Name}()...");
             try
             {
-                var sbTCT = new StringBuilder();
-                var callsArrayChunks = new List<ScreenRecordingForArchival>(WsSqlScreenRecordingVideo);
+                var progressStatus = new StringBuilder();
+                var screenRecordingChunks = new List<ScreenRecordingForArchival>(WsSqlScreenRecordingVideo);
 
                 // Below the buffer size one call covers the whole ID range; otherwise the range is
                 // walked in slices of MaxPipelineBufferSize IDs.
                 if (totalRecordsMatchingSearchCriteria < ArcStateItems.MaxPipelineBufferSize)
                 {
-                    var arrRecordcalls = classicArchiveWS.GetScreenRecordingsToBeArchivedById(
+                    var screenRecordingBatch = classicArchiveWS.GetScreenRecordingsToBeArchivedById(
                         ObjFileImageInfo.UserName,
                         ObjFileImageInfo.PassWord,
                         ObjFileImageInfo.IsAdmin,
@@ -668,45 +668,45 @@ namespace PelroNo
                         maxScreenRecordingId
                     );
 
-                    callsArrayChunks.AddRange(arrRecordcalls);
+                    screenRecordingChunks.AddRange(screenRecordingBatch);
 
                     var msg =
-                        $"Screen Recording Files Found: {arrRecordcalls.Count().ToString("#,#")}; MinID: {minScreenRecordingId}; MaxID: {maxScreenRecordingId};";
+                        $"Screen Recording Files Found: {screenRecordingBatch.Count().ToString("#,#")}; MinID: {minScreenRecordingId}; MaxID: {maxScreenRecordingId};";
                     Log.LogWrite(msg);
-                    sbTCT.AppendFormat(msg);
-                    localBackgroundWorker.ReportProgress(0, sbTCT);
+                    progressStatus.AppendFormat(msg);
+                    localBackgroundWorker.ReportProgress(0, progressStatus);
                 }
                 else
                 {
                     var remainingRecordsToRetrieve = totalRecordsMatchingSearchCriteria;
 
-                    var startCallId = minScreenRecordingId;
+                    var startScreenRecordingId = minScreenRecordingId;
                     // Slices are by ID. For example, min 1, max 5000 and a buffer of 2000 give
                     // 1-2001, 2002-4002 and 4003-5000.
-                    var endCallId = startCallId + ArcStateItems.MaxPipelineBufferSize;
-                    endCallId = endCallId > maxScreenRecordingId ? maxScreenRecordingId : endCallId;
+                    var endScreenRecordingId = startScreenRecordingId + ArcStateItems.MaxPipelineBufferSize;
+                    endScreenRecordingId = endScreenRecordingId > maxScreenRecordingId ? maxScreenRecordingId : endScreenRecordingId;
 
                     while (
                         remainingRecordsToRetrieve > 0
                         && !ArcStateItems._cancellationPendingWebService
-                        && startCallId <= maxScreenRecordingId
+                        && startScreenRecordingId <= maxScreenRecordingId
                     )
                     {
-                        var arrRecordcalls = classicArchiveWS.GetScreenRecordingsToBeArchivedById(
+                        var screenRecordingBatch = classicArchiveWS.GetScreenRecordingsToBeArchivedById(
                             ObjFileImageInfo.UserName,
                             ObjFileImageInfo.PassWord,
                             ObjFileImageInfo.IsAdmin,
-                            startCallId,
-                            endCallId
+                            startScreenRecordingId,
+                            endScreenRecordingId
                         );
 
-                        var thisChunk = arrRecordcalls.Count();
+                        var thisChunk = screenRecordingBatch.Count();
 
                         // Can go below zero if the server returns more rows than counted; the log
                         // shows 0 then.
-                        var thisPassRemaining = (remainingRecordsToRetrieve -= arrRecordcalls.Length);
+                        var thisPassRemaining = (remainingRecordsToRetrieve -= screenRecordingBatch.Length);
                         var msg =
-                            $"Screen Recording Files Found: {thisChunk.ToString("0#,#")}; MinID: {startCallId}; MaxID: {endCallId}; Remaining: {(thisPassRemaining > 0 ? thisPassRemaining.ToString("0#,#") : "0")};";
+                            $"Screen Recording Files Found: {thisChunk.ToString("0#,#")}; MinID: {startScreenRecordingId}; MaxID: {endScreenRecordingId}; Remaining: {(thisPassRemaining > 0 ? thisPassRemaining.ToString("0#,#") : "0")};";
                         Log.LogWrite(msg);
 
                         var downloaded = totalRecordsMatchingSearchCriteria - remainingRecordsToRetrieve;
@@ -733,27 +733,27 @@ namespace PelroNo
                             )
                         );
 
-                        sbTCT.Clear();
-                        sbTCT.AppendFormat(msg);
-                        localBackgroundWorker.ReportProgress(0, sbTCT);
+                        progressStatus.Clear();
+                        progressStatus.AppendFormat(msg);
+                        localBackgroundWorker.ReportProgress(0, progressStatus);
 
                         if (thisChunk > 0)
                         {
-                            callsArrayChunks.AddRange(arrRecordcalls);
+                            screenRecordingChunks.AddRange(screenRecordingBatch);
                         }
 
                         // The next slice starts one past the last end, since both ends are
                         // inclusive.
-                        startCallId = endCallId + 1;
-                        endCallId = startCallId + ArcStateItems.MaxPipelineBufferSize;
-                        endCallId = endCallId > maxScreenRecordingId ? maxScreenRecordingId : endCallId;
+                        startScreenRecordingId = endScreenRecordingId + 1;
+                        endScreenRecordingId = startScreenRecordingId + ArcStateItems.MaxPipelineBufferSize;
+                        endScreenRecordingId = endScreenRecordingId > maxScreenRecordingId ? maxScreenRecordingId : endScreenRecordingId;
                     } //while remainingRecordsToRetrieve > 0
                 } //else !< ArcStateItems.MaxPipelineBufferSize
 
                 // On cancel the fetched rows are dropped and the array stays empty.
                 if (!ArcStateItems._cancellationPendingWebService)
                 {
-                    PackagePeriodDataIntoScreenRecordingVideoArray(callsArrayChunks);
+                    PackagePeriodDataIntoScreenRecordingVideoArray(screenRecordingChunks);
                 }
             }
             finally

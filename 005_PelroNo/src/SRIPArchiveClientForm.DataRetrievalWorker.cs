@@ -220,7 +220,7 @@ namespace PelroNo
                   searcher.Dispose();
             }
             // Get memory currently allocated on the managed heap
-            var totalMemory = (long)GC.GetTotalMemory(false);
+            var totalMemory = GC.GetTotalMemory(false);
 
             Log.LogWrite(string.Format("Estimated amount of memory currently allocated on the managed heap: {0}", totalMemory.ToString("#,#")));
          }

@@ -367,9 +367,9 @@ namespace PelroNo
                             // Only the text after the last '=' in the path is checked for the
                             // attachment ID. A path with no '=' is checked in full, because
                             // LastIndexOf returns -1.
-                            var mesg2 = path.Substring(path.LastIndexOf('=') + 1);
+                            var attachmentIdPart = path.Substring(path.LastIndexOf('=') + 1);
 
-                            if (mesg2.Contains(ma.EncryptedMessageAttachmentID))
+                            if (attachmentIdPart.Contains(ma.EncryptedMessageAttachmentID))
                             {
                                 // Quotes are removed and "~" is stored as TildeCode.
                                 // DownloadMessageAttachmentFile turns it back into "~" when it

@@ -34,16 +34,16 @@ namespace PelroNo
 
                 // The check is case-insensitive because the path is lowered first. Every other
                 // file type adds nothing to the wait.
-                int _sriDownloadCount;
+                int screenRecordingDownloadCount;
                 lock (ArcStateItems._modifyArchiveWebClientDictionaryLock)
                 {
-                    _sriDownloadCount = _archiveWebClientsDictionary.Count(f => f.Value._downLoadPath.ToLower().EndsWith(@".srf") || f.Value._downLoadPath.ToLower().EndsWith(@".srf.zip"));
+                    screenRecordingDownloadCount = _archiveWebClientsDictionary.Count(f => f.Value._downLoadPath.ToLower().EndsWith(@".srf") || f.Value._downLoadPath.ToLower().EndsWith(@".srf.zip"));
                 }
 
                 // Each .srf or .srf.zip download adds 180 s on top of a 180 s base. For example, 3
                 // such downloads give 3*180+180 = 720 s, which is 12 minutes in the message. With
                 // none, the wait is the 180 s base alone.
-                var networkWaitTimeInSeconds = _sriDownloadCount > 0 ? _sriDownloadCount * 180 + 180 : 180;
+                var networkWaitTimeInSeconds = screenRecordingDownloadCount > 0 ? screenRecordingDownloadCount * 180 + 180 : 180;
 
                 var waitMessage = !ArcStateItems._cancellationPendingWebService
                     ? string.Format(Properties.Resources.SRIPArchiveClientForm_WaitForDownloadsToComplete_Wait_Message_4, networkWaitTimeInSeconds / 60)
@@ -223,7 +223,7 @@ namespace PelroNo
             {
                 if (WsSqlRecordedCalls != null) Log.LogWrite("1. Pre-process CallArray List Count: " + WsSqlRecordedCalls.Length);
 
-                var wsSqlListOfSrip = recordedCallsArray.ToList().Select(v => new
+                var duplicateAudioFileNames = recordedCallsArray.ToList().Select(v => new
                         {
                             recordingFileLocation = v.RecordingFileLocation,
                             v
@@ -242,7 +242,7 @@ namespace PelroNo
                             FileCount = g.Count()
                         });
 
-                foreach (var val in wsSqlListOfSrip.Where(i => i != null))
+                foreach (var val in duplicateAudioFileNames.Where(i => i != null))
                 {
                     var filename = string.IsNullOrEmpty(val.Key)
                         ? "***NO AUDIO FILENAMES***"

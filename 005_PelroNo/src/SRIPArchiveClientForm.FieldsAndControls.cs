@@ -96,7 +96,7 @@ namespace PelroNo
         /// </summary>
         static int _currentMessageViewerPage;
 
-        ImageRepository.CancelingHandler az;
+        ImageRepository.CancelingHandler _cancelOnFormClosed;
 
         // Delegates are used for file download progress/completed events
         static System.Net.DownloadProgressChangedEventHandler _downloadProgressChangedHandler;

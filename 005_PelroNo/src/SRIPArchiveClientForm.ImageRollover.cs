@@ -311,7 +311,7 @@ namespace PelroNo
                                         Log.LogWrite(String.Format("New DTC Count: {0}",
                                             listArchiveDatabaseFields.Count));
 
-                                        var messagesFile = new FileInfo(path).DirectoryName + "\\Messages.xml";
+                                        var messagesFile = new FileInfo(path).DirectoryName + "\\" + _messagesXmlFileName;
 
                                         if (File.Exists(messagesFile))
                                         {
@@ -544,7 +544,7 @@ namespace PelroNo
         /// CallID. timeout is in milliseconds; 300000 is five minutes.
         /// </summary>
         private void ZeroByteFilesHandler(ref List<FileImageInfo.ISOIndexFileDetails> listIsoIndexDetails,
-            ObjProgressInfo objPI, int x, int timeout = 300000)
+            ObjProgressInfo objPI, int fileIndex, int timeout = 300000)
         {
             var classMethodDescription = MethodBase.GetCurrentMethod().Name;
 
@@ -570,8 +570,8 @@ namespace PelroNo
                     : WsSqlRecordedCalls.ToArray();
 
                 var index = 0;
-                // Copies x into a local that the lambda below captures.
-                Interlocked.Exchange(ref index, x);
+                // Copies fileIndex into a local that the lambda below captures.
+                Interlocked.Exchange(ref index, fileIndex);
 
                 FileImageInfo.ISOIndexFileDetails fileImageInfoIndexData = null;
 
@@ -620,11 +620,11 @@ namespace PelroNo
 
                                 if (recordedCalls != null)
                                 {
-                                    var sPath = GetRecordingFileName(recordedCalls.RecordingFileLocation);
+                                    var recordingFileName = GetRecordingFileName(recordedCalls.RecordingFileLocation);
                                     // The download goes to the image layout folder under the
                                     // recording's file name, replacing any file already there.
-                                    var sTempDownLd =
-                                        ArcStateItems._isoDirectoryLayout + sPath;
+                                    var downloadPath =
+                                        ArcStateItems._isoDirectoryLayout + recordingFileName;
 
                                     using (var awc = new ArchiveWebClient(timeout))
                                     {
@@ -638,17 +638,17 @@ namespace PelroNo
                                         // wait early. WaitOne has no timeout and blocks until the
                                         // event is set.
                                         awc.DownloadFileAsync(new Uri(recordedCalls.RecordingFileLink),
-                                            sTempDownLd, sPath);
+                                            downloadPath, recordingFileName);
 
                                         // To track asynchronous file download...
                                         ArcStateItems.AutoEventZeroByteFileDownload.WaitOne();
 
                                         // This size is read only after the wait, so it reflects
                                         // the completed download.
-                                        objPI.FileSize = new FileInfo(sTempDownLd).Length; // Size in bytes
+                                        objPI.FileSize = new FileInfo(downloadPath).Length; // Size in bytes
 
                                         var hashFromDb = recordedCalls.MD5Hash;
-                                        var hashFromDisk = ComputeMD5Hash(sTempDownLd);
+                                        var hashFromDisk = ComputeMD5Hash(downloadPath);
                                         // A null hash from the database throws here and is caught
                                         // below. A mismatch is only counted and logged; the size
                                         // is still added.
@@ -735,10 +735,10 @@ namespace PelroNo
 
                     if (recordedCalls != null)
                     {
-                        var sPath = GetRecordingFileName(recordedCalls.RecordingFileLocation);
+                        var recordingFileName = GetRecordingFileName(recordedCalls.RecordingFileLocation);
 
-                        var sTempDownLd =
-                            ArcStateItems._isoDirectoryLayout + sPath;
+                        var downloadPath =
+                            ArcStateItems._isoDirectoryLayout + recordingFileName;
 
                         using (var awc = new ArchiveWebClient(150000))
                         {
@@ -750,18 +750,18 @@ namespace PelroNo
                             // The same reset, start and wait sequence as the other overload. Both
                             // overloads share one event, so two overlapping downloads could
                             // release each other.
-                            awc.DownloadFileAsync(new Uri(recordedCalls.RecordingFileLink), sTempDownLd,
-                                sPath);
+                            awc.DownloadFileAsync(new Uri(recordedCalls.RecordingFileLink), downloadPath,
+                                recordingFileName);
 
                             // To track asynchronous file download...
                             ArcStateItems.AutoEventZeroByteFileDownload.WaitOne();
 
-                            var fileSize = new FileInfo(sTempDownLd).Length; // Size in bytes
+                            var fileSize = new FileInfo(downloadPath).Length; // Size in bytes
 
                             Log.LogWrite(String.Format("FileName: {0} FileSize: {1}", fileName, fileSize));
 
                             var hashFromDb = recordedCalls.MD5Hash;
-                            var hashFromDisk = ComputeMD5Hash(sTempDownLd);
+                            var hashFromDisk = ComputeMD5Hash(downloadPath);
                             // A mismatch only increments the shared invalid-hash counter; the
                             // downloaded file is kept.
                             var isHashValid = hashFromDb.Equals(hashFromDisk);

@@ -467,7 +467,7 @@ namespace PelroNo
             stopWatch.Start();
 
             bool lockTaken;
-            object o = null, o1 = null;
+            object fitLock = null, indexNameLock = null;
 
             try
             {
@@ -498,20 +498,20 @@ namespace PelroNo
                         lockTaken = false;
                         try
                         {
-                            Monitor.Enter(o = ArcStateItems._verifyingContentWillFitOnImageLock, ref lockTaken);
+                            Monitor.Enter(fitLock = ArcStateItems._verifyingContentWillFitOnImageLock, ref lockTaken);
                             _imageRepository = _imageRepositoryList[ArcStateItems._isoIterateImageRepository];
                         }
                         finally
                         {
                             if (lockTaken)
                             {
-                                Monitor.Exit(o);
+                                Monitor.Exit(fitLock);
                             }
                         }
                         lockTaken = false;
                         try
                         {
-                            Monitor.Enter(o1 = ArcStateItems._createIndexNameLock, ref lockTaken);
+                            Monitor.Enter(indexNameLock = ArcStateItems._createIndexNameLock, ref lockTaken);
                             // A backslash in the user name would add a directory level to the file
                             // name, so it becomes an underscore.
                             var userName = txtUserName.Text.Replace("\\", "_");
@@ -521,7 +521,7 @@ namespace PelroNo
                         {
                             if (lockTaken)
                             {
-                                Monitor.Exit(o1);
+                                Monitor.Exit(indexNameLock);
                             }
                         }
                         ARCStateItems.TimeRemainingEstimates.Reset();
@@ -565,7 +565,7 @@ namespace PelroNo
             Log.LogWrite(string.Format("Enter {0}()...", MethodBase.GetCurrentMethod().Name));
             // DoWork only ever sets e.Result to a string or null, so this cast yields null here
             // and RemoveImageRepositoryObject receives null.
-            using (var stream = e.Result != null ? e.Result as FileImage.ISOFormatter : null)
+            using (var formatter = e.Result != null ? e.Result as FileImage.ISOFormatter : null)
             {
                 var completedSuccessfully = true;
                 try
@@ -655,7 +655,7 @@ namespace PelroNo
                             UpdateTables();
                         }
                         UpdateConfigSettings();
-                        RemoveImageRepositoryObject(stream);
+                        RemoveImageRepositoryObject(formatter);
                     }
                 }
                 finally

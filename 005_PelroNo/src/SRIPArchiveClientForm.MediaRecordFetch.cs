@@ -13,8 +13,8 @@ namespace PelroNo {
 
         private bool GetRecordedCallDataFromWebServer(BackgroundWorker localBackgroundWorker, ArchiveWebRefClassic.ArchiveWS classicArchiveWS, ref int audioDuplicates, ref bool done, int attempts, int totalCountOfRecordsThatMatchSearchCriteria, long minCallID, long maxCallID, int totalCountOfVideoCallsThatMatchCriteria) {
             var method = MethodBase.GetCurrentMethod().Name;
-            var function = new Stopwatch();
-            function.Start();
+            var stopwatch = new Stopwatch();
+            stopwatch.Start();
             Log.LogWrite(string.Format("Enter {0}()...", method));
             var somethngToZip = false;
             try {
@@ -76,15 +76,15 @@ namespace PelroNo {
                     Log.LogWrite(string.Format("CallsArray object is null..."));
                 }
             } finally {
-                Log.LogWrite(string.Format("Exit {0}()...{1}", method, FormatElapsedTime(function)));
+                Log.LogWrite(string.Format("Exit {0}()...{1}", method, FormatElapsedTime(stopwatch)));
             }
             return true;
         }
 
         private static void PopulateVideoCallZipFileArray(ArchiveWebRefClassic.RecordedCalls callRecord, List<VideoCallZipFile> localVideoCallZipFileList) {
             var method = MethodBase.GetCurrentMethod().Name;
-            var function = new Stopwatch();
-            function.Start();
+            var stopwatch = new Stopwatch();
+            stopwatch.Start();
             Log.LogWrite(string.Format("Enter {0}()...", method));
             try {
                 // Uses the recording's own file name when there is one; otherwise it combines the
@@ -99,14 +99,14 @@ namespace PelroNo {
                 // appends.
                 Log.LogWrite(string.Format("Added video call file location '{0}' and download file name '{1}' for callID '{2}:{3}'", localVideoCallZipFileList.Last().ZipFileLocation, localVideoCallZipFileList.Last().DownloadFileName, localVideoCallZipFileList.Last().CallId, callRecord.CallID));
             } finally {
-                Log.LogWrite(string.Format("Exit {0}()...{1}", method, FormatElapsedTime(function)));
+                Log.LogWrite(string.Format("Exit {0}()...{1}", method, FormatElapsedTime(stopwatch)));
             }
         }
 
         private bool GetScreenRecordingVideoFromWebServer(BackgroundWorker localBackgroundWorker, ArchiveWebRefClassic.ArchiveWS classicArchiveWS, ref int videoDuplicates, int totalCountOfVideoRecordsThatMatchCriteria, long minScreenRecordingId, long maxScreenRecordingId) {
             var method = MethodBase.GetCurrentMethod().Name;
-            var function = new Stopwatch();
-            function.Start();
+            var stopwatch = new Stopwatch();
+            stopwatch.Start();
             Log.LogWrite(string.Format("Enter {0}()...", method));
             try {
                 if (ArcStateItems._doNotDownloadScreenRecordingFiles.Equals(false)) {
@@ -148,7 +148,7 @@ namespace PelroNo {
                 else
                     Log.LogWrite(string.Format("Do not download video files with this run..."));
             } finally {
-                Log.LogWrite(string.Format("Exit {0}()...{1}", method, FormatElapsedTime(function)));
+                Log.LogWrite(string.Format("Exit {0}()...{1}", method, FormatElapsedTime(stopwatch)));
             }
             return true;
         }
@@ -167,7 +167,7 @@ namespace PelroNo {
                 // Maps a local file path to the call ID that first claimed it. Screen recordings
                 // are added before recorded calls, so when both share a file name the screen
                 // recording's call ID wins and the later ContainsKey check skips the call.
-                var localDictionaryOfSuccessfulDownload = new Dictionary<string, long>();
+                var callIdByFilePath = new Dictionary<string, long>();
                 var localListOfCallIDsFromAllScreenRecordingVideoObjects = new List<long>();
                 var localListOfCallIDsFromAllRecordedCallsObjects = new List<long>();
 
@@ -180,15 +180,15 @@ namespace PelroNo {
                     var screenRecordingVideoArray = WsSqlScreenRecordingVideo == null 
                         ? new List<ArchiveWebRefClassic.ScreenRecordingForArchival>().ToArray() 
                         : WsSqlScreenRecordingVideo.ToArray();
-                    foreach (var callRecord in screenRecordingVideoArray.ToList()) {
+                    foreach (var screenRecording in screenRecordingVideoArray.ToList()) {
                         // Keys are joined by file name only, so two recordings with the same file
                         // name in different source folders map to one key.
-                        localVideoPath = totalPath + "\\" + GetRecordingFileName(callRecord.RecordingFileLocation);
-                        if (localListOfCallIDsFromAllScreenRecordingVideoObjects.Contains(callRecord.CallId).Equals(false)) {
-                            localListOfCallIDsFromAllScreenRecordingVideoObjects.Add(callRecord.CallId);
+                        localVideoPath = totalPath + "\\" + GetRecordingFileName(screenRecording.RecordingFileLocation);
+                        if (localListOfCallIDsFromAllScreenRecordingVideoObjects.Contains(screenRecording.CallId).Equals(false)) {
+                            localListOfCallIDsFromAllScreenRecordingVideoObjects.Add(screenRecording.CallId);
                         }
-                        if (localDictionaryOfSuccessfulDownload.ContainsKey(localVideoPath).Equals(false)) {
-                            localDictionaryOfSuccessfulDownload.Add(localVideoPath, callRecord.CallId);
+                        if (callIdByFilePath.ContainsKey(localVideoPath).Equals(false)) {
+                            callIdByFilePath.Add(localVideoPath, screenRecording.CallId);
                         }
                     }
                 }
@@ -200,8 +200,8 @@ namespace PelroNo {
                         if (localListOfCallIDsFromAllRecordedCallsObjects.Contains(callRecord.CallID).Equals(false)) {
                             localListOfCallIDsFromAllRecordedCallsObjects.Add(callRecord.CallID);
                         }
-                        if (localDictionaryOfSuccessfulDownload.ContainsKey(localVideoPath).Equals(false)) {
-                            localDictionaryOfSuccessfulDownload.Add(localVideoPath, callRecord.CallID);
+                        if (callIdByFilePath.ContainsKey(localVideoPath).Equals(false)) {
+                            callIdByFilePath.Add(localVideoPath, callRecord.CallID);
                         }
                     }
                 }
@@ -215,10 +215,10 @@ namespace PelroNo {
                     : WsSqlScreenRecordingVideo.ToArray();
                 var screenRecordingVideosWithoutAudioSRFAObjects = new List<ArchiveWebRefClassic.ScreenRecordingForArchival>();
 
-                foreach (var pathOfVideoWithoutAudio in localDictionaryOfSuccessfulDownload.Select(localDictionaryOfSuccessfulDownload => new {
-                    localDictionaryOfSuccessfulDownload,
-                    inThere = listOfVideosWithoutMatchingAudio.Contains(localDictionaryOfSuccessfulDownload.Value)
-                }).Where(e => e.inThere).Select(e => e.localDictionaryOfSuccessfulDownload.Key)) {
+                foreach (var pathOfVideoWithoutAudio in callIdByFilePath.Select(callIdByFilePath => new {
+                    callIdByFilePath,
+                    inThere = listOfVideosWithoutMatchingAudio.Contains(callIdByFilePath.Value)
+                }).Where(e => e.inThere).Select(e => e.callIdByFilePath.Key)) {
                     var fileNameOfVideoWithoutAudio = GetRecordingFileName(pathOfVideoWithoutAudio);
                     var localMsg = string.Format("SRF file \"{0}\" does not have a matching audio file; will not attempt to download it...", fileNameOfVideoWithoutAudio);
                     Log.LogWrite(localMsg);
@@ -279,10 +279,10 @@ namespace PelroNo {
             }
         }
 
-        private bool GetMessagesFrowWebServer(BackgroundWorker localBackgroundWorker, ArchiveWebRefClassic.ArchiveWS classicArchiveWS, int totalCountOfMessageRecordsThatMatchCriteria, long minMessageId, long maxMessageId) {
+        private bool GetMessagesFromWebServer(BackgroundWorker localBackgroundWorker, ArchiveWebRefClassic.ArchiveWS classicArchiveWS, int totalCountOfMessageRecordsThatMatchCriteria, long minMessageId, long maxMessageId) {
             var method = MethodBase.GetCurrentMethod().Name;
-            var function = new Stopwatch();
-            function.Start();
+            var stopwatch = new Stopwatch();
+            stopwatch.Start();
             Log.LogWrite(string.Format("Enter {0}()...", method));
             try {
                 if (ArcStateItems._doNotDownloadMessageFiles.Equals(false)) {
@@ -292,15 +292,15 @@ namespace PelroNo {
                     if (WsSqlMessages != null) {
                         // Messages are only logged; none is filtered or removed, so the Initial
                         // and Actual counts always match.
-                        var callsArray = WsSqlMessages == null ? new List<ArchiveWebRefClassic.Message>().ToArray() : WsSqlMessages.ToArray();
+                        var messagesArray = WsSqlMessages == null ? new List<ArchiveWebRefClassic.Message>().ToArray() : WsSqlMessages.ToArray();
                         Log.LogWrite(string.Format("Initial WsSqlMessages Count: {0}", WsSqlMessages.Length));
                         var localSqlByCallIdRec = 0;
-                        foreach (var callRecord in callsArray) {
+                        foreach (var message in messagesArray) {
                             if (ArcStateItems._cancellationPendingWebService) {
                                 Log.LogWrite(string.Format("Canceled web service request for data..."));
                                 return false;
                             }
-                            Log.LogWrite(string.Format("[Rec: {0:D7}, MessageId: {2:D7}] {1}", Interlocked.Increment(ref localSqlByCallIdRec), "FromNumber:" + callRecord.FromNumber + " -- FromDisplay:" + callRecord.FromDisplay + " -- ToNumber:" + callRecord.ToNumber + " -- ToDisplay:" + callRecord.ToDisplay, callRecord.MessageID));
+                            Log.LogWrite(string.Format("[Rec: {0:D7}, MessageId: {2:D7}] {1}", Interlocked.Increment(ref localSqlByCallIdRec), "FromNumber:" + message.FromNumber + " -- FromDisplay:" + message.FromDisplay + " -- ToNumber:" + message.ToNumber + " -- ToDisplay:" + message.ToDisplay, message.MessageID));
                         }
                         Log.LogWrite(string.Format("Actual WsSqlMessages Count: {0}", WsSqlMessages.Length));
                     }
@@ -308,7 +308,7 @@ namespace PelroNo {
                 else
                     Log.LogWrite(string.Format("Do not download messages with this run..."));
             } finally {
-                Log.LogWrite(string.Format("Exit {0}()...{1}", method, FormatElapsedTime(function)));
+                Log.LogWrite(string.Format("Exit {0}()...{1}", method, FormatElapsedTime(stopwatch)));
             }
             return true;
         }

@@ -135,7 +135,6 @@ namespace PelroNo
 
 			    // MESSAGES
 			    Log.LogWrite("========================================================================================");
-			    int indexCounter = 0;
 			    var handledMessageIds = new HashSet<long>();
 			    for (int i = 0; i < messagesRecordCount; ++i)
 			    {
@@ -165,11 +164,8 @@ namespace PelroNo
 			            continue;
 			        }
 
-			        // indexCounter is set from i for every record that is read, so the three
-			        // record lists are read at the same position as the path list.
-			        indexCounter = i;
-			        string messagesXmlDownLoadPathAndFileName = localArchiveDatabaseFieldsListMessages[indexCounter].MessagesXmlDownLoadPathAndFileName;
-			        string messageAttachmentDownLoadPathAndFileName = localArchiveDatabaseFieldsListMessages[indexCounter].MessageAttachmentDownLoadPathAndFileName;
+			        string messagesXmlDownLoadPathAndFileName = localArchiveDatabaseFieldsListMessages[i].MessagesXmlDownLoadPathAndFileName;
+			        string messageAttachmentDownLoadPathAndFileName = localArchiveDatabaseFieldsListMessages[i].MessageAttachmentDownLoadPathAndFileName;
 			        xmlDefnRelatedMessagesByMessageId.Clear();
 			        xmlDefnMessageAttachmentsByMessageId.Clear();
 			        xmlDefnMessageContentSupByMessageId.Clear();
@@ -185,7 +181,7 @@ namespace PelroNo
 			                Log.LogWrite(string.Format("!!**************!! {0} is an XML file", messagesXmlDownLoadPathAndFileName));
 			                messageContentMD5ValidationSuccess = true;
 			            }
-			            string md5HashMessages = localISOIndexFileDetailsListMessages[indexCounter].Md5Hash;
+			            string md5HashMessages = localISOIndexFileDetailsListMessages[i].Md5Hash;
 			            // Only records with no attachment path reach this branch, so the path
 			            // chosen here is always the XML path. With an XML path present, the flag
 			            // set above short-circuits the check, and XML definitions are queued
@@ -203,8 +199,8 @@ namespace PelroNo
 			                // message id. For example, "msg_1234_v2.xml" gives 1234. A name with
 			                // no digits leaves the id at 0, and the related-file lookups are then
 			                // skipped.
-			                var recordingIdRegEx = new Regex(@"(\d+)");
-			                Match match = recordingIdRegEx.Match(messageFileName);
+			                var messageIdRegex = new Regex(@"(\d+)");
+			                Match match = messageIdRegex.Match(messageFileName);
 			                // long.Parse throws on a digit run longer than a long can hold, and
 			                // nothing in this method catches it.
 			                messageId = !string.IsNullOrEmpty(match.Value) ? long.Parse(match.Value) : 0;
@@ -336,13 +332,13 @@ namespace PelroNo
 			                {
 			                    // Contains prevents a record that was already queued through a
 			                    // related-file lookup from being added a second time.
-			                    if (!isoIndexFileDetailsWorker.Contains(localISOIndexFileDetailsListMessages[indexCounter]))
+			                    if (!isoIndexFileDetailsWorker.Contains(localISOIndexFileDetailsListMessages[i]))
 			                    {
-			                        isoIndexFileDetailsWorker.Add(localISOIndexFileDetailsListMessages[indexCounter]);
+			                        isoIndexFileDetailsWorker.Add(localISOIndexFileDetailsListMessages[i]);
 			                    }
-			                    if (!archiveDatabaseFieldsWorker.Contains(localArchiveDatabaseFieldsListMessages[indexCounter]))
+			                    if (!archiveDatabaseFieldsWorker.Contains(localArchiveDatabaseFieldsListMessages[i]))
 			                    {
-			                        archiveDatabaseFieldsWorker.Add(localArchiveDatabaseFieldsListMessages[indexCounter]);
+			                        archiveDatabaseFieldsWorker.Add(localArchiveDatabaseFieldsListMessages[i]);
 			                    }
 			                }
 
@@ -469,7 +465,7 @@ namespace PelroNo
 			    // matches any download path that contains the name.
 			    FileImageInfo.ISOIndexFileDetails isoIndexOutputMessageAttachments =
 			        localISOIndexFileDetailsListMessages.FirstOrDefault(i =>
-			            i.MessageAttachmentFileName.ToString(CultureInfo.InvariantCulture).Equals(attachedFile));
+			            i.MessageAttachmentFileName.Equals(attachedFile));
 			    Log.LogWrite(string.Format("Did we find the ISO index file for '{0}'?  {1} ", attachedFile, isoIndexOutputMessageAttachments != null));
 
 			    if (isoIndexOutputMessageAttachments != null)
@@ -507,7 +503,7 @@ namespace PelroNo
 						// Add it to the ARC database index file...
 					    FileImageInfo.ArchiveDatabaseFields archiveDatabaseFields =
 					        localArchiveDatabaseFieldsListMessages.FirstOrDefault(i =>
-					            i.MessageAttachmentDownLoadPathAndFileName.ToString(CultureInfo.InvariantCulture).Contains(attachedFile));
+					            i.MessageAttachmentDownLoadPathAndFileName.Contains(attachedFile));
 					    Log.LogWrite(string.Format("Did we find the ARC db index file for '{0}'?  {1} ", attachedFile, archiveDatabaseFields != null));
 
 					    if (archiveDatabaseFields != null)
@@ -559,7 +555,7 @@ namespace PelroNo
 
 			    FileImageInfo.ArchiveDatabaseFields archiveDatabaseFields =
 			        localArchiveDatabaseFieldsListMessages.FirstOrDefault(i =>
-			            i.MessagesXmlDownLoadPathAndFileName.ToString(CultureInfo.InvariantCulture).Contains(localFile));
+			            i.MessagesXmlDownLoadPathAndFileName.Contains(localFile));
 			    Log.LogWrite(string.Format("Did we find the ARC db index file for '{0}'?  {1} ", localFile, archiveDatabaseFields != null));
 
 			    if (archiveDatabaseFields != null)
@@ -573,7 +569,7 @@ namespace PelroNo
 				// Find ISO index
 			    FileImageInfo.ISOIndexFileDetails isoIndexOutputMessageFile =
 			        localISOIndexFileDetailsListMessages.FirstOrDefault(i =>
-			            i.MessagesXmlFileName.ToString(CultureInfo.InvariantCulture).Equals(localFile));
+			            i.MessagesXmlFileName.Equals(localFile));
 			    Log.LogWrite(string.Format("Did we find the ISO index file for '{0}'?  {1} ", localFile, isoIndexOutputMessageFile != null));
 
 			    if (isoIndexOutputMessageFile != null)

@@ -26,7 +26,7 @@ namespace PelroNo
         /// <param name="classicArchiveWS">Classic Archive Web_Service_Object</param>
         /// <param name="localBackgroundWorker">A copy of the background worker</param>
         /// <returns>A boolean on the request sucessful retrieve of related message data</returns>
-        bool GetRelatedMessagesFrowWeb(ArchiveWS classicArchiveWS, BackgroundWorker localBackgroundWorker)
+        bool GetRelatedMessagesFromWebServer(ArchiveWS classicArchiveWS, BackgroundWorker localBackgroundWorker)
         {
             // The watch starts before the entry log, so the elapsed time in the exit log covers
             // the whole call, including the fetch and the per-record logging.
@@ -46,12 +46,12 @@ namespace PelroNo
                 if (ArcStateItems._doNotDownloadMessageFiles.Equals(false))
                 {
                     
-                    int recCnt = 0;
+                    int attempts = 0;
 
-                    bool forcereturn = false;
+                    bool done = false;
 
                     /* Get Related Messages From WS */
-                    PopulateRelatedMessagesArrayObject(ref recCnt, ref forcereturn, classicArchiveWS, localBackgroundWorker);
+                    PopulateRelatedMessagesArrayObject(ref attempts, ref done, classicArchiveWS, localBackgroundWorker);
 
                     // A null property means no array was produced. In that case no record lines or
                     // counts are logged, and the result is still true.
@@ -95,7 +95,7 @@ namespace PelroNo
             // Reaching here means the run was not cancelled; false is returned only from the
             // cancellation check.
             return true;
-        }//END bool GetRelatedMessagesFrowWeb(ArchiveWS classicArchiveWS)
+        }//END bool GetRelatedMessagesFromWebServer(ArchiveWS classicArchiveWS)
                 
         /// <summary>
         /// Handles getting the MessageAttachments from the web server based on the query.
@@ -115,13 +115,13 @@ namespace PelroNo
                 if (ArcStateItems._doNotDownloadMessageFiles.Equals(false))
                 {
 
-                    int recCnt = 0;
+                    int attempts = 0;
 
-                    bool forcereturn = false;
+                    bool done = false;
 
                     // This call is the step that fills WsSqlMessageAttachments for the logging
                     // below.
-                    PopulateMessagesAttachmentsArrayObject(ref recCnt, ref forcereturn, classicArchiveWS, localBackgroundWorker);
+                    PopulateMessagesAttachmentsArrayObject(ref attempts, ref done, classicArchiveWS, localBackgroundWorker);
 
                     if (WsSqlMessageAttachments != null)
                     {
@@ -179,13 +179,13 @@ namespace PelroNo
                 if (ArcStateItems._doNotDownloadMessageFiles.Equals(false))
                 {
 
-                    int recCnt = 0;
+                    int attempts = 0;
 
-                    bool forcereturn = false;
+                    bool done = false;
 
                     // This call is the step that fills WsSqlMessageContentSup for the logging
                     // below.
-                    PopulateMessageContentSupArrayObject(ref recCnt, ref forcereturn, classicArchiveWS, localBackgroundWorker);
+                    PopulateMessageContentSupArrayObject(ref attempts, ref done, classicArchiveWS, localBackgroundWorker);
 
                     if (WsSqlMessageContentSup != null)
                     {
@@ -239,13 +239,13 @@ namespace PelroNo
                 if (ArcStateItems._doNotDownloadMessageFiles.Equals(false))
                 {
 
-                    int recCnt = 0;
+                    int attempts = 0;
 
-                    bool forcereturn = false;
+                    bool done = false;
 
                     // This call is the step that fills WsSqlMessageCategoriesLinks for the logging
                     // below.
-                    PopulateMessageCategoriesLinkArrayObject(ref recCnt, ref forcereturn, classicArchiveWS, localBackgroundWorker);
+                    PopulateMessageCategoriesLinkArrayObject(ref attempts, ref done, classicArchiveWS, localBackgroundWorker);
 
                     if (WsSqlMessageCategoriesLinks != null)
                     {

@@ -206,7 +206,7 @@ namespace PelroNo
                             // below uses the path as it was before clearing.
                             dObj._downLoadPath = String.Empty; //empty the DownLoadpath so 'messages.xml' is not added twice
                         }
-                        else if ((extension != null && (!extension.ToUpper().ToUpper().Equals(".MP3") && !extension.ToUpper().ToUpper().Equals(".ZIP") && !extension.ToUpper().Equals(".MP3E") && !extension.ToUpper().Equals(".WAV") && !extension.ToUpper().Equals(".SRF") && !extension.ToUpper().Equals(".SRFE"))) || 
+                        else if ((extension != null && (!extension.ToUpper().Equals(".MP3") && !extension.ToUpper().Equals(".ZIP") && !extension.ToUpper().Equals(".MP3E") && !extension.ToUpper().Equals(".WAV") && !extension.ToUpper().Equals(".SRF") && !extension.ToUpper().Equals(".SRFE"))) || 
                                  (dObj._ma != null && GetRecordingFileName(dObj._ma.MessageAttachmentFileLocation) == GetRecordingFileName(dObj._downLoadPath)))
                         {
                             messageAttachmentDownLoadPathAndName = dObj._downLoadPath;
@@ -304,8 +304,8 @@ namespace PelroNo
                         dObj._objFileImageInfo.PathsAndFileNames.Remove(dObj._downLoadPath);
 
                         //if entry was a potential 'screenrecording' we only want to remove that entry in ISOIndexFileDetailsList 
-                        var extension = dObj._downLoadPath;
-                        var isScreenRecordingFile = extension.ToLower().EndsWith(".srf") || extension.ToLower().EndsWith(".srf.zip");
+                        var downloadPath = dObj._downLoadPath;
+                        var isScreenRecordingFile = downloadPath.ToLower().EndsWith(".srf") || downloadPath.ToLower().EndsWith(".srf.zip");
 
                         //update  'ISOIndexFileDetailsList'
                         if (dObj._objFileImageInfo.ISOIndexFileDetailsList != null)
@@ -375,12 +375,12 @@ namespace PelroNo
                 Log.LogWrite(string.Format("Enter {0}()...", MethodInfo.GetCurrentMethod().Name));
                 try
                 {
-                    var list1 = dObj._objFileImageInfo.ArchiveDatabaseFieldsList;
+                    var archiveDatabaseFields = dObj._objFileImageInfo.ArchiveDatabaseFieldsList;
                     // The two lists use different "no value" markers. Here MessageId and
                     // MessageAttachmentId are -1 and ScrRecordingID is null. The ISO list below
                     // uses 0 for the message IDs and -1 for RecordingId, so each list has to be
                     // checked against its own marker.
-                    list1.Add(new FileImageInfo.ArchiveDatabaseFields()
+                    archiveDatabaseFields.Add(new FileImageInfo.ArchiveDatabaseFields()
                     {
                         CallId = dObj._rc.CallID,
                         MP3DownLoadPathAndFileName = dObj._downLoadPath,
@@ -396,8 +396,8 @@ namespace PelroNo
 						VideoCallZipFileDownLoadPathAndFileName = videoCallZipFileDownloadPathName
                     });
 
-                    var list2 = dObj._objFileImageInfo.ISOIndexFileDetailsList;
-                    list2.Add(new FileImageInfo.ISOIndexFileDetails()
+                    var isoIndexFileDetails = dObj._objFileImageInfo.ISOIndexFileDetailsList;
+                    isoIndexFileDetails.Add(new FileImageInfo.ISOIndexFileDetails()
                     {
                         CallID = dObj._rc.CallID,
                         RecordedFileName = dObj._downLoadPath,
@@ -450,11 +450,11 @@ namespace PelroNo
                 try
                 {
                     //for the Excel CSV data file 
-                    var list1 = dObj._objFileImageInfo.ArchiveDatabaseFieldsList;
+                    var archiveDatabaseFields = dObj._objFileImageInfo.ArchiveDatabaseFieldsList;
                     // CallId is always 0 and CallDateTime is the moment of storing, not the
                     // message's time. Every entry from this routine therefore shares call ID 0.
                     // This requires _ma to be non-null, which the only caller checks.
-                    list1.Add(new FileImageInfo.ArchiveDatabaseFields()
+                    archiveDatabaseFields.Add(new FileImageInfo.ArchiveDatabaseFields()
                     {
                         CallId = 0,
                         MP3DownLoadPathAndFileName = dObj._downLoadPath,
@@ -470,8 +470,8 @@ namespace PelroNo
 						VideoCallZipFileDownLoadPathAndFileName = videoCallZipFileDownloadPathName
                     });
 
-                    var list2 = dObj._objFileImageInfo.ISOIndexFileDetailsList;
-                    list2.Add(new FileImageInfo.ISOIndexFileDetails()
+                    var isoIndexFileDetails = dObj._objFileImageInfo.ISOIndexFileDetailsList;
+                    isoIndexFileDetails.Add(new FileImageInfo.ISOIndexFileDetails()
                     {
                         CallID = 0,
                         RecordedFileName = dObj._downLoadPath,
@@ -658,9 +658,9 @@ namespace PelroNo
             // The limit is CPUs times connections per CPU, for example 4 × 2 = 8. ServicePoint is
             // shared by every request to the same host, so this changes the limit for all of them,
             // not only this client.
-            var temp1 = SRIPArchiveClientForm.NumberOfCPUs * SRIPArchiveClientForm.NumberOfCPUConnections;
-            var temp2 = myHttpWebRequest.ServicePoint.ConnectionLimit;
-            if (temp2.Equals(temp1) == false)
+            var wantedConnectionLimit = SRIPArchiveClientForm.NumberOfCPUs * SRIPArchiveClientForm.NumberOfCPUConnections;
+            var currentConnectionLimit = myHttpWebRequest.ServicePoint.ConnectionLimit;
+            if (currentConnectionLimit.Equals(wantedConnectionLimit) == false)
             {
                 myHttpWebRequest.ServicePoint.ConnectionLimit = SRIPArchiveClientForm.NumberOfCPUs * SRIPArchiveClientForm.NumberOfCPUConnections;
             }

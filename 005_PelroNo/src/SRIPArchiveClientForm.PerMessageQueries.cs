@@ -60,19 +60,19 @@ namespace PelroNo
                     // number already processed: with 10 messages, after the first one
                     // totalRemaining is 9 and remaining is 10 - 9 = 1. TimeRemainingEstimate and
                     // the percentage both take this processed count.
-                    var remaining = totalMessages - Interlocked.Decrement(ref totalRemaining);
+                    var processedCount = totalMessages - Interlocked.Decrement(ref totalRemaining);
 
                     // The int cast truncates, so 1 of 3 done shows 33%, and 100% appears only
                     // after the last message. The loop body runs only when totalMessages is at
                     // least 1, so the division never sees zero.
-                    var percentDone = (int) (remaining/double.Parse(totalMessages.ToString(CultureInfo.InvariantCulture))*100);
+                    var percentDone = (int) (processedCount/double.Parse(totalMessages.ToString(CultureInfo.InvariantCulture))*100);
 
                     // The placeholders are out of order in this string: {3} is the time estimate,
                     // {4} is the related count and {5} is the ID. Keep the argument order below in
                     // step with these indexes.
                     var logMessage1 = String.Format("Related Messages (1 of 4) - Count: {0} - Remaining: {1} Percentage Done: {2}% - ID: {5} - Related Msgs: {4} Time Remaining: {3};",
                                                    totalMessages.ToString(@"#,#"), totalRemaining > 0 ? totalRemaining.ToString(@"#,#") + @" -" : @"0 -", percentDone,
-                                                   TimeRemainingEstimate(totalMessages, remaining, stopWatch),
+                                                   TimeRemainingEstimate(totalMessages, processedCount, stopWatch),
                                                    listOfRelatedMessages.Count > 0 ? listOfRelatedMessages.Count.ToString(@"#,#") + @" -" : @"0 -", msg.MessageID);
 
                     Log.LogWrite(logMessage1);
@@ -81,7 +81,7 @@ namespace PelroNo
                     // line above. Its placeholders must use the same indexes.
                     var formattedText = String.Format(Properties.Resources.SRIPArchiveClientForm_PopulateRelatedMessagesArrayObjectByMessageId_Related_Messages_1_of_4_Count_Remaining_Percentage_Done_ID_Related_Msgs_Time_Remaining,
                         totalMessages.ToString(@"#,#"), totalRemaining > 0 ? totalRemaining.ToString(@"#,#") + @" -" : @"0 -", percentDone,
-                        TimeRemainingEstimate(totalMessages, remaining, stopWatch),
+                        TimeRemainingEstimate(totalMessages, processedCount, stopWatch),
                         listOfRelatedMessages.Count > 0 ? listOfRelatedMessages.Count.ToString(@"#,#") + @" -" : @"0 -", msg.MessageID);
                     stringBuilder.Clear();
                     stringBuilder.AppendFormat(formattedText);
@@ -109,7 +109,7 @@ namespace PelroNo
                 if (WsSqlRelatedMessages != null && WsSqlRelatedMessages.Any())
                 {
                     //Generate XML file using the IEnumerable to build the XML DOM...
-                    CreateXmlFromIEnumerable(WsSqlRelatedMessages.ToList(), String.Format(@"RelatedMessages.xml"));
+                    CreateXmlFromIEnumerable(WsSqlRelatedMessages.ToList(), _relatedMessagesXmlFileName + ".xml");
                 }
             }
             catch (Exception ex)
@@ -230,20 +230,20 @@ namespace PelroNo
 
                     // Counted the same way as in the related-messages pass: this is the number
                     // processed so far, not the number still to go.
-                    var remaining = totalMessages - Interlocked.Decrement(ref totalRemaining);
+                    var processedCount = totalMessages - Interlocked.Decrement(ref totalRemaining);
 
-                    var percentDone = (int) (remaining / double.Parse(totalMessages.ToString(CultureInfo.InvariantCulture)) * 100);
+                    var percentDone = (int) (processedCount / double.Parse(totalMessages.ToString(CultureInfo.InvariantCulture)) * 100);
 
                     var logMessage1 = String.Format("Message Content Sup (3 of 4) - Count: {0} - Remaining: {1} Percentage Done: {2}% - ID: {5} - Supplemental Recs: {4} Time Remaining: {3};",
                                                     totalMessages.ToString(@"#,#"), totalRemaining > 0 ? totalRemaining.ToString(@"#,#") + @" -" : @"0 -", percentDone,
-                                                    TimeRemainingEstimate(totalMessages, remaining, stopWatch),
+                                                    TimeRemainingEstimate(totalMessages, processedCount, stopWatch),
                                                     listOfMessageContentSupWss.Count > 0 ? listOfMessageContentSupWss.Count.ToString(@"#,#") + @" -" : @"0 -", msg.MessageID);
 
                     Log.LogWrite(logMessage1);
 
                     var formattedText = String.Format(Properties.Resources.SRIPArchiveClientForm_PopulateMessageContentSupArrayObjectByMessageId_Message_Content_Sup_3_of_4_Count_Remaining_Percentage_Done_ID_Supplemental_Recs_Time_Remaining,
                         totalMessages.ToString(@"#,#"), totalRemaining > 0 ? totalRemaining.ToString(@"#,#") + @" -" : @"0 -", percentDone,
-                        TimeRemainingEstimate(totalMessages, remaining, stopWatch),
+                        TimeRemainingEstimate(totalMessages, processedCount, stopWatch),
                         listOfMessageContentSupWss.Count > 0 ? listOfMessageContentSupWss.Count.ToString(@"#,#") + @" -" : @"0 -", msg.MessageID);
                     stringBuilder.Clear();
                     stringBuilder.AppendFormat(formattedText);
@@ -264,7 +264,7 @@ namespace PelroNo
                 if (WsSqlMessageContentSup != null && WsSqlMessageContentSup.Any())
                 {
                     //Generate XML file using the IEnumerable to build the XML DOM...
-                    CreateXmlFromIEnumerable(WsSqlMessageContentSup.ToList(), String.Format(@"MessageContentSup.xml"));
+                    CreateXmlFromIEnumerable(WsSqlMessageContentSup.ToList(), _messageContentSupXmlFileName + ".xml");
                 }
             }
             catch (Exception ex)
@@ -374,20 +374,20 @@ namespace PelroNo
                     }
 
                     // As in the other passes, this value counts the messages finished so far.
-                    var remaining = totalMessages - Interlocked.Decrement(ref totalRemaining);
+                    var processedCount = totalMessages - Interlocked.Decrement(ref totalRemaining);
 
-                    var percentDone = (int) (remaining / double.Parse(totalMessages.ToString(CultureInfo.InvariantCulture)) * 100);
+                    var percentDone = (int) (processedCount / double.Parse(totalMessages.ToString(CultureInfo.InvariantCulture)) * 100);
 
                     var logMessage1 = String.Format("Message Categories (4 of 4) - Count: {0} - Remaining: {1} Percentage Done: {2}% - ID: {5} - Msg Categories: {4} Time Remaining: {3};",
                                                     totalMessages.ToString(@"#,#"), totalRemaining > 0 ? totalRemaining.ToString(@"#,#") + @" -" : @"0 -", percentDone,
-                                                    TimeRemainingEstimate(totalMessages, remaining, stopWatch),
+                                                    TimeRemainingEstimate(totalMessages, processedCount, stopWatch),
                                                     listOfMessageCategoriesLinks.Count > 0 ? listOfMessageCategoriesLinks.Count.ToString(@"#,#") + @" -" : @"0 -", msg.MessageID);
 
                     Log.LogWrite(logMessage1);
 
                     var formattedText = String.Format(Properties.Resources.SRIPArchiveClientForm_PopulateMessageCategoriesLinkArrayObjectByMessageId_Message_Categories_4_of_4_Count_Remaining_Percentage_Done_ID_Msg_Categories_Time_Remaining,
                         totalMessages.ToString(@"#,#"), totalRemaining > 0 ? totalRemaining.ToString(@"#,#") + @" -" : @"0 -", percentDone,
-                        TimeRemainingEstimate(totalMessages, remaining, stopWatch),
+                        TimeRemainingEstimate(totalMessages, processedCount, stopWatch),
                         listOfMessageCategoriesLinks.Count > 0 ? listOfMessageCategoriesLinks.Count.ToString(@"#,#") + @" -" : @"0 -", msg.MessageID);
                     stringBuilder.Clear();
                     stringBuilder.AppendFormat(formattedText);
@@ -407,7 +407,7 @@ namespace PelroNo
                 if (WsSqlMessageCategoriesLinks != null && WsSqlMessageCategoriesLinks.Any())
                 {
                     //Generate XML file using the IEnumerable to build the XML DOM...
-                    CreateXmlFromIEnumerable(WsSqlMessageCategoriesLinks.ToList(), String.Format(@"MessageCategoriesLink.xml"));
+                    CreateXmlFromIEnumerable(WsSqlMessageCategoriesLinks.ToList(), _messageCategoriesLinkXmlFileName + ".xml");
                 }
             }
             catch (Exception ex)

@@ -282,12 +282,12 @@ namespace PelroNo
                             // removed per oversized file.
                             foreach (var sqlCall in WsSqlRecordedCalls.ToList())
                             {
-                                var ubyteBadFile = workingDirectory + "\\" + GetRecordingFileName(sqlCall.RecordingFileLocation);
+                                var recordFilePath = workingDirectory + "\\" + GetRecordingFileName(sqlCall.RecordingFileLocation);
 
                                 // Matches against the whole oversized list, not just badFile, so
                                 // on this pass the removed record may belong to a different
                                 // oversized file than the current one.
-                                if (oversizedFileList.Contains(ubyteBadFile))
+                                if (oversizedFileList.Contains(recordFilePath))
                                 {
                                     var queryIndex = Array.IndexOf(WsSqlRecordedCalls, sqlCall);
 
@@ -318,9 +318,9 @@ namespace PelroNo
                             // to the call records above.
                             foreach (var screenRecSegment in WsSqlScreenRecordingVideo.ToList())
                             {
-                                var ubyteBadFile = workingDirectory + "\\" + GetRecordingFileName(screenRecSegment.RecordingFileLocation);
+                                var recordFilePath = workingDirectory + "\\" + GetRecordingFileName(screenRecSegment.RecordingFileLocation);
 
-                                if (oversizedFileList.Contains(ubyteBadFile))
+                                if (oversizedFileList.Contains(recordFilePath))
                                 {
                                     var queryIndex = Array.IndexOf(WsSqlScreenRecordingVideo, screenRecSegment);
 
@@ -372,11 +372,9 @@ namespace PelroNo
             {
                 Log.LogWrite(string.Format("Before output media size: {0}", ArcStateItems._formatFileSize.ToString("#,#")));
 
-                var list = fileList;
-
                 // Max throws on an empty list; the only caller shown calls this only when the path
                 // list has at least one entry.
-                long maxAudio = list.Max(item => new FileInfo(item).Length);
+                long maxAudio = fileList.Max(item => new FileInfo(item).Length);
 
                 Log.LogWrite(string.Format("Largest audio group item in list: {0}", maxAudio.ToString("#,#")));
 
@@ -481,9 +479,7 @@ namespace PelroNo
                                  into g
                                  select new { g.Key, ItemCount = g.Count() }).ToList();
 
-            var qallo = caseQuery.ToList();
-
-            foreach (var c in qallo)
+            foreach (var c in caseQuery)
             {
                 Log.LogWrite(string.Format("Key: {0} Item Count: {1}", c.Key, c.ItemCount));
             }
@@ -495,13 +491,11 @@ namespace PelroNo
                              into g
                              select new { g.Key, TotalBytes = g.Sum(ma => ma.ContentLength) }).ToList();
 
-            var qallm = query.ToList();
-
             // Example: a message with attachments of 1,000,000 and 500,000 bytes gives a total of
             // 1,500,000, so 1,750,000 is returned if it is the largest group.
-            largestGroupedAttachment = qallm.Max(i => i.TotalBytes);
+            largestGroupedAttachment = query.Max(i => i.TotalBytes);
 
-            foreach (var c in qallm)
+            foreach (var c in query)
             {
                 Log.LogWrite(string.Format("Key: {0} Total Bytes: {1}", c.Key, c.TotalBytes));
             }
@@ -549,11 +543,11 @@ namespace PelroNo
                 }
 
                 //first look to see if there are any zero-byte files present in the download folder.
-                var badFileInfo = gsmDirectory.GetFiles();
+                var downloadedFiles = gsmDirectory.GetFiles();
 
                 //To cover RTO/Voice-only cases we'll heal these first - otherwise an RTO only scenario
                 //will continuously attempt to sync, catch and process an out of sync event (live recording still in progress)
-                var zeroByteCount = badFileInfo.Count(
+                var zeroByteCount = downloadedFiles.Count(
                     fileInfo => fileInfo.Length < 1 &&
                     fileDownloadWorkObject.NoIsoImageFileInfo.PathsAndFileNames.Contains(fileInfo.FullName));
 
@@ -608,13 +602,11 @@ namespace PelroNo
 
                                 if (queryResult != null)
                                 {
-                                    var recordedCalls = queryResult;
-
                                     // The target is the layout path with the file name appended
                                     // directly, which differs from the path built with a "\\"
                                     // separator earlier; the success log reads the size from the
                                     // original path.
-                                    var localzerobytefile = ArcStateItems._isoDirectoryLayout + GetRecordingFileName(recordedCalls.RecordingFileLocation);
+                                    var localzerobytefile = ArcStateItems._isoDirectoryLayout + GetRecordingFileName(queryResult.RecordingFileLocation);
 
                                     // The constructor argument is passed as 300000; each
                                     // re-download uses a new client with the default Windows
@@ -625,7 +617,7 @@ namespace PelroNo
 
                                         try
                                         {
-                                            client.DownloadFile(new Uri(recordedCalls.RecordingFileLink), localzerobytefile);
+                                            client.DownloadFile(new Uri(queryResult.RecordingFileLink), localzerobytefile);
 
                                             Log.LogWrite(string.Format("Successfully downloaded {0} - bytes: {1}", path, new FileInfo(path).Length));
                                         }

@@ -183,9 +183,9 @@ namespace PelroNo
 
                 // Unlike the audio wait, a timeout here is only logged. Processing continues to
                 // the zip and message stages whatever the result.
-                var wtScreenRecordingVideo = !ArcStateItems.AutoEventAllScreenRecordingFilesDownloaded.WaitOne(2.Minutes());
+                var screenRecordingWaitTimedOut = !ArcStateItems.AutoEventAllScreenRecordingFilesDownloaded.WaitOne(2.Minutes());
                 Log.LogWrite(
-                    $"7. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllScreenRecordingFilesDownloaded.WaitOne - release {(wtScreenRecordingVideo ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
+                    $"7. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllScreenRecordingFilesDownloaded.WaitOne - release {(screenRecordingWaitTimedOut ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
 
                 localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_screen_recording_files_have_been_downloaded);
                 DisplayWaitForDownloadElapsedTime(waitTime, localBackgroundWorker);
@@ -242,9 +242,9 @@ namespace PelroNo
 
                 // A timeout here is also only logged. The message stage runs whether or not the
                 // zip downloads finished.
-                var wtVideoCallZipFile = !ArcStateItems.AutoEventAllVideoCallZipFilesDownloaded.WaitOne(2.Minutes());
+                var videoCallZipWaitTimedOut = !ArcStateItems.AutoEventAllVideoCallZipFilesDownloaded.WaitOne(2.Minutes());
                 Log.LogWrite(
-                    $"7. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllVideoCallZipFilesDownloaded.WaitOne - release {(wtVideoCallZipFile ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
+                    $"7. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllVideoCallZipFilesDownloaded.WaitOne - release {(videoCallZipWaitTimedOut ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
 
                 localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_video_call_zip_files_have_been_downloaded);
                 DisplayWaitForDownloadElapsedTime(waitTime, localBackgroundWorker);
@@ -274,7 +274,7 @@ namespace PelroNo
                         Completed = (totalRecordsMatchingSearchCriteria - totalWeDownloadedSuccessfully).Equals(0)
                     };
 
-                    var dfo = new DownLoadFileObject
+                    var downloadFileObject = new DownLoadFileObject
                     {
                         _rc = new RecordedCalls(),
                         _downLoadPath = "srfDownLoadPath",
@@ -294,13 +294,13 @@ namespace PelroNo
                         // The path is the ISO directory layout prefix joined directly to the file
                         // name, so the prefix must already end with its separator.
                         var downLoadPath = $"{ArcStateItems._isoDirectoryLayout}{_messagesXmlFileName}";
-                        dfo._downLoadPath = downLoadPath;
+                        downloadFileObject._downLoadPath = downLoadPath;
                         objPI.FileName = downLoadPath;
                         // The XML files are not fetched over the network here. Each one is passed
                         // straight to the completion handler as a finished, non-cancelled result,
                         // with the shared dfo as user state. The same dfo and objPI are reused for
                         // every file, so only the path fields change between calls.
-                        WcDownloadFileCompleted(new ArchiveWebClient(), new AsyncCompletedEventArgs(null, false, dfo));
+                        WcDownloadFileCompleted(new ArchiveWebClient(), new AsyncCompletedEventArgs(null, false, downloadFileObject));
                         // The counter is a local that only this thread changes. Interlocked keeps
                         // it in the same form as the ref-based counting used by the download
                         // helpers.
@@ -313,9 +313,9 @@ namespace PelroNo
                         // Null entries are skipped so no completion is raised without a path.
                         foreach (var localDownLoadPath in GetSupportingMessagingXmlFile(_relatedMessagesXmlFileName).Where(i => i != null))
                         {
-                            dfo._downLoadPath = localDownLoadPath;
+                            downloadFileObject._downLoadPath = localDownLoadPath;
                             objPI.FileName = localDownLoadPath;
-                            WcDownloadFileCompleted(new ArchiveWebClient(), new AsyncCompletedEventArgs(null, false, dfo));
+                            WcDownloadFileCompleted(new ArchiveWebClient(), new AsyncCompletedEventArgs(null, false, downloadFileObject));
                             Interlocked.Increment(ref totalWeDownloadedSuccessfully);
                         }
                     }
@@ -324,9 +324,9 @@ namespace PelroNo
                     {
                         foreach (var localDownLoadPath in GetSupportingMessagingXmlFile(_messageAttachmentsXmlFileName).Where(i => i != null))
                         {
-                            dfo._downLoadPath = localDownLoadPath;
+                            downloadFileObject._downLoadPath = localDownLoadPath;
                             objPI.FileName = localDownLoadPath;
-                            WcDownloadFileCompleted(new ArchiveWebClient(), new AsyncCompletedEventArgs(null, false, dfo));
+                            WcDownloadFileCompleted(new ArchiveWebClient(), new AsyncCompletedEventArgs(null, false, downloadFileObject));
                             Interlocked.Increment(ref totalWeDownloadedSuccessfully);
                         }
                     }
@@ -335,9 +335,9 @@ namespace PelroNo
                     {
                         foreach (var localDownLoadPath in GetSupportingMessagingXmlFile(_messageContentSupXmlFileName).Where(i => i != null))
                         {
-                            dfo._downLoadPath = localDownLoadPath;
+                            downloadFileObject._downLoadPath = localDownLoadPath;
                             objPI.FileName = localDownLoadPath;
-                            WcDownloadFileCompleted(new ArchiveWebClient(), new AsyncCompletedEventArgs(null, false, dfo));
+                            WcDownloadFileCompleted(new ArchiveWebClient(), new AsyncCompletedEventArgs(null, false, downloadFileObject));
                             Interlocked.Increment(ref totalWeDownloadedSuccessfully);
                         }
                     }
@@ -346,9 +346,9 @@ namespace PelroNo
                     {
                         foreach (var localDownLoadPath in GetSupportingMessagingXmlFile(_messageCategoriesLinkXmlFileName).Where(i => i != null))
                         {
-                            dfo._downLoadPath = localDownLoadPath;
+                            downloadFileObject._downLoadPath = localDownLoadPath;
                             objPI.FileName = localDownLoadPath;
-                            WcDownloadFileCompleted(new ArchiveWebClient(), new AsyncCompletedEventArgs(null, false, dfo));
+                            WcDownloadFileCompleted(new ArchiveWebClient(), new AsyncCompletedEventArgs(null, false, downloadFileObject));
                             Interlocked.Increment(ref totalWeDownloadedSuccessfully);
                         }
                     }
@@ -414,9 +414,9 @@ namespace PelroNo
 
                 // The attachment wait runs on every path. A timeout is only logged before the
                 // final progress report.
-                var wtMessageAttachment = !ArcStateItems.AutoEventAllMessageAttachmentFilesDownloaded.WaitOne(2.Minutes());
+                var attachmentWaitTimedOut = !ArcStateItems.AutoEventAllMessageAttachmentFilesDownloaded.WaitOne(2.Minutes());
                 Log.LogWrite(
-                    $"11. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllMessageAttachmentFilesDownloaded.WaitOne - release {(wtMessageAttachment ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
+                    $"11. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllMessageAttachmentFilesDownloaded.WaitOne - release {(attachmentWaitTimedOut ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
 
                 localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_message_attachment_files_have_been_downloaded);
                 DisplayWaitForDownloadElapsedTime(waitTime, localBackgroundWorker);

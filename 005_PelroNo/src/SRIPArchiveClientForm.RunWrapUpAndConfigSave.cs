@@ -82,8 +82,8 @@ namespace PelroNo
         {
             // GetData returns null when the drop carries no file list, such as dragged text. That
             // null rejects the drop before any other check.
-            var filePath = (Array)e.Data.GetData(DataFormats.FileDrop);
-            var valid = (filePath != null);
+            var droppedFiles = (Array)e.Data.GetData(DataFormats.FileDrop);
+            var valid = (droppedFiles != null);
             // catch empty output directory 
             if (valid && (string.IsNullOrEmpty(txtISOFileReaderOutputDir.Text)))
             {
@@ -106,7 +106,7 @@ namespace PelroNo
             {
                 // Only one image or index file can be opened at a time, so a multi-file drop is
                 // rejected as a whole.
-                if (filePath.Length > 1)// Multi-Selection not allowed
+                if (droppedFiles.Length > 1)// Multi-Selection not allowed
                 {
                     valid = false;
                 }
@@ -114,17 +114,17 @@ namespace PelroNo
 
             if (valid)
             {
-                var selectedItem = filePath.GetValue(0) as string;
+                var selectedItem = droppedFiles.GetValue(0) as string;
                 if (selectedItem != null)
                 {
                     // The comparison is ordinal and case-sensitive. "a.ISO" is not found here and
                     // falls through to the index-file name check instead.
-                    var endOfFile = selectedItem.LastIndexOf(".iso", StringComparison.Ordinal);
+                    var isoExtensionIndex = selectedItem.LastIndexOf(".iso", StringComparison.Ordinal);
                     // A match at position 0, a name starting with ".iso", is handled like a
                     // non-image name and goes to the index-file check.
-                    if (endOfFile > 0)
+                    if (isoExtensionIndex > 0)
                     {
-                        var fileExtension = selectedItem.Substring(endOfFile);
+                        var fileExtension = selectedItem.Substring(isoExtensionIndex);
                         // The text from the last ".iso" to the end must be exactly ".iso".
                         // "calls.iso" passes; "calls.iso.bak" yields ".iso.bak" and is rejected.
                         if (!(fileExtension.Equals(".iso")))

@@ -34,7 +34,7 @@ namespace PelroNo
 
                 //  Update SqlScreenRecordingVideo ScreenRecordingVideoArray/Vault to remove duplicate entries (filtered by unique RecordingFileLocation).
 
-                var nonePlayableFilenamesArray
+                var duplicateVideoFileNames
                     = from v in wsSqlScreenRecordingVideos.ToList()
                       select new
                       {
@@ -48,7 +48,7 @@ namespace PelroNo
                               where g.Count() > 1
                               select new { FileName = g.Key, FileCount = g.Count() };
 
-                foreach (var i in nonePlayableFilenamesArray.Where(i => i != null))
+                foreach (var i in duplicateVideoFileNames.Where(i => i != null))
                 {
                     string fileName = String.IsNullOrEmpty(i.FileName) ? "***NO VIDEO FILENAMES***" : i.FileName;
                     Log.LogWrite(String.Format("ScreenRecordingVideoArray: FileName {0} exists {1} times", fileName, i.FileCount));
@@ -149,7 +149,7 @@ namespace PelroNo
 
                 // Despite its name, this list holds the recordings that do have a location. It
                 // only decides whether the replacement below runs.
-                var screenRecordingsWithNoRecordingFileLocation =
+                var screenRecordingsWithRecordingFileLocation =
                     (from v in wsSqlScreenRecordingVideos.ToList()
                      select new
                      {
@@ -161,7 +161,7 @@ namespace PelroNo
                          select e.v
                         ).ToList();
 
-                if (screenRecordingsWithNoRecordingFileLocation.Any())
+                if (screenRecordingsWithRecordingFileLocation.Any())
                 {
                     // This repeats the same filter, and it is the list that actually gets copied
                     // into the property.

@@ -110,9 +110,9 @@ namespace PelroNo
                 // True only when the worker was not cancelled and its result (the bool argument
                 // passed in) is true; the cast throws if DoWork hit its catch and left Result
                 // unset.
-                var wasCancelled = e.Cancelled.Equals(false) && !((bool)e.Result).Equals(false);
+                var finishedSuccessfully = e.Cancelled.Equals(false) && !((bool)e.Result).Equals(false);
                 DisableControls(false);
-                UpdateProgressBar(wasCancelled, e.Cancelled);
+                UpdateProgressBar(finishedSuccessfully, e.Cancelled);
                 //
                 ReportObjectGenerations();
                 //
@@ -248,14 +248,14 @@ namespace PelroNo
         */
         private void MessagesToolStripSearchForTextBoxOnKeyUp(object sender, KeyEventArgs e)
         {
-            // 13 is the Enter key; any other key is ignored so the search runs only on Enter.
-            if (e.KeyValue.Equals(13) == false) return;
+            // Any key but Enter is ignored, so the search runs only on Enter.
+            if (e.KeyCode != Keys.Enter) return;
             LoadSearchResultsInMessageViewerPage();
         }
 
         private void MessagesToolStripGoToPageTextBoxOnKeyUp(object sender, KeyEventArgs e)
         {
-            if (e.KeyValue.Equals(13) == false) return; //Enter key
+            if (e.KeyCode != Keys.Enter) return; //Enter key
 
             var pageCount = GetMessageViewerPageAndRowCount(out _);
 
@@ -290,9 +290,9 @@ namespace PelroNo
         private void MessagesToolStripNextBtnOnClick(object sender, EventArgs e)
         {
             var pageCount = GetMessageViewerPageAndRowCount(out _);
-            var processPageCount = _currentMessageViewerPage;
+            var currentPage = _currentMessageViewerPage;
             //
-            if (processPageCount < pageCount)
+            if (currentPage < pageCount)
             {
                 Interlocked.Increment(ref _currentMessageViewerPage);
                 Interlocked.Increment(ref _currentMessageViewerPageIndex);
@@ -308,11 +308,11 @@ namespace PelroNo
         private void MessagesToolStripPreviousBtnOnClick(object sender, EventArgs e)
         {
             var pageCount = GetMessageViewerPageAndRowCount(out _);
-            var processPageCount = _currentMessageViewerPage;
+            var currentPage = _currentMessageViewerPage;
             
             // Before the first page the view wraps round to the last. With zero pages this sets
             // the page to 0 and the index to -1.
-            if (processPageCount > 1)
+            if (currentPage > 1)
             {
                 Interlocked.Decrement(ref _currentMessageViewerPage);
                 Interlocked.Decrement(ref _currentMessageViewerPageIndex);
@@ -452,7 +452,7 @@ namespace PelroNo
                     return false;
                 }
 
-                bool re;
+                bool credentialsValid;
                 //
                 try
                 {
@@ -463,7 +463,7 @@ namespace PelroNo
 
                     // An exception here is taken to mean the service address is bad or cannot be
                     // reached, not that the credentials are wrong.
-                    re = ClassicArchiveWS.VerifyCredentials(txtUserName.Text, txtPassword.Text);
+                    credentialsValid = ClassicArchiveWS.VerifyCredentials(txtUserName.Text, txtPassword.Text);
 
 
                 }
@@ -506,7 +506,7 @@ namespace PelroNo
                     return false;
                 }
 
-                if (re)
+                if (credentialsValid)
                 {
                     Log.LogWrite(
                         $"User is authenticated. {MethodBase.GetCurrentMethod().Name}()...");
@@ -732,7 +732,7 @@ namespace PelroNo
 
         private void TxtISOFileKeyUp(object sender, KeyEventArgs e)
         {
-            if (e.KeyValue.Equals(13) && btnISOFileLoad.Enabled)
+            if (e.KeyCode == Keys.Enter && btnISOFileLoad.Enabled)
             {
                 //Trigger the same event handler as clicking the Search button
                 BtnISOFileLoadClick(this, e);

@@ -300,12 +300,12 @@ public partial class SRIPArchiveClientForm : Form
             try
             {
                 var getMessageAttachmentReport = new StringBuilder();
-                var rComplete = false;
+                var attachmentsFound = false;
 
                 // A null WsSqlMessages is treated as an empty set, and the loop then does not run.
                 var arrMessages = WsSqlMessages == null ? new List<Message>().ToArray() : WsSqlMessages.ToArray();
                 var countOfMessagesReturned = arrMessages.Count();
-                var cnt = countOfMessagesReturned;
+                var messagesRemaining = countOfMessagesReturned;
 
                 var sqlMessageAttachment = new List<MessageAttachment>();
                 // Cancellation is checked before each message. A cancel stops the loop before the
@@ -330,7 +330,7 @@ public partial class SRIPArchiveClientForm : Form
                     // cnt starts at the message count and drops by one per processed message. For
                     // example, with 10 messages the first pass gives 10 - 9 = 1 done, which is 10
                     // percent.
-                    var buildRecordsPopulated = countOfMessagesReturned - Interlocked.Decrement(ref cnt);
+                    var buildRecordsPopulated = countOfMessagesReturned - Interlocked.Decrement(ref messagesRemaining);
                     // This line is only reached inside the loop, so the count is at least 1 here
                     // and the division never divides by zero.
                     var calc = Double.Parse(countOfMessagesReturned.ToString(CultureInfo.InvariantCulture));
@@ -340,12 +340,12 @@ public partial class SRIPArchiveClientForm : Form
                     // the ID, {4} the attachment count, {3} the time estimate.
                     var logMessage = string.Format("Message Attachments (2 of 4) - Count: {0} - Remaining: {1} Percentage Done: {2}% - ID: {5} - Attachments: {4} Time Remaining: {3};",
                                                    countOfMessagesReturned.ToString("#,#"),
-                                                   cnt > 0 ? cnt.ToString("#,#") + " -" : "0 -", percentDone, TimeRemainingEstimate(countOfMessagesReturned, buildRecordsPopulated, stopWatch),
+                                                   messagesRemaining > 0 ? messagesRemaining.ToString("#,#") + " -" : "0 -", percentDone, TimeRemainingEstimate(countOfMessagesReturned, buildRecordsPopulated, stopWatch),
                                                    messageAttachments.Count > 0 ? messageAttachments.Count.ToString("#,#") + " -" : "0 -", item.MessageID);
                     Log.LogWrite(logMessage);
 
                     logMessage = string.Format(Resources.SRIPArchiveClientForm_PopulateMessagesAttachmentsArrayObjectByMessageId_Message_Attachments_2_of_4_Count_Remaining_Percentage_Done_ID_Attachments_Time_Remaining,
-                        countOfMessagesReturned.ToString("#,#"), cnt > 0 ? cnt.ToString("#,#") + " -" : "0 -", percentDone, TimeRemainingEstimate(countOfMessagesReturned, buildRecordsPopulated, stopWatch),
+                        countOfMessagesReturned.ToString("#,#"), messagesRemaining > 0 ? messagesRemaining.ToString("#,#") + " -" : "0 -", percentDone, TimeRemainingEstimate(countOfMessagesReturned, buildRecordsPopulated, stopWatch),
                         messageAttachments.Count > 0 ? messageAttachments.Count.ToString("#,#") + " -" : "0 -", item.MessageID);
 
                     getMessageAttachmentReport.Clear(); // clear record set log builder
@@ -361,11 +361,11 @@ public partial class SRIPArchiveClientForm : Form
                 if (sqlMessageAttachment.Count > 0)
                 {
                     WsSqlMessageAttachments = sqlMessageAttachment.ToArray();
-                    rComplete = true;
+                    attachmentsFound = true;
                 }
 
                 Log.LogWrite(string.Format("Period: {0} - {1} - Records: {2}", ObjFileImageInfo.StartDateRange.ToString("u", CultureInfo.InvariantCulture),
-                    ObjFileImageInfo.EndDateRange.ToString("u", CultureInfo.InvariantCulture), rComplete ? WsSqlMessageAttachments.Count() : 0));
+                    ObjFileImageInfo.EndDateRange.ToString("u", CultureInfo.InvariantCulture), attachmentsFound ? WsSqlMessageAttachments.Count() : 0));
 
 
                 // The null check covers the case where this method is called without the caller

@@ -62,8 +62,8 @@ namespace PelroNo
             if (!Authenticate())
                 return;
 
-            Stopwatch _sWatchSingleISOCreation = new Stopwatch();
-            _sWatchSingleISOCreation.Start();
+            Stopwatch stopwatch = new Stopwatch();
+            stopwatch.Start();
             Log.LogWrite(string.Format("Enter {0}()...", System.Reflection.MethodBase.GetCurrentMethod().Name));
             try
             {
@@ -172,7 +172,7 @@ namespace PelroNo
             }
             finally
             {
-                Log.LogWrite(string.Format("Exit {0}()...{1}", System.Reflection.MethodBase.GetCurrentMethod().Name, FormatElapsedTime(_sWatchSingleISOCreation)));
+                Log.LogWrite(string.Format("Exit {0}()...{1}", System.Reflection.MethodBase.GetCurrentMethod().Name, FormatElapsedTime(stopwatch)));
             }
         }
         #endregion
@@ -188,11 +188,11 @@ namespace PelroNo
         private int CompareDownloadListToISOList(ref int theCountOfFilesWhoDownloadedButDidNotGenerateDownloadCompleteMsg, ref int theCountOfVideosWithNoAudio,
             ref int theCountOfFilesThatDidNotDownload, ref int theCountOfVideoCallIds, ref int theCountOfFilesInUseByAnotherProcess)
         {
-            Stopwatch sWatchSingleISOCreation = new Stopwatch();
-            sWatchSingleISOCreation.Start();
+            Stopwatch stopwatch = new Stopwatch();
+            stopwatch.Start();
             Log.LogWrite(String.Format("Enter {0}()...", System.Reflection.MethodBase.GetCurrentMethod().Name));
             var sbFileDownloadDropOuts = new System.Text.StringBuilder();
-            var holdIsToUnableToDeleteError = false;
+            var deleteErrorAlreadyShown = false;
             try
             {
                 List<string> successfullDownloadsCallList = new List<string>();
@@ -335,7 +335,7 @@ namespace PelroNo
                     {
                         // Suppresses the summary message in finally, because a per-file error has
                         // already been shown to the user.
-                        holdIsToUnableToDeleteError = true;
+                        deleteErrorAlreadyShown = true;
                         Log.LogWrite(string.Format("Unable to delete {0} from machine", filename));
                         Log.LogWrite(ErrorMessageString(fileIOErr));
                         PopulateStatusTextBox(
@@ -359,10 +359,10 @@ namespace PelroNo
             }
             finally
             {
-                if (!holdIsToUnableToDeleteError && sbFileDownloadDropOuts.ToString().Length>0)
+                if (!deleteErrorAlreadyShown && sbFileDownloadDropOuts.ToString().Length>0)
                     PopulateStatusTextBox(sbFileDownloadDropOuts.ToString(), true);
 
-                Log.LogWrite(string.Format("Exit {0}()...{1}", System.Reflection.MethodBase.GetCurrentMethod().Name, FormatElapsedTime(sWatchSingleISOCreation)));
+                Log.LogWrite(string.Format("Exit {0}()...{1}", System.Reflection.MethodBase.GetCurrentMethod().Name, FormatElapsedTime(stopwatch)));
             }
         }
         internal static string ArchiveWebServiceURLPostPend()
@@ -437,8 +437,8 @@ namespace PelroNo
         #region "Update Time Zone Files Helpers"
         private bool UpdateTimeZoneFiles()
         {
-            Stopwatch sWatchSingleISOCreation = new Stopwatch();
-            sWatchSingleISOCreation.Start();
+            Stopwatch stopwatch = new Stopwatch();
+            stopwatch.Start();
             Log.LogWrite("Enter UpdateTimeZoneFiles()...");
             var retVal = true;
             try
@@ -469,11 +469,11 @@ namespace PelroNo
                     return retVal;
                 }
 
-                using (var isoFile = Ionic.Zip.ZipFile.Read(zipFile))
+                using (var zipArchive = Ionic.Zip.ZipFile.Read(zipFile))
                 {
                     try
                     {
-                        foreach (var entry in isoFile)
+                        foreach (var entry in zipArchive)
                         {
                             // The match is a case-insensitive substring test, so any entry whose
                             // path contains the directory name qualifies.
@@ -545,9 +545,9 @@ namespace PelroNo
                                         Log.LogWrite(string.Format("Replaced: {0} - {1} With: {2} - {3}", string.IsNullOrEmpty(tzFileName) ? entry.FileName : tzFileName, string.IsNullOrEmpty(tzFileName) ? "N/A" : File.GetLastWriteTime(destinationDirectory + tzFileName).ToString(CultureInfo.InvariantCulture), entry.FileName, entry.LastModified));
                                     }
                                 }
-                                catch (Exception sqlErr)
+                                catch (Exception extractError)
                                 {
-                                    Log.LogWrite(ErrorMessageString(sqlErr));
+                                    Log.LogWrite(ErrorMessageString(extractError));
                                 }
                             }
                         }
@@ -560,7 +560,7 @@ namespace PelroNo
             }
             finally
             {
-                Log.LogWrite(string.Format("Exit {0}()...{1}", System.Reflection.MethodBase.GetCurrentMethod().Name, FormatElapsedTime(sWatchSingleISOCreation)));
+                Log.LogWrite(string.Format("Exit {0}()...{1}", System.Reflection.MethodBase.GetCurrentMethod().Name, FormatElapsedTime(stopwatch)));
             }
             return retVal;
         }

@@ -17,9 +17,9 @@ namespace PelroNo
             if (tc != null)
             {
                 int tabIndex = tc.SelectedIndex;
-                var tci = tc.SelectedTab.Text;
+                var selectedTabText = tc.SelectedTab.Text;
 
-                if (tci.Equals(Properties.Resources.RES_TAB_Documentation))
+                if (selectedTabText.Equals(Properties.Resources.RES_TAB_Documentation))
                 {
                     btnCopyText.Visible = btnSelectAll.Visible = false;
                     btnBeginAllArcProcesses.Visible = _bgWorkerSqlDataWebService.IsBusy;
@@ -28,7 +28,7 @@ namespace PelroNo
 
                 btnCopyText.Visible = btnBeginAllArcProcesses.Visible = true;
 
-                if (tci.Equals(Properties.Resources.RES_TAB_Media_Viewer) || tabIndex == 2)
+                if (selectedTabText.Equals(Properties.Resources.RES_TAB_Media_Viewer) || tabIndex == 2)
                 {
                     if (grpBoxIndexContents.Enabled)
                     {
@@ -380,7 +380,7 @@ namespace PelroNo
                         return;
                     }
 
-                    var cbc = _dgvMessageAttachments.Columns[e.ColumnIndex].GetType();
+                    var columnType = _dgvMessageAttachments.Columns[e.ColumnIndex].GetType();
                 }
                 catch (Exception exception)
                 {
@@ -413,9 +413,9 @@ namespace PelroNo
                         return;
                     }
 
-                    var lc = _dgvMessageAttachments.Columns[e.ColumnIndex].GetType();
+                    var columnType = _dgvMessageAttachments.Columns[e.ColumnIndex].GetType();
 
-                    if (lc.Equals(typeof (DataGridViewLinkColumn)))
+                    if (columnType.Equals(typeof (DataGridViewLinkColumn)))
                     {
                         Cursor.Current = Cursors.WaitCursor;
                         InvokeAttachmentContentViewingSystem(e);
@@ -478,9 +478,9 @@ namespace PelroNo
                         return;
                     }
 
-                    Type cbc = _dgISOContentView.Columns[e.ColumnIndex].GetType();
+                    Type columnType = _dgISOContentView.Columns[e.ColumnIndex].GetType();
 
-                    if (cbc == typeof (DataGridViewCheckBoxColumn))
+                    if (columnType == typeof (DataGridViewCheckBoxColumn))
                     {
                         object val = _dgISOContentView[e.ColumnIndex, e.RowIndex].FormattedValue;
 
@@ -530,9 +530,9 @@ namespace PelroNo
                         return;
                     }
 
-                    Type lc = _dgISOContentView.Columns[e.ColumnIndex].GetType();
+                    Type columnType = _dgISOContentView.Columns[e.ColumnIndex].GetType();
 
-                    if (lc == typeof (DataGridViewLinkColumn))
+                    if (columnType == typeof (DataGridViewLinkColumn))
                     {
                         Cursor.Current = Cursors.WaitCursor;
                         Thread.Sleep(0);
@@ -852,12 +852,12 @@ namespace PelroNo
 
         private void SRIPArchiveClientFormFormClosed(object sender, FormClosedEventArgs e)
         {
-            if (az != null)
+            if (_cancelOnFormClosed != null)
             {
-                var invocations = az.GetInvocationList();
+                var invocations = _cancelOnFormClosed.GetInvocationList();
                 if (invocations.Length > 0)
                 {
-                    az();
+                    _cancelOnFormClosed();
                 }
             }
         }

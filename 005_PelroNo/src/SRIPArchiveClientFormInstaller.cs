@@ -92,7 +92,7 @@ namespace PelroNo
         private void UpdateAppConfigFile()
         {
             logWrite("Updating the app.Config file settings...");
-            String url = GetParam("UXURL");                                 // get server address passed in as a parameter during installation
+            String serverAddress = GetParam("UXURL");                                 // get server address passed in as a parameter during installation
 
             logWrite(" appConfigFilePath = " + appConfigFilePath);
 
@@ -142,7 +142,7 @@ namespace PelroNo
                     // their values.
                     if (key.Equals("UXURL") || key.Equals("ARCURL"))
                     {
-                        attr.Value = "http://" + url + "/CallRecorder/";
+                        attr.Value = "http://" + serverAddress + "/CallRecorder/";
                     }
 
                 }

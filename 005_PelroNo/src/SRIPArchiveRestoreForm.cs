@@ -44,7 +44,7 @@ namespace PelroNo
         private int _nrOfSelectedCalls;
         private int _nrOfSelecetdCallsRestored;
         private string _timeZoneApplied = string.Empty;
-        private readonly Stopwatch _sw1 = new Stopwatch();
+        private readonly Stopwatch _restoreStopwatch = new Stopwatch();
         private readonly Object _statusBoxPadLock = new Object();
         private DataGridView _dataGridContents;
         private bool _cancelRestore;
@@ -171,8 +171,8 @@ namespace PelroNo
 
         private void BtnArchiveRestoreClick(object sender, EventArgs e)
         {
-            _sw1.Reset();
-            _sw1.Start();
+            _restoreStopwatch.Reset();
+            _restoreStopwatch.Start();
             // The first message is not appended, so each run starts a fresh status box. The queue
             // is cleared after these lines, dropping messages left from an earlier run.
             PopulateStatusTextBox(string.Format(Properties.Resources.RES_StartDateTime, DateTime.Now.ToString(CultureInfo.InvariantCulture)), false);
@@ -308,7 +308,7 @@ namespace PelroNo
             PopulateStatusTextBox(string.Format(Properties.Resources.RES_RestoreNumberOfFilesActuallyRestored, _nrOfSelecetdCallsRestored), true);
             // Not restored is the number selected minus the number counted as restored.
             PopulateStatusTextBox(string.Format(Properties.Resources.RES_RestoreNumberOfFilesNotRestored, _nrOfSelectedCalls - _nrOfSelecetdCallsRestored), true);
-            TotalElapsedTime(_sw1);
+            TotalElapsedTime(_restoreStopwatch);
         }
 
         #region archive-restore
@@ -558,7 +558,7 @@ namespace PelroNo
             return restoredCallID;
         }
 
-        private void RestoreCallRecording(ArchiveWS w, long restoredCallID, string _filename)
+        private void RestoreCallRecording(ArchiveWS w, long restoredCallID, string localFilePath)
         {
             var sw = new Stopwatch();
             sw.Start();
@@ -566,11 +566,11 @@ namespace PelroNo
 
             try
             {
-                Log.LogWrite($"Record - CallID: {restoredCallID}, RecordedFileName: {_filename}");
+                Log.LogWrite($"Record - CallID: {restoredCallID}, RecordedFileName: {localFilePath}");
 
                 // There is no catch here. A missing or locked local copy throws out to
                 // UploadCallRecords, which abandons the pass.
-                using (var sourceStream = File.OpenRead(_filename))
+                using (var sourceStream = File.OpenRead(localFilePath))
                 {
                     // Audio is sent in separate calls of at most 256 KiB (262,144 bytes). A 600
                     // KiB file goes as 256, 256 and 88 KiB.
@@ -678,7 +678,7 @@ namespace PelroNo
                         objWSI._restoreStep = ObjWebServiceInfo.RestoreStep.COPYTOLOCAL;
                         objWSI._description = Properties.Resources.RES_FilesToCopyToLocal;
 
-                        _backGroundWorkerArchiveRestore.ReportProgress((int) recordingCount, objWSI);
+                        _backGroundWorkerArchiveRestore.ReportProgress(recordingCount, objWSI);
                     }
 
                     Interlocked.Increment(ref i);
@@ -687,7 +687,7 @@ namespace PelroNo
                 if (uploadData)
                 {
                     // Reports the full total so the bar ends full after the copy phase.
-                    _backGroundWorkerArchiveRestore.ReportProgress((int) totalRecordingCount, objWSI);
+                    _backGroundWorkerArchiveRestore.ReportProgress(totalRecordingCount, objWSI);
                 }
             }
             finally
