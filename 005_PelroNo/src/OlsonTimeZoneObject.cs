@@ -188,7 +188,7 @@ namespace PelroNo
             {
                 using (var writer = new BinaryWriter(new FileStream(sLocalPath, FileMode.Create, FileAccess.Write, FileShare.None)))
                 {
-                    // A short read shrinks Buffer to the byte count. A zero-byte read leaves an
+                    // A short read shrinks buffer to the byte count. A zero-byte read leaves an
                     // empty buffer and ends the loop, and so does any exception in the loop.
                     totalBytesRead = reader.Read(buffer, 0, chunkSize);
                     FixBufferSizeAsNeeded(ref chunkSize, ref buffer, totalBytesRead);
@@ -220,7 +220,7 @@ namespace PelroNo
         }
 
         /// <summary>
-        /// Replaces Buffer with a copy cut to bytesRead and lowers chunkSize to match, so the next
+        /// Replaces buffer with a copy cut to bytesRead and lowers chunkSize to match, so the next
         /// Read asks for no more than that. After a 100-byte read, reads are capped at 100 bytes
         /// from then on.
         /// </summary>

@@ -210,7 +210,7 @@ namespace PelroNo
                         if (ArcStateItems._doNotDownloadScreenRecordingFiles.Equals(false) && WsSqlScreenRecordingVideo != null)
                         {
                             ArcStateItems._totalNumberOfScreenRecordingVideoFilesToDownload = WsSqlScreenRecordingVideo.Length;
-                            //2015-05-11 Additional screen recording videos (call by call)
+                            //Additional screen recording videos (call by call)
                             ArcStateItems._countVideosExpectedToDownLoad = ArcStateItems._totalNumberOfScreenRecordingVideoFilesToDownload;
                             Interlocked.Add(ref totalNumberOfFilesToDownload, ArcStateItems._totalNumberOfScreenRecordingVideoFilesToDownload);
                         }
@@ -253,7 +253,7 @@ namespace PelroNo
                             WsSqlVideoCallZipFiles != null)
                         {
                             ArcStateItems._totalNumberOfVideoCallZipFilesToDownload = WsSqlVideoCallZipFiles.Length;
-                            //2015-05-11 Additional Video Calls
+                            //Additional Video Calls
                             ArcStateItems._countVideoCallZipFilesExpectedToDownLoad = ArcStateItems._totalNumberOfVideoCallZipFilesToDownload;
                             // Video-call zip files are the last part of the physical file total.
                             Interlocked.Add(ref totalNumberOfFilesToDownload, ArcStateItems._totalNumberOfVideoCallZipFilesToDownload);
@@ -267,7 +267,6 @@ namespace PelroNo
                             ArcStateItems._countPhysicalFilesExpectedToDownLoad;
                         Log.LogWrite(string.Format("***** Total of all physical files to download and store in ISO: {0} *****",
                                 ArcStateItems._countPhysicalFilesExpectedToDownLoad));
-                        //2016-01-29 ARC Message Enhancements...
                         //Download here (DownloadRecordedMediaProcessor)
                         _totalTasksToProcess = totalNumberOfFilesToDownload + 1;
                         _totalTasksProcessed = 0;
@@ -449,7 +448,7 @@ namespace PelroNo
                         totalNumberOfFilesToDownLoad));
                 queryResultString.AppendLine(string.Format(Resources.SRIPArchiveClientForm_GetSqlResultSetCountsAndTheMinMaxIDs_Retrieving_the_details_from_the_database_for_items,
                         totalNumberOfFilesToDownLoad.ToString("#,#")));
-                //2016-01-23   ARC Message Enhancements  -- Don't want all this junk added to the zip file.   It is displayed on the form
+                //ARC Message Enhancements  -- Don't want all this junk added to the zip file.   It is displayed on the form
                 localBackgroundWorker.ReportProgress(0, queryResultString.ToString().Trim());
 
                 Log.LogWrite(string.Format("Exit {0}()...{1}", MethodBase.GetCurrentMethod().Name, FormatElapsedTime(stopwatch)));

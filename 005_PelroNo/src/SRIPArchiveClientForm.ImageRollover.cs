@@ -539,7 +539,7 @@ namespace PelroNo
 
         /// <summary>
         /// Re-downloads an empty recording whose recorded duration is above zero, checks its MD5
-        /// hash against the database and adds its real size to the running total. x is a position
+        /// hash against the database and adds its real size to the running total. fileIndex is a position
         /// in ObjFileImageInfo's index list, and the match into listIsoIndexDetails is made by
         /// CallID. timeout is in milliseconds; 300000 is five minutes.
         /// </summary>
@@ -559,7 +559,7 @@ namespace PelroNo
                 // Step through each call object - downloading the recording file and computing and storing the file size.
 
                 var fileImageInfo = ObjFileImageInfo;
-                // A null ObjFileImageInfo gives an empty list, so any x then fails the lookup
+                // A null ObjFileImageInfo gives an empty list, so any fileIndex then fails the lookup
                 // below and nothing is downloaded.
                 var localIndexFileDataList = fileImageInfo == null
                     ? new List<FileImageInfo.ISOIndexFileDetails>()
@@ -579,7 +579,7 @@ namespace PelroNo
                 {
                     lock (ArcStateItems._modifyIndexDataListLock)
                     {
-                        // An out-of-range x or an unmatched CallID is caught or yields null, and
+                        // An out-of-range fileIndex or an unmatched CallID is caught or yields null, and
                         // the method then does nothing further.
                         fileImageInfoIndexData =
                             listIsoIndexDetails.Find(i => i.CallID.Equals(localIndexFileDataList[index].CallID));

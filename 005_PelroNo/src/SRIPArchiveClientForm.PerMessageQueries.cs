@@ -56,9 +56,9 @@ namespace PelroNo
                         lst.AddRange(listOfRelatedMessages);
                     }
 
-                    // Interlocked.Decrement returns the new count, so "remaining" is really the
+                    // Interlocked.Decrement returns the new count, so processedCount is the
                     // number already processed: with 10 messages, after the first one
-                    // totalRemaining is 9 and remaining is 10 - 9 = 1. TimeRemainingEstimate and
+                    // totalRemaining is 9 and processedCount is 10 - 9 = 1. TimeRemainingEstimate and
                     // the percentage both take this processed count.
                     var processedCount = totalMessages - Interlocked.Decrement(ref totalRemaining);
 

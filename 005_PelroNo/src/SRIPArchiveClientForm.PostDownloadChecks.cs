@@ -560,7 +560,7 @@ namespace PelroNo
 
                 var zbFiles = gsmDirectory.GetFiles();
 
-                // The folder is listed again instead of reusing badFileInfo, so the set re-fetched
+                // The folder is listed again instead of reusing downloadedFiles, so the set re-fetched
                 // may differ from the set counted if files changed in between.
                 foreach (var zeroByteFile in zbFiles.Where(fileInfo => fileInfo.Length < 1 && fileDownloadWorkObject.NoIsoImageFileInfo.PathsAndFileNames.Contains(fileInfo.FullName)))
                 {

@@ -51,7 +51,7 @@ namespace PelroNo
 
                 SetThreadPoolMinimums();
 
-                // DM019 - Initialize counter. 
+                // Initialize counter. 
                 lock (ArcStateItems._downloadPadLock)
                 {
                     // The concurrency limit and CPU count are saved under the same lock that later
@@ -77,13 +77,13 @@ namespace PelroNo
                 }
                 else
                 {
-                    // DM012 - No call audio to trigger flag, make sure flag has been set
+                    // No call audio to trigger flag, make sure flag has been set
                     var isSet = ArcStateItems.AutoEventAllAudioFilesDownloaded.Set();
                     var msg = $"0. *#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllAudioFilesDownloaded.WaitOne - no calls found? {isSet} *#*#*#*#*#";
                     Log.LogWrite(msg);
                 }
 
-                // DM020 - Make sure we don't wait for download to complete for files not requested for download when user unchecked download type checkbox.
+                // Make sure we don't wait for download to complete for files not requested for download when user unchecked download type checkbox.
                 if (ArcStateItems._doNotDownloadScreenRecordingFiles.Equals(true))
                 {
                     lock (ArcStateItems._downloadPadLock)
@@ -94,14 +94,14 @@ namespace PelroNo
 
                 Log.LogWrite("1. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllAudioFilesDownloaded.WaitOne - hold for max of 2 minutes *#*#*#*#*#");
 
-                // DM013 - True only if the count does not exceed the concurrent download limit.
+                // True only if the count does not exceed the concurrent download limit.
                 if (ArcStateItems._totalNumberOfAudioFilesToDownload <= ArcStateItems._maxNumberOfFilesToDownloadConcurrently)
                 {
                     waitTime.Restart();
                     localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Waiting_for_notification_that_all_audio_files_have_been_downloaded_before_proceeding_we_will_wait_for_a_max_of_2_minutes);
                 }
 
-                // DM014 - AutoEventAllAudioFilesDownloaded hold for max of 2 minutes, if we have at least one audio file to download.
+                // AutoEventAllAudioFilesDownloaded hold for max of 2 minutes, if we have at least one audio file to download.
                 if (ArcStateItems._totalNumberOfAudioFilesToDownload > 0) 
                 {
                     // This wait happens only when at least one audio file was expected. With zero
@@ -111,7 +111,7 @@ namespace PelroNo
                     Log.LogWrite(
                         $"2. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllAudioFilesDownloaded.WaitOne - release {(timedOut ? "execeed time limit" : "succeeded")} *#*#*#*#*#");
 
-                    // DM014 - Timed-out
+                    // Timed-out
                     if (timedOut)
                     {
                         // On the first timeout, WcDownloadFileCompleted is called with a fresh
@@ -142,7 +142,7 @@ namespace PelroNo
                     Log.LogWrite("Before _maxNumberOfFilesToDownloadConcurrently: " + ArcStateItems._maxNumberOfFilesToDownloadConcurrently);
                     Log.LogWrite("Before _numberOfCPUs: " + ArcStateItems._numberOfCPUs);
 
-                    // DM019 - Make sure that we download the video files one at a time so we do not unnecessarily max out our SendGrid email account.
+                    // Make sure that we download the video files one at a time so we do not unnecessarily max out our SendGrid email account.
                     lock (ArcStateItems._downloadPadLock)
                     {
                         // Screen recordings are fetched one at a time. Both the concurrency limit
@@ -166,7 +166,7 @@ namespace PelroNo
                 }
                 else
                 {
-                    // DM012 - No screen recording videos to trigger flag, make sure flag has been set
+                    // No screen recording videos to trigger flag, make sure flag has been set
                     var isSet = ArcStateItems.AutoEventAllScreenRecordingFilesDownloaded.Set();
                     var msg = $"5. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllScreenRecordingFilesDownloaded.WaitOne - no videos found? {isSet} *#*#*#*#*#";
                     Log.LogWrite(msg);
@@ -174,7 +174,7 @@ namespace PelroNo
 
                 Log.LogWrite("6. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllScreenRecordingFilesDownloaded.WaitOne - hold for max of 2 minutes *#*#*#*#*#");
 
-                // DM013 - True only if the count does not exceed the concurrent download limit.
+                // True only if the count does not exceed the concurrent download limit.
                 if (ArcStateItems._totalNumberOfScreenRecordingVideoFilesToDownload <= ArcStateItems._maxNumberOfFilesToDownloadConcurrently)
                 {
                     waitTime.Restart();
@@ -190,7 +190,7 @@ namespace PelroNo
                 localBackgroundWorker.ReportProgress(0, PelroNo.Properties.Resources.SRIPArchiveClientForm_DownLoadRecordedMediaProcessor_Released_wait_for_notification_that_all_screen_recording_files_have_been_downloaded);
                 DisplayWaitForDownloadElapsedTime(waitTime, localBackgroundWorker);
 
-                // DM045 - Make sure we don't wait for download to complete for video call zip files not request for download.
+                // Make sure we don't wait for download to complete for video call zip files not request for download.
                 if (ArcStateItems._doNotDownloadVideoCallZipFiles.Equals(true))
                 {
                     lock (ArcStateItems._downloadPadLock)
@@ -205,7 +205,7 @@ namespace PelroNo
                     Log.LogWrite("Before _maxNumberOfFilesToDownloadConcurrently: " + ArcStateItems._maxNumberOfFilesToDownloadConcurrently);
                     Log.LogWrite("Before _numberOfCPUs: " + ArcStateItems._numberOfCPUs);
                  
-                    // DM019 - Make sure that we download the video call zip files one at a time so we do not unnecessarily max out our SendGrid email account.
+                    // Make sure that we download the video call zip files one at a time so we do not unnecessarily max out our SendGrid email account.
                     lock (ArcStateItems._downloadPadLock)
                     {
                         ArcStateItems._maxNumberOfFilesToDownloadConcurrently = 1;
@@ -233,7 +233,7 @@ namespace PelroNo
 
                 Log.LogWrite("6. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllVideoCallZipFilesDownloaded.WaitOne - hold for max of 2 minutes *#*#*#*#*#");
 
-                // DM013 - True only if the count does not exceed the concurrent download limit.
+                // True only if the count does not exceed the concurrent download limit.
                 if (ArcStateItems._totalNumberOfVideoCallZipFilesToDownload <= ArcStateItems._maxNumberOfFilesToDownloadConcurrently)
                 {
                     waitTime.Restart();
@@ -283,7 +283,7 @@ namespace PelroNo
                         _totalWeDownloadedSuccessfully = totalWeDownloadedSuccessfully,
                         _bgWorkerWebServiceMP3 = localBackgroundWorker,
                         _objFileImageInfo = objFileImageInfo,
-                        // DM012 - Screen recording video's share callID
+                        // Screen recording video's share callID
                         _srfa = null,
                         _vczf = null
                     };
@@ -298,7 +298,7 @@ namespace PelroNo
                         objPI.FileName = downLoadPath;
                         // The XML files are not fetched over the network here. Each one is passed
                         // straight to the completion handler as a finished, non-cancelled result,
-                        // with the shared dfo as user state. The same dfo and objPI are reused for
+                        // with the shared downloadFileObject as user state. The same downloadFileObject and objPI are reused for
                         // every file, so only the path fields change between calls.
                         WcDownloadFileCompleted(new ArchiveWebClient(), new AsyncCompletedEventArgs(null, false, downloadFileObject));
                         // The counter is a local that only this thread changes. Interlocked keeps
@@ -360,7 +360,7 @@ namespace PelroNo
                         Log.LogWrite("Before _maxNumberOfFilesToDownloadConcurrently: " + ArcStateItems._maxNumberOfFilesToDownloadConcurrently);
                         Log.LogWrite("Before _numberOfCPUs: " + ArcStateItems._numberOfCPUs);
 
-                        // DM053 - Make sure that we download the message attachments one at a time so we do not unnecessarily max out our SendGrid email account.
+                        // Make sure that we download the message attachments one at a time so we do not unnecessarily max out our SendGrid email account.
                         lock (ArcStateItems._downloadPadLock)
                         {
                             ArcStateItems._maxNumberOfFilesToDownloadConcurrently = 1;
@@ -389,7 +389,7 @@ namespace PelroNo
                     }
                     else
                     {
-                        // DM012 - No message attachments to trigger flag, make sure flag has been set
+                        // No message attachments to trigger flag, make sure flag has been set
                         var isSet = ArcStateItems.AutoEventAllMessageAttachmentFilesDownloaded.Set();
                         var msg = $"8. *#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllMessageAttachmentFilesDownloaded.WaitOne - no message attachments found? {isSet} *#*#*#*#*#";
                         Log.LogWrite(msg);
@@ -397,7 +397,7 @@ namespace PelroNo
                 }
                 else
                 {
-                    // DM012 - No message xml files to trigger flag, make sure flag has been set
+                    // No message xml files to trigger flag, make sure flag has been set
                     var isSet = ArcStateItems.AutoEventAllMessageAttachmentFilesDownloaded.Set();
                     var msg = $"9. *#*#*#*#*# DownLoadRecordedMediaProcessor(): _autoEventAllMessageAttachmentFilesDownloaded.WaitOne - no message attachments found? {isSet} *#*#*#*#*#";
                     Log.LogWrite(msg);
@@ -405,7 +405,7 @@ namespace PelroNo
 
                 Log.LogWrite("10. *#*#*#*#*# DownLoadRecordedMediaProcessor(): AutoEventAllMessageAttachmentFilesDownloaded.WaitOne - hold for max of 2 minutes *#*#*#*#*#");
 
-                // DM013 - True only if the count does not exceed the concurrent download limit.
+                // True only if the count does not exceed the concurrent download limit.
                 if (ArcStateItems._countMessagesExpectedToDownLoad <= ArcStateItems._maxNumberOfFilesToDownloadConcurrently)
                 {
                     waitTime.Restart();
@@ -499,7 +499,7 @@ namespace PelroNo
                     // downloads.
                     if (ArcStateItems._cancellationPendingWebService)
                     {
-                        // DM019 - So we don't wait for work item that will not complete because the archive searching was cancelled.
+                        // So we don't wait for work item that will not complete because the archive searching was cancelled.
                         if (totalWeDownloadedSuccessfully < 1)
                             // Already at 0, execute so it does not wait to complete.
                             WcDownloadFileCompleted(new ArchiveWebClient(), null);
@@ -507,7 +507,7 @@ namespace PelroNo
                         return 0;
                     }
 
-                    // DM012 - Retrieve the screen recording file associate with this call.
+                    // Retrieve the screen recording file associate with this call.
                     var screenRecording = GetScreenRecordingByCallId(listSRFA, rc.CallID);
 
                     // A call is added to the screen recording list only when a record exists and
@@ -522,7 +522,7 @@ namespace PelroNo
                         }
                     }
 
-                    // DM045 - Retrieve the video call zip file associate with this call.
+                    // Retrieve the video call zip file associate with this call.
                     var videoCallZipFile = GetVideoCallZipFileByCallId(listVCZF, rc.CallID);
 
                     // Zip files follow the same rule: a record with no ZipFileLocation does not
@@ -539,7 +539,7 @@ namespace PelroNo
                     // MP3
                     if (!String.IsNullOrWhiteSpace(rc.RecordingFileLocation))
                     {
-                        // DM019 - If the maximum threads are currently in process...
+                        // If the maximum threads are currently in process...
                         if (ArcStateItems._countConcurrentFileDownloadRequests >= ArcStateItems._maxNumberOfFilesToDownloadConcurrently)
                         {
                             Log.LogWrite("1.*********** MP3DownLoadProcessor(): _autoEventMaxMultiFileDownloadExceeded.WaitOne - hold ***********");

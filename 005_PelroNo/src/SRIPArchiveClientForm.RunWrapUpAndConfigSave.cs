@@ -254,7 +254,7 @@ namespace PelroNo
 
                 if (formatter != null)
                 {
-                    //ARC-2812 Perform a sync GC Collect IsoForMatter object to free up
+                    //Perform a sync GC Collect IsoForMatter object to free up
                     //any unreferenced managed objects.
                     //And also ensure any unmanaged objects are freed.
                     formatter.Update -= AsyncFormattingEvent;
@@ -407,7 +407,7 @@ namespace PelroNo
                     {
                         try
                         {
-                            // ARC-2806 crashing out; attempt to address
+                            // crashing out; attempt to address
                             using (_imageRepositoryList[index])
                             {
                                 _imageRepositoryList[index] = null;

@@ -147,7 +147,7 @@ namespace PelroNo
                     Log.LogWrite("3. Pre-process ScreenRecordingVideoArray List Count: " + WsSqlScreenRecordingVideo.Length);
                 }
 
-                // Despite its name, this list holds the recordings that do have a location. It
+                // This list holds the recordings that do have a location. It
                 // only decides whether the replacement below runs.
                 var screenRecordingsWithRecordingFileLocation =
                     (from v in wsSqlScreenRecordingVideos.ToList()

@@ -327,7 +327,7 @@ public partial class SRIPArchiveClientForm : Form
                         sqlMessageAttachment.AddRange(messageAttachments);
                     }
 
-                    // cnt starts at the message count and drops by one per processed message. For
+                    // messagesRemaining starts at the message count and drops by one per processed message. For
                     // example, with 10 messages the first pass gives 10 - 9 = 1 done, which is 10
                     // percent.
                     var buildRecordsPopulated = countOfMessagesReturned - Interlocked.Decrement(ref messagesRemaining);
@@ -356,7 +356,7 @@ public partial class SRIPArchiveClientForm : Form
                 }
 
                 
-                // rComplete stays false when no attachments were found. In that case the log line
+                // attachmentsFound stays false when no attachments were found. In that case the log line
                 // below shows 0 records without touching WsSqlMessages.
                 if (sqlMessageAttachment.Count > 0)
                 {
