@@ -55,7 +55,7 @@ namespace GarmeTor
                                 into g
                     select g.First();
 
-                // g.First() keeps the first entry in the original array order for each file name.
+                // g.First() keeps the first entry in the original array order for each file name and call.
                 List<ScreenRecordingForArchival> firstVideoPerGroup = videosByFileNameAndCall.ToList();
 
                 // When the grouping is empty the caller's array reference stays unchanged.
