@@ -71,6 +71,25 @@ namespace Tests.TimezoneFunctions
         }
 
         [Fact]
+        public void ConvertsBothWaysBeforeAZoneRaisedItsOffset()
+        {
+            var dir = TempDir("test", "Zone\tTest/Shift\t1:00\t-\tX\t2024 Jan 1\n" +
+                                      "\t\t\t2:00\t-\tY\n");
+            var rules = new List<TzDatabase.TzRule>();
+            var zones = new List<TzDatabase.TzZone>();
+            var links = new List<string[]>();
+            List<OlsonTimeZoneRules> tblRules = null;
+            List<OlsonTimeZones> tblZones = null;
+
+            OlsonTimeZoneInfo.ReadOlsonTimeZoneDB(dir, ref rules, ref zones, ref links, ref tblRules, ref tblZones, new Dictionary<string, string> { { "Test", "Test/Shift" } });
+
+            // Before 2024 the zone's first entry, UTC+1, is in force; after it, UTC+2.
+            Assert.Equal(new DateTime(2023, 6, 1, 13, 0, 0), OlsonTimeZoneInfo.OlsonConvertUtcToTimeZone(new DateTime(2023, 6, 1, 12, 0, 0), "Test/Shift", tblRules, tblZones));
+            Assert.Equal(new DateTime(2023, 6, 1, 12, 0, 0), OlsonTimeZoneInfo.OlsonConvertTimeZoneToUtc(new DateTime(2023, 6, 1, 13, 0, 0), "Test/Shift", tblRules, tblZones));
+            Assert.Equal(new DateTime(2026, 6, 1, 14, 0, 0), OlsonTimeZoneInfo.OlsonConvertUtcToTimeZone(new DateTime(2026, 6, 1, 12, 0, 0), "Test/Shift", tblRules, tblZones));
+        }
+
+        [Fact]
         public void MapReaderSkipsCommentLinesAndStripsQuotes()
         {
             var dir = TempDir("mapfile", "# Windows name\tOlson name\n" +

@@ -395,7 +395,9 @@ namespace TimezoneFunctions.TimeZoneInfo
             //
             List<OlsonTimeZones> fixedZones = zones.FindAll(z => z.ZoneName.Equals(zone) && z.ZoneValidUntilThisDateTime >= localDateTime.AddSeconds(z.UtcOffsetInSeconds));
 
-            fixedZones.ForEach(z => saveUtcOffsetInSeconds = saveUtcOffsetInSeconds < z.UtcOffsetInSeconds ? z.UtcOffsetInSeconds : saveUtcOffsetInSeconds);
+            // The entries are in time order, so the first one still valid is the one in force:
+            // its offset is taken, as its rules are below.
+            fixedZones.ForEach(z => saveUtcOffsetInSeconds = saveUtcOffsetInSeconds == double.MinValue ? z.UtcOffsetInSeconds : saveUtcOffsetInSeconds);
             
             saveUtcDateTime = localDateTime.AddSeconds(saveUtcOffsetInSeconds);
 
@@ -477,9 +479,10 @@ namespace TimezoneFunctions.TimeZoneInfo
             //
             List<OlsonTimeZones> zones = TblTimeZoneZones.FindAll(z => z.ZoneName.Equals(zone) && z.ZoneValidUntilThisDateTime >= holdUtcDateTime.AddSeconds(z.UtcOffsetInSeconds));
 
+            // The first entry still valid is the one in force, the one whose rules are taken below.
             foreach (OlsonTimeZones z in zones)
             {
-                saveUtcOffsetInSeconds = saveUtcOffsetInSeconds < z.UtcOffsetInSeconds ? z.UtcOffsetInSeconds : saveUtcOffsetInSeconds;
+                saveUtcOffsetInSeconds = saveUtcOffsetInSeconds == double.MinValue ? z.UtcOffsetInSeconds : saveUtcOffsetInSeconds;
             }
 
             //
