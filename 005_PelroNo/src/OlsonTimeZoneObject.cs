@@ -59,8 +59,8 @@ namespace PelroNo
 
         /// <summary>
         /// Returns true when the folders were there at construction time or the image was found and
-        /// unpacked; returns false when they were missing and there is no image. An error during
-        /// one file's copy stops that folder's extraction without changing the result.
+        /// unpacked; returns false when they were missing and there is no image, or when an error
+        /// during one file's copy stopped that folder's extraction.
         /// </summary>
         public bool OlsonTimeZoneFolderPopulated()
         {
@@ -104,7 +104,7 @@ namespace PelroNo
 
                         List<string> lstTzData = new List<string>(cd.GetFiles(leaf));
 
-                        PopulateTimeZoneDirectory(parentDirTzData, cd, lstTzData);
+                        populated = PopulateTimeZoneDirectory(parentDirTzData, cd, lstTzData);
                         #endregion
 
                         #region Write the WindowsToOlsonMap files and directory
@@ -113,16 +113,15 @@ namespace PelroNo
                         
                         List<string> lstWindowsToOlsonMap = new List<string>(cd.GetFiles(leaf));
 
-                        PopulateTimeZoneDirectory(parentDirWindowsToOlson, cd, lstWindowsToOlsonMap);
+                        populated = PopulateTimeZoneDirectory(parentDirWindowsToOlson, cd, lstWindowsToOlsonMap) && populated;
                         #endregion
                     }
-                    populated = true;
                 }
             }
             return populated;
         }
 
-        private void PopulateTimeZoneDirectory(string outputFolder, CDReader cd, List<string> tzData)
+        private bool PopulateTimeZoneDirectory(string outputFolder, CDReader cd, List<string> tzData)
         {
             try
             {
@@ -144,8 +143,9 @@ namespace PelroNo
             }
             catch
             {
-                // ignored
+                return false;
             }
+            return true;
         }
  
         private bool OlsonDirectoriesExists()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -126,12 +127,9 @@ namespace Tests.PelroNo
             }
         }
 
-        [Fact]
-        public void AMissingTimeZoneLibraryIsRestoredFromTheImageBesideTheExe()
+        // The image beside the exe, its folders mirroring DestinationDir + TzDataDir and DestinationDir + WindowsToOlsonMapDir.
+        private static List<string> BuildImage(string destination)
         {
-            // The image's folders mirror DestinationDir + TzDataDir and DestinationDir + WindowsToOlsonMapDir.
-            var destination = Path.Combine(app.Work, "restored") + "/";
-            app["DestinationDir"] = destination;
             var builder = new CDBuilder { UseJoliet = true };
             var files = Directory.GetFiles(Shipped, "*", SearchOption.AllDirectories).Select(f => f.Substring(Shipped.Length + 1)).ToList();
             foreach (var file in files)
@@ -139,6 +137,15 @@ namespace Tests.PelroNo
                 builder.AddFile((destination + file).Replace('/', '\\').TrimStart('\\'), Path.Combine(Shipped, file));
             }
             builder.Build(BesideTheExe("OlsonTimeZone.iso"));
+            return files;
+        }
+
+        [Fact]
+        public void AMissingTimeZoneLibraryIsRestoredFromTheImageBesideTheExe()
+        {
+            var destination = Path.Combine(app.Work, "restored") + "/";
+            app["DestinationDir"] = destination;
+            var files = BuildImage(destination);
 
             app.Start();
             try
@@ -151,6 +158,30 @@ namespace Tests.PelroNo
             }
             Assert.Equal(new[] { "WindowsToOlsonMap/mapfile", "tzdata/asia", "tzdata/etcetera", "tzdata/europe", "tzdata/northamerica" }, files.OrderBy(f => f, StringComparer.Ordinal));
             Assert.All(files, file => Assert.Equal(File.ReadAllBytes(Path.Combine(Shipped, file)), File.ReadAllBytes(destination + file)));
+        }
+
+        private static void Restore() => AppDomain.CurrentDomain.SetData("result", new global::PelroNo.OlsonTimeZoneObject().OlsonTimeZoneFolderPopulated());
+
+        [Fact]
+        public void ARestoreThatCannotWriteATimeZoneFileReportsTheLibraryMissing()
+        {
+            // A folder stands where the image's tzdata/asia is to be written. The check runs as the window's start runs it,
+            // in a domain of the program's folder and config (the start would close the process).
+            var destination = Path.Combine(app.Work, "restored") + "/";
+            app["DestinationDir"] = destination;
+            BuildImage(destination);
+            Directory.CreateDirectory(destination + "tzdata/asia");
+
+            var domain = AppDomain.CreateDomain("restore", null, new AppDomainSetup { ApplicationBase = app.Work, ConfigurationFile = app.Config });
+            try
+            {
+                domain.DoCallBack(Restore);
+                Assert.Equal(false, domain.GetData("result"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
         }
 
         [Fact]
