@@ -246,10 +246,9 @@ namespace PelroNo
                 if (objWSI != null)
                 {
                     // Each UPDATESTATUSBOX report is paired with one message queued just before
-                    // it, and each dequeues one in FIFO order. The final report after the loop
-                    // queues nothing; the Count check keeps Dequeue from throwing on an empty
-                    // queue.
-                    if (objWSI._restoreStep.Equals(ObjWebServiceInfo.RestoreStep.UPDATESTATUSBOX) && _statusBoxMsgs.Count > 0)
+                    // it, but the step read here may be a later one, so every message queued so far
+                    // is shown, in FIFO order. The final report after the loop queues nothing.
+                    while (_statusBoxMsgs.Count > 0)
                     {
                         PopulateStatusTextBox(_statusBoxMsgs.Dequeue(), true);
                     }
@@ -569,7 +568,8 @@ namespace PelroNo
                 Log.LogWrite($"Record - CallID: {restoredCallID}, RecordedFileName: {localFilePath}");
 
                 // There is no catch here. A missing or locked local copy throws out to
-                // UploadCallRecords, which abandons the pass.
+                // UploadCallRecords, which abandons the pass. A failed chunk goes out the same way:
+                // a service fault counts the call as not restored, any other error abandons the pass.
                 using (var sourceStream = File.OpenRead(localFilePath))
                 {
                     // Audio is sent in separate calls of at most 256 KiB (262,144 bytes). A 600
@@ -589,8 +589,8 @@ namespace PelroNo
                         byte[] chunk = new byte[bytesRead];
                         Array.Copy(buffer, chunk, bytesRead);
 
-                        // A failed chunk is logged and skipped; the remaining chunks are still
-                        // sent.
+                        // A failed chunk is logged and its error passed on to UploadCallRecords;
+                        // no later chunk is sent.
                         try
                         {
                             w.AddFileDataToRestoredCall(_userName, _password, restoredCallID, chunk);
@@ -600,6 +600,7 @@ namespace PelroNo
                         catch (Exception exception)
                         {
                             Log.LogWrite("Error during restore: " + exception.Message);
+                            throw;
                         }
                     }
                 }
@@ -760,8 +761,13 @@ namespace PelroNo
             catch (UnauthorizedAccessException exception)
             {
                 _msgs = string.Format(Properties.Resources.RES_UnableToReadPhysicalMediaAccessDenied, exception.Message);
-                PopulateStatusTextBox(_msgs, true);
-                MessageBox.Show(Properties.Resources.RES_UnableToReadPhysicalMediaAccessDeniedMsg);
+                // Runs on the restore worker's thread: the status box and the message box are
+                // handed to the window's thread.
+                Invoke((MethodInvoker)delegate
+                {
+                    PopulateStatusTextBox(_msgs, true);
+                    MessageBox.Show(Properties.Resources.RES_UnableToReadPhysicalMediaAccessDeniedMsg);
+                });
             }
             finally
             {

@@ -305,6 +305,9 @@ namespace Tests.PelroNo
             return status;
         }
 
+        [System.Runtime.InteropServices.DllImport("libc")]
+        private static extern int symlink(string target, string path);
+
         private XElement[] RestoredCalls() => XDocument.Load(Path.Combine(service.DataFolder, "RecordedCalls.xml")).Root.Elements()
             .Where(c => long.Parse(Value(c, "CallID")) > 1005).ToArray();
 
@@ -334,6 +337,13 @@ namespace Tests.PelroNo
                 }
                 // The copies made for the restore are removed from the cache.
                 Assert.False(File.Exists(cache + "1001.mp3"));
+
+                // A call whose recording the server fails to store (its file there, for call 1008, is a device it cannot
+                // append to) is reported and not counted.
+                symlink("/dev/full", Path.Combine(service.DataFolder, "Media", "1008_1001.mp3"));
+                status = Restore(ArchiveServiceHost.AdminUser + " " + ArchiveServiceHost.AdminPassword);
+                Assert.Contains("Restore of 1001.mp3 failed", status);
+                Assert.Contains("Files restored: 1", status);
 
                 // A call the server fails to restore is reported and not counted.
                 File.WriteAllText(Path.Combine(service.DataFolder, "RecordedCalls.xml"), "not xml");
