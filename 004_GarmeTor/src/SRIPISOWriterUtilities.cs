@@ -139,7 +139,8 @@ namespace GarmeTor
 
         private static string CsvLine(params object[] fields)
         {
-            return string.Concat(fields.Select(f => "\"" + f + "\","));
+            // A double quote inside a field is written twice, so the field's quoting holds.
+            return string.Concat(fields.Select(f => "\"" + Convert.ToString(f).Replace("\"", "\"\"") + "\","));
         }
 
         private static string FileName(string path)

@@ -127,12 +127,14 @@ namespace PelroNo
 							represantationOfCSVLine += string.Format("\"{0}\",", isoIndexFileDetails.ToNumber);
 							represantationOfCSVLine += string.Format("\"{0}\",", isoIndexFileDetails.Duration);
 							represantationOfCSVLine += string.Format("\"{0}\",", isoIndexFileDetails.StorageSize);
-							represantationOfCSVLine += string.Format("\"{0}\",", isoIndexFileDetails.Location);
+							// A double quote inside a text field is written twice, as the index's
+							// reader takes it, so the field's quoting holds.
+							represantationOfCSVLine += string.Format("\"{0}\",", EscapeCsvQuotes(isoIndexFileDetails.Location));
 
 							// Any run of whitespace in comments, including line breaks, becomes a
 							// single space, so a comment cannot split one record over several
 							// lines.
-							represantationOfCSVLine += string.Format("\"{0}\",", ConvertWhitespaceToSpacesRegex(isoIndexFileDetails.Comments));
+							represantationOfCSVLine += string.Format("\"{0}\",", EscapeCsvQuotes(ConvertWhitespaceToSpacesRegex(isoIndexFileDetails.Comments)));
 
 							represantationOfCSVLine += string.Format("\"{0}\",", isoIndexFileDetails.ExtensionId);
 							represantationOfCSVLine += string.Format("\"{0}\",", isoIndexFileDetails.Md5Hash);
@@ -141,14 +143,14 @@ namespace PelroNo
 							// same.
 							represantationOfCSVLine += string.Format("\"{0}\",", string.IsNullOrEmpty(isoIndexFileDetails.RecordedFileName) ? string.Empty : new FileInfo(isoIndexFileDetails.RecordedFileName).Name);
 
-							represantationOfCSVLine += string.Format("\"{0}\",", isoIndexFileDetails.FromCallerID);
-							represantationOfCSVLine += string.Format("\"{0}\",", isoIndexFileDetails.ToCallerID);
+							represantationOfCSVLine += string.Format("\"{0}\",", EscapeCsvQuotes(isoIndexFileDetails.FromCallerID));
+							represantationOfCSVLine += string.Format("\"{0}\",", EscapeCsvQuotes(isoIndexFileDetails.ToCallerID));
 							// Rows carry the column values of DirectionFlag through RecordingGuid
 							// in the same order as the header; the header writes the literal names
 							// "UploadCall" and "VolumeName" where the row writes Selected and the
 							// media volume name.
 							represantationOfCSVLine += string.Format("\"{0}\",", isoIndexFileDetails.DirectionFlag);
-							represantationOfCSVLine += string.Format("\"{0}\",", isoIndexFileDetails.LocLookupDisplay);
+							represantationOfCSVLine += string.Format("\"{0}\",", EscapeCsvQuotes(isoIndexFileDetails.LocLookupDisplay));
 
 							represantationOfCSVLine += string.Format("\"{0}\",", isoIndexFileDetails.Selected);
 							represantationOfCSVLine += string.Format("\"{0}\",", ArcStateItems._mediaVolumeName);
@@ -242,6 +244,10 @@ namespace PelroNo
 
             value = Regex.Replace(value, @"\s+", " ");
             return value;
+        }
+        private static string EscapeCsvQuotes(string value)
+        {
+            return string.IsNullOrEmpty(value) ? string.Empty : value.Replace("\"", "\"\"");
         }
         private static void WriteFileOut(string fileName, string msg)
         {

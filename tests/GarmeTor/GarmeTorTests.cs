@@ -93,6 +93,9 @@ namespace Tests.GarmeTor
             var work = NewWork();
             using (var server = new ArchiveServiceHost())
             {
+                // Call 1001's comment holds a double quote.
+                var calls = Path.Combine(server.DataFolder, "RecordedCalls.xml");
+                File.WriteAllText(calls, File.ReadAllText(calls).Replace("<RecordingFileLocation>1001.mp3</RecordingFileLocation>", "<RecordingFileLocation>1001.mp3</RecordingFileLocation><Comments>a 5\" disk</Comments>"));
                 var output = Run(work, server.BaseUrl, Archive(ArchiveServiceHost.AdminUser, ArchiveServiceHost.AdminPassword, Path.Combine(work, "out"),
                     "/startDate:2026-03-02", "/endDate:2026-03-03", "/isAdmin:true", "/downloadMessageFiles:true", "/updateArchiveDbTables:true"));
 
@@ -103,6 +106,7 @@ namespace Tests.GarmeTor
                 Assert.Equal(Sample("msg-3001-4001.png"), files["msg-3001-4001.png"]);
                 var index = System.Text.Encoding.UTF8.GetString(files["Index.csv"]);
                 Assert.Contains("\"1005\"", index);
+                Assert.Contains(",\"a 5\"\" disk\",", index);
                 Assert.Contains("\"1005.mp3\"", index);
                 Assert.Contains("\"2001.srf.zip\"", index);
                 Assert.Contains("\"msg-3001-4001.png\"", index);

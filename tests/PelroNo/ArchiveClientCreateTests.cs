@@ -125,6 +125,9 @@ namespace Tests.PelroNo
         [Fact]
         public void ArchivesTheSamplesTwoDaysIntoAnIsoImageWithItsIndexAndRecordsItOnTheServer()
         {
+            // Call 1001's comment holds a double quote.
+            var calls = Path.Combine(svc.DataFolder, "RecordedCalls.xml");
+            File.WriteAllText(calls, File.ReadAllText(calls).Replace("<RecordingFileLocation>1001.mp3</RecordingFileLocation>", "<RecordingFileLocation>1001.mp3</RecordingFileLocation><Comments>a 5\" disk</Comments>"));
             var status = Create("");
 
             var files = IsoFiles(Path.Combine(app.Work, "Archive.iso"));
@@ -135,7 +138,7 @@ namespace Tests.PelroNo
             // The index: a header of the columns, then a row per call and per message file, the call time in UTC ticks.
             var index = System.Text.Encoding.UTF8.GetString(files["0_Index.csv"]).Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
             Assert.StartsWith("\"UserName\",\"ExtnNumber\",\"CallID\",\"CallDateTime\",", index[0]);
-            Assert.Contains(index, row => row.StartsWith($"\"agent\",\"201\",\"1001\",\"{new DateTime(2026, 3, 2, 9, 15, 0).Ticks}\","));
+            Assert.Contains(index, row => row.StartsWith($"\"agent\",\"201\",\"1001\",\"{new DateTime(2026, 3, 2, 9, 15, 0).Ticks}\",") && row.Contains(",\"a 5\"\" disk\","));
             Assert.Contains(index, row => row.Contains("\"1005.mp3\"") && row.Contains("\"2001.srf.zip\""));
             Assert.Contains(index, row => row.Contains("\"agent\",\"\",\"0\",") && row.Contains("\"msg-3001-4001.png\""));
             Assert.Equal(9, index.Length);
