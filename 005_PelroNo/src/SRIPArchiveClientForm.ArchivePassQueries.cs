@@ -597,7 +597,7 @@ namespace PelroNo
             Log.LogWrite(string.Format("Enter {0}()...", MethodBase.GetCurrentMethod().Name));
 
             totalCountOfRecordsThatMatchCriteria = -1;
-            // -1 marks a failed lookup in the log. The caller clamps only the count, not the IDs.
+            // -1 marks no result in the log. The caller clamps only the count, not the IDs.
             minCallId = maxCallId = -1;
 
             try
@@ -615,7 +615,10 @@ namespace PelroNo
             }
             catch (Exception exError)
             {
+                // Logged and passed on: without the count no call would be archived, and the run
+                // would end as if none had matched.
                 Log.LogWrite(ErrorMessageString(exError));
+                throw;
             }
             finally
             {

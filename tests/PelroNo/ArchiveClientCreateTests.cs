@@ -242,6 +242,18 @@ namespace Tests.PelroNo
         }
 
         [Fact]
+        public void AFailedCallCountEndsTheRunWithoutAnImage()
+        {
+            // The server cannot read its calls, so the count of the range's calls fails.
+            File.WriteAllText(Path.Combine(svc.DataFolder, "RecordedCalls.xml"), "not xml");
+
+            Create("");
+
+            Assert.Empty(Directory.GetFiles(app.Work, "*.iso"));
+            Assert.DoesNotContain("2,", File.ReadAllText(Path.Combine(svc.DataFolder, "Archives.csv")));
+        }
+
+        [Fact]
         public void AFileNameWithBracesIsArchived()
         {
             // The attachment's name holds braces, which a format string would take for a placeholder.
