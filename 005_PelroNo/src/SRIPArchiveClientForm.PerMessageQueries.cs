@@ -154,7 +154,8 @@ namespace PelroNo
             {
                 // The loop normally runs only once, because done becomes true after a single pass.
                 // The attempts count and the cancellation flag are checked before each pass
-                // starts. Errors inside the worker are logged there and rethrown, so the pass runs again.
+                // starts. Errors inside the worker are logged there and rethrown, so the pass runs again;
+                // after the last attempt they are passed on.
                 while (!done && attempts < ArcStateItems._maxAttemptsToContactServer && !ArcStateItems._cancellationPendingWebService)
                 {
                     Interlocked.Increment(ref attempts);
@@ -179,6 +180,9 @@ namespace PelroNo
                     }
                     catch (Exception)
                     {
+                        // After the last attempt the error is passed on.
+                        if (attempts >= ArcStateItems._maxAttemptsToContactServer)
+                            throw;
                         continue;
                     }
 
@@ -322,6 +326,9 @@ namespace PelroNo
                     }
                     catch (Exception)
                     {
+                        // After the last attempt the error is passed on.
+                        if (attempts >= ArcStateItems._maxAttemptsToContactServer)
+                            throw;
                         continue;
                     }
 

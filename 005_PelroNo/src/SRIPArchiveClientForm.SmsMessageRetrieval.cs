@@ -274,7 +274,10 @@ public partial class SRIPArchiveClientForm : Form
                     }
                     catch (Exception)
                     {
-                        // The error is logged by the fetch; the loop tries again while attempts remain.
+                        // The error is logged by the fetch; the loop tries again while attempts remain,
+                        // and after the last one the error is passed on.
+                        if (attempts >= ArcStateItems._maxAttemptsToContactServer)
+                            throw;
                         continue;
                     }
                     // The fetch below signals the event in its finally block, including after a
@@ -416,7 +419,10 @@ public partial class SRIPArchiveClientForm : Form
                     }
                     catch (Exception)
                     {
-                        // The error is logged by the fetch; the loop tries again while attempts remain.
+                        // The error is logged by the fetch; the loop tries again while attempts remain,
+                        // and after the last one the error is passed on.
+                        if (attempts >= ArcStateItems._maxAttemptsToContactServer)
+                            throw;
                         continue;
                     }
                     ArcStateItems.AutoEventRetrieveSqlResultSetInChunks.WaitOne();
