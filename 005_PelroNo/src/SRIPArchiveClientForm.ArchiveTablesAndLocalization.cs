@@ -172,7 +172,7 @@ namespace PelroNo
 
                 // Each pass sends the whole list. If an exception interrupts a pass, the next pass
                 // starts again from the first item, including items already sent.
-                while ((!successUploadingArchiveIndexFile) && (attempts < MessageViewerPageSize))
+                while ((!successUploadingArchiveIndexFile) && (attempts < ArcStateItems._maxAttemptsToContactServer))
                 {
                     try
                     {
