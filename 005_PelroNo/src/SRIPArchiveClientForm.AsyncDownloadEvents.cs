@@ -443,9 +443,8 @@ namespace PelroNo
             {
                 if (e == null)
                     return;
-                // A progress report with zero bytes received puts the file back. Both counters are
-                // raised here, and the later completion event lowers them again, so the file stays
-                // counted as outstanding.
+                // A progress report with zero bytes received is only noted. The file was counted
+                // when its download started, and its completion event counts it down once.
                 if (e.BytesReceived == 0)
                 {
                     // The lock is taken on the event args instance, so it only serialises work
@@ -460,14 +459,8 @@ namespace PelroNo
                             return;
 
                         var downLoadPath = dObj._downLoadPath;
-                        // no bytes received - file not there - file(s) bogus - reset countFile...
-                        // part of the throttling of the work done
-                        Interlocked.Increment(ref ArcStateItems._countConcurrentFileDownloadRequests);
-                        // success/fail - we have another file that 'can' be downloaded when we 
-                        // get to this point - increment the count.
-                        Interlocked.Increment(ref ArcStateItems._countPhysicalFilesExpectedToDownLoad);
-                        // preceeding code will decrement count
-                        var msg = string.Format("{0} was put back!", downLoadPath.Substring(downLoadPath.LastIndexOf(@"\", StringComparison.Ordinal) + 1));
+                        // no bytes received - file not there - file(s) bogus
+                        var msg = string.Format("{0}: no bytes received!", downLoadPath.Substring(downLoadPath.LastIndexOf(@"\", StringComparison.Ordinal) + 1));
                         UpdateEventViewer(msg, EventLogEntryType.Warning);
                     }
                 }
