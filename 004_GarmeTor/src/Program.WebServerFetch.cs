@@ -58,7 +58,7 @@ namespace GarmeTor
                 var recordCntBasedOnHasRecordingFileLocation = 0;
                 // The incoming zip list is copied so the new entries are built on a separate list.
                 // videoCallZipFiles is replaced only at the end, and only when at least one call
-                // has video.
+                // has video; otherwise it keeps the incoming entries.
                 var tempVideoCallZipFilesToProcessList = videoCallZipFiles == null
                                                              ? new List<VideoCallZipFile>().ToArray()
                                                              : videoCallZipFiles.ToArray();
@@ -112,7 +112,7 @@ namespace GarmeTor
                     Console.WriteLine("Actual VideoCallArray Count: {0}", videoCallZipFiles.Length);
                 }
                 else
-                    videoCallZipFiles = null;
+                    videoCallZipFiles = tempVideoCallZipFilesToProcessList;
             }
             else
             {
