@@ -33,6 +33,17 @@ namespace Tests.TimezoneFunctions
             return dir;
         }
 
+        // Reads tz source text holding one zone, mapped from the Windows name "Test", as the programs read the tz data.
+        private static void ReadTables(string tzText, string zone, out List<OlsonTimeZoneRules> tblRules, out List<OlsonTimeZones> tblZones)
+        {
+            var rules = new List<TzDatabase.TzRule>();
+            var zones = new List<TzDatabase.TzZone>();
+            var links = new List<string[]>();
+            tblRules = null;
+            tblZones = null;
+            OlsonTimeZoneInfo.ReadOlsonTimeZoneDB(TempDir("test", tzText), ref rules, ref zones, ref links, ref tblRules, ref tblZones, new Dictionary<string, string> { { "Test", zone } });
+        }
+
         [Fact]
         public void ConvertsBothWaysAcrossTheDstChanges()
         {
@@ -54,16 +65,9 @@ namespace Tests.TimezoneFunctions
         [Fact]
         public void ReadsADowOnOrBeforeRule()
         {
-            var dir = TempDir("test", "Rule\tT\t2020\tmax\t-\tMar\tlastFri\t2:00\t1:00\tS\n" +
-                                      "Rule\tT\t2020\tmax\t-\tOct\tSat<=30\t2:00\t0\t-\n" +
-                                      "Zone\tTest/Zone\t2:00\tT\tEE%sT\n");
-            var rules = new List<TzDatabase.TzRule>();
-            var zones = new List<TzDatabase.TzZone>();
-            var links = new List<string[]>();
-            List<OlsonTimeZoneRules> tblRules = null;
-            List<OlsonTimeZones> tblZones = null;
-
-            OlsonTimeZoneInfo.ReadOlsonTimeZoneDB(dir, ref rules, ref zones, ref links, ref tblRules, ref tblZones, new Dictionary<string, string> { { "Test", "Test/Zone" } });
+            ReadTables("Rule\tT\t2020\tmax\t-\tMar\tlastFri\t2:00\t1:00\tS\n" +
+                       "Rule\tT\t2020\tmax\t-\tOct\tSat<=30\t2:00\t0\t-\n" +
+                       "Zone\tTest/Zone\t2:00\tT\tEE%sT\n", "Test/Zone", out var tblRules, out var tblZones);
 
             // The last Saturday on or before 2026-10-30 is the 24th.
             Assert.Equal(new DateTime(2026, 10, 23, 15, 0, 0), OlsonTimeZoneInfo.OlsonConvertUtcToTimeZone(new DateTime(2026, 10, 23, 12, 0, 0), "Test/Zone", tblRules, tblZones));
@@ -73,15 +77,8 @@ namespace Tests.TimezoneFunctions
         [Fact]
         public void ConvertsBothWaysBeforeAZoneRaisedItsOffset()
         {
-            var dir = TempDir("test", "Zone\tTest/Shift\t1:00\t-\tX\t2024 Jan 1\n" +
-                                      "\t\t\t2:00\t-\tY\n");
-            var rules = new List<TzDatabase.TzRule>();
-            var zones = new List<TzDatabase.TzZone>();
-            var links = new List<string[]>();
-            List<OlsonTimeZoneRules> tblRules = null;
-            List<OlsonTimeZones> tblZones = null;
-
-            OlsonTimeZoneInfo.ReadOlsonTimeZoneDB(dir, ref rules, ref zones, ref links, ref tblRules, ref tblZones, new Dictionary<string, string> { { "Test", "Test/Shift" } });
+            ReadTables("Zone\tTest/Shift\t1:00\t-\tX\t2024 Jan 1\n" +
+                       "\t\t\t2:00\t-\tY\n", "Test/Shift", out var tblRules, out var tblZones);
 
             // Before 2024 the zone's first entry, UTC+1, is in force; after it, UTC+2.
             Assert.Equal(new DateTime(2023, 6, 1, 13, 0, 0), OlsonTimeZoneInfo.OlsonConvertUtcToTimeZone(new DateTime(2023, 6, 1, 12, 0, 0), "Test/Shift", tblRules, tblZones));
